@@ -13,8 +13,8 @@ namespace App
 		public const int Name = 0;
 		public const int Type = 1;
 		public const int Path = 2;
-		public const int DeleteTop = 3;
-		public const int Recursive = 4;
+		public const int DeleteTop = 4;
+		public const int Recursive = 3;
 		public const int Selected = 5;
 	}
 }

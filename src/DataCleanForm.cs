@@ -285,33 +285,33 @@ namespace App
 			// translate remaining labels
 			lblViewLogFile.Text = AppLanguage.Translate("dataClean", "cleanLog");
 			lblViewLogFile.BackColor = SystemColors.Control;
-			btnViewLog.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\logfile_16_256.ico");
+			btnViewLog.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/logfile_16_256.ico");
 
 			lblSavedCookies.Text = AppLanguage.Translate("dataClean", "cookies");
 			lblSavedCookies.BackColor = SystemColors.Control;
-			btnSavedCookies.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\keeps_16_256.ico");
+			btnSavedCookies.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/keeps_16_256.ico");
 			lblSavedCookies.Visible = false;
 			btnSavedCookies.Visible = false;
 
 			lblOptions.Text = AppLanguage.Translate("dataClean", "options");
 			lblOptions.BackColor = SystemColors.Control;
-			btnOptions.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\options_16_256.ico");
+			btnOptions.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/options_16_256.ico");
 
 			lblCustom.Text = AppLanguage.Translate("dataClean", "custom");
 			lblCustom.BackColor = SystemColors.Control;
 
 			// set up custom list view
-			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"\folderclosed_16_256.ico"));
-			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"\file_16_256.ico"));
-			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"\registry_16_256.ico"));
-			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"\value_16_256.ico"));
+			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"/folderclosed_16_256.ico"));
+			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"/file_16_256.ico"));
+			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"/registry_16_256.ico"));
+			imlCustomImages.Images.Add(new Bitmap(AppGlobal.Run.ImagesFolder + @"/value_16_256.ico"));
 			SetUpCustomListView();
 			LoadCustomList();
 
 			// set remaining button images
-			btnAddItem.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\plus_16_256.ico");
-			btnDeleteItem.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\minussign_16_256.ico");
-			btnEditItem.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\edit_16_256.ico");
+			btnAddItem.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/plus_16_256.ico");
+			btnDeleteItem.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/minussign_16_256.ico");
+			btnEditItem.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/edit_16_256.ico");
 		
 			this.ResumeLayout();
 		}

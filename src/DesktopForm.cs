@@ -474,8 +474,8 @@ namespace App
 					break;
 					}
 			}
-		btnMoveUp.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\arrowup_16_256.ico");
-		btnMoveDown.Image =  new Bitmap(AppGlobal.Run.ImagesFolder + @"\arrowdown_16_256.ico");
+		btnMoveUp.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/arrowup_16_256.ico");
+		btnMoveDown.Image =  new Bitmap(AppGlobal.Run.ImagesFolder + @"/arrowdown_16_256.ico");
 		this.chkHideWallpaper.Text = AppLanguage.Translate("desktop","hideWallpaper");
 		this.chkHideWallpaper.BackColor = Color.FromKnownColor(KnownColor.Control);
 		this.chkHideWallpaper.Checked = AppSettings.HideWallpaper;
@@ -535,8 +535,8 @@ namespace App
 		this.chkIncludeDesktopLayout.Checked = AppSettings.IncludeDesktopLayout;
 		this.chkIncludeDesktopLayout.BackColor = Color.FromKnownColor(KnownColor.Control);
 		this.lblSnapshot.Text = AppLanguage.Translate("desktop","snapshot");
-		this.btnSaveDesktop.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\camera_16_256.ico");
-		this.btnResetDesktop.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\undo_16_256.ico");
+		this.btnSaveDesktop.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/camera_16_256.ico");
+		this.btnResetDesktop.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/undo_16_256.ico");
 		this.chkSetVolume.Text = AppLanguage.Translate("desktop","changeVolume");
 		this.chkSetVolume.BackColor = Color.FromKnownColor(KnownColor.Control);
 		this.chkSetVolume.Checked = AppSettings.SetSoundVolume;
@@ -545,7 +545,7 @@ namespace App
 		this.tbarVolume.Value = AppSettings.VolumeLevel;
 		this.lblStartProgram.Text = AppLanguage.Translate("program","runProgram");
 		this.lblStartProgram.BackColor = Color.FromKnownColor(KnownColor.Control);
-		this.btnFindFile.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\openfolder_16_256.ico");
+		this.btnFindFile.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/openfolder_16_256.ico");
 		this.txtProgramPath.Text = AppSettings.ProgramPath;
 		this.txtProgramPath.BackColor = Color.FromKnownColor(KnownColor.ControlLightLight);
 		#endregion

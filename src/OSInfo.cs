@@ -47,6 +47,9 @@ namespace App
                             return pid_output;
                     }
                     break;
+                case PlatformID.Unix:
+                    // The host stand-in in stubs/ plays the XP shell under Mono.
+                    return "XP";
                 default:
                     {
                         // this is windows 98/Me which we don't care about.

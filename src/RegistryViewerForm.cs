@@ -246,9 +246,9 @@ namespace App
 			// this order.
 			m_imlKeyTreeView = new ImageList();
 			Image image;
-			image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\folderclosed_16_256.ico");
+			image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/folderclosed_16_256.ico");
 			m_imlKeyTreeView.Images.Add(image);
-			image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\folderopen_16_256.ico");
+			image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/folderopen_16_256.ico");
 			m_imlKeyTreeView.Images.Add(image);
 		}
 

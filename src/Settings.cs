@@ -266,12 +266,12 @@ namespace App {
 			pnlSettingsToolbar.BackColor = SystemColors.Control;
 			pnlSettings.BackColor = SystemColors.Control;
 			
-			rdoBlackList.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\blacklist_16_256.ico");
-			rdoWhiteList.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\whitelist_16_256.ico");
-			rdoTrayIcons.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\icons_16_256.ico");
-			rdoDataClean.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\dataclean_16_256.ico");
-			rdoDesktop.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\desktop_16_256.ico");
-			rdoProgram.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\app_16_256.ico");
+			rdoBlackList.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/blacklist_16_256.ico");
+			rdoWhiteList.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/whitelist_16_256.ico");
+			rdoTrayIcons.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/icons_16_256.ico");
+			rdoDataClean.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/dataclean_16_256.ico");
+			rdoDesktop.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/desktop_16_256.ico");
+			rdoProgram.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/app_16_256.ico");
 			
 			// Setting Checked raises CheckedChanged, which loads the subform and stores the
 			// choice. An unknown or missing value falls back to the program page.
@@ -299,8 +299,8 @@ namespace App {
 					break;
 			}
 			
-			btnInfo.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\info_16_256.ico");
-			btnHelp.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"\help_16_256.ico");
+			btnInfo.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/info_16_256.ico");
+			btnHelp.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/help_16_256.ico");
 			btnRegister.Text = AppLanguage.Translate("main", "register");
 			// The register button stays visible for any registration type other than "REG".
 			if (Registration.RegistrationType == "REG") btnRegister.Visible = false;

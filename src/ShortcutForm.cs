@@ -515,16 +515,16 @@ namespace App
 			this.Text = AppLanguage.Translate("shortcut", "shortcut");
 			// Images are loaded from ImagesFolder at load time. Bitmap's constructor throws if a
 			// file is missing, which stops Form_Load.
-			Image picIcon = new Bitmap(AppGlobal.Run.ImagesFolder + "\\lightningbolt_16_256.ico");
+			Image picIcon = new Bitmap(AppGlobal.Run.ImagesFolder + "/lightningbolt_16_256.ico");
 			this.Icon = Icon.FromHandle(((Bitmap)picIcon).GetHicon());
 
 			
 			// Set up controls
 			//-------------------------------------------------------
 			pnlShortcut.BackColor = SystemColors.Control;
-			rdoHotKey.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\hotkey_16_256.ico");
-			rdoHotClick.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\hotclick_16_256.ico");
-			rdoHotZone.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\hotzone_16_256.ico");
+			rdoHotKey.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/hotkey_16_256.ico");
+			rdoHotClick.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/hotclick_16_256.ico");
+			rdoHotZone.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/hotzone_16_256.ico");
 			lblShotcutName.BackColor = SystemColors.Control;
 			
 			// Setting Checked raises CheckedChanged, which stores the type again and shows its
@@ -840,7 +840,7 @@ namespace App
 			
 			// Draw mouse region
             picMouseIcon.BackColor = Color.FromArgb(149, 177, 187);
-            picMouseIcon.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\mousesimple_16_256.png");
+            picMouseIcon.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/mousesimple_16_256.png");
 			picMouseBackground.BackColor = Color.FromArgb(149, 177, 187);
 			// Draws the preview for the starting position here, because the position handler is
 			// muted while m_runState is "firsttime".

@@ -1,6 +1,5 @@
 using System;
 
-using App.Useful;
 
 
 namespace App

@@ -228,14 +228,14 @@ namespace App
 			LoadTrayIconList();
             picDisabled.BackColor = SystemColors.Control;
             // new Bitmap throws if any of these image files is missing.
-            picDisabled.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\disabled_64_256.bmp");
+            picDisabled.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/disabled_64_256.bmp");
             picInfinity.BackColor = SystemColors.Control;
-            picInfinity.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\infinity_64_256.bmp");
+            picInfinity.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/infinity_64_256.bmp");
 
-            btnAdd.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\icons_16_256.ico");
-            btnDelete.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\minussign_16_256.ico");
-            btnMoveUp.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\arrowup_16_256.ico");
-            btnMoveDown.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\arrowdown_16_256.ico");
+            btnAdd.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/icons_16_256.ico");
+            btnDelete.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/minussign_16_256.ico");
+            btnMoveUp.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/arrowup_16_256.ico");
+            btnMoveDown.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/arrowdown_16_256.ico");
             chkTrayIconsEnabled.Text = AppLanguage.Translate("trayicons", "onoff");
             chkTrayIconsEnabled.BackColor = SystemColors.Control;
             chkTrayIconsEnabled.Checked = AppSettings.TrayIconsEnabled;
@@ -635,8 +635,8 @@ namespace App
 					string className = lvwTrayIcons.Items[i].SubItems[3].Text;
 					string appExe = lvwTrayIcons.Items[i].SubItems[4].Text;
 
-					CheckBox chkSpecial = (CheckBox)(lvwTrayIcons.GetEmbeddedControl(2, i));
-					bool special = chkSpecial.Checked;
+					CheckBox chkRowSpecial = (CheckBox)(lvwTrayIcons.GetEmbeddedControl(2, i));
+					bool special = chkRowSpecial.Checked;
 
 					string iconId1;
 					string iconId2;

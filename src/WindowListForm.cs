@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
-using Utilities;
 using CustomControls;
 
 namespace App {
@@ -193,6 +192,7 @@ namespace App {
 			this.txtWinTitle.TabIndex = 0;
 			this.txtWinTitle.TextString = "";
 			this.txtWinTitle.Enter += new System.EventHandler(this.txtWinTitle_Enter);
+			this.txtWinTitle.KeyDown += new System.Windows.Forms.KeyEventHandler(this.txtWinTitle_KeyDown);
 			// 
 			// btnWindowsList
 			// 
@@ -232,9 +232,9 @@ namespace App {
 			SuspendLayout();
 			// disabled stop sign
 			picDisabled.BackColor = System.Drawing.SystemColors.Control;
-			picDisabled.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "\\disabled_64_256.bmp");
+			picDisabled.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "/disabled_64_256.bmp");
 			picInfinity.BackColor = System.Drawing.SystemColors.Control;
-			picInfinity.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "\\infinity_64_256.bmp");
+			picInfinity.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "/infinity_64_256.bmp");
 			// list view
 			SetupWinList();
 			lblWinTitle.Text = AppLanguage.Translate("windowlist", "title");
@@ -242,10 +242,10 @@ namespace App {
 			lblWinClass.Text = AppLanguage.Translate("windowlist", "class");
 			txtWinClass.ReadOnly = true;
 			// cursor
-			m_curTarget = new System.Windows.Forms.Cursor(App.Win32.Win32Mouse.LoadCursorFromFile(AppGlobal.Run.ImagesFolder + "\\target.cur"));
+			m_curTarget = new System.Windows.Forms.Cursor(Win32.Win32Mouse.LoadCursorFromFile(AppGlobal.Run.ImagesFolder + "\\target.cur"));
 			// target box images
-			m_targetBoxOn = new Bitmap(AppGlobal.Run.ImagesFolder + "\\targetboxon_32_256.ico");
-			m_targetBoxOff = new Bitmap(AppGlobal.Run.ImagesFolder + "\\targetboxoff_32_256.ico");
+			m_targetBoxOn = new Bitmap(AppGlobal.Run.ImagesFolder + "/targetboxon_32_256.ico");
+			m_targetBoxOff = new Bitmap(AppGlobal.Run.ImagesFolder + "/targetboxoff_32_256.ico");
 			// making a disabled image from an already loaded image
 			Bitmap bmpOrig = new Bitmap(m_targetBoxOn);
 			Bitmap bmpDisabled = new Bitmap(bmpOrig.Width, bmpOrig.Height);  // always 16x16 16bpp
@@ -255,15 +255,15 @@ namespace App {
 			g.Dispose();
 			m_targetBoxOnDisabled = bmpDisabled;
 			// load buttons (list window button)
-			btnWindowsList.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "\\windows_16_256.ico");  // 256 colors
+			btnWindowsList.Image = new Bitmap(AppGlobal.Run.ImagesFolder + "/windows_16_256.ico");  // 256 colors
 			// transfer image to button
 			picTargetBox.Size = m_targetBoxOn.Size;
 			picTargetBox.Image = m_targetBoxOn;
 			// register Up/Down buttons
-			btnAdd.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "\\plus_16_256.ico");
-			btnDelete.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "\\minussign_16_256.ico");
-			btnMoveUp.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "\\arrowup_16_256.ico");
-			btnMoveDown.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "\\arrowdown_16_256.ico");
+			btnAdd.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "/plus_16_256.ico");
+			btnDelete.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "/minussign_16_256.ico");
+			btnMoveUp.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "/arrowup_16_256.ico");
+			btnMoveDown.Image = new System.Drawing.Bitmap(AppGlobal.Run.ImagesFolder + "/arrowdown_16_256.ico");
 
 			ResumeLayout(false);
 		}

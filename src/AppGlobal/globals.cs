@@ -60,6 +60,11 @@ namespace AppGlobal
         public static string ProgMode;
         public static string DisplayMode;
         public static bool SuspendShortcuts = false;
+        /// <summary>
+        /// Hot zone and hot click names (keys) and their combo box indexes, filled by ShortcutForm.
+        /// </summary>
+        public static System.Collections.Hashtable ZoneNames;
+        public static System.Collections.Hashtable ClickNames;
     }
 
 
@@ -81,7 +86,7 @@ namespace AppGlobal
             appdir = System.Reflection.Assembly.GetEntryAssembly().Location;
             appdir = System.IO.Path.GetDirectoryName(appdir);
             Run.AppFileRoot = appdir;
-            Run.ImagesFolder = appdir + "\\Images";
+            Run.ImagesFolder = appdir + "/Images";
             Run.TrayIconsFolder = appdir + "\\TrayIcons";
 
             // GLOBAL HWNDS
