@@ -21,5 +21,13 @@ namespace App
 		{
 			throw new NotImplementedException("issue 5: HideRestore.Restore");
 		}
+
+		/// <summary>
+		/// Hides what the settings say; Restore puts it back.
+		/// </summary>
+		public static void Hide()
+		{
+			throw new NotImplementedException("issue 5: HideRestore.Hide");
+		}
 	}
 }

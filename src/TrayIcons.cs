@@ -54,5 +54,21 @@ namespace App
 		{
 			throw new NotImplementedException("issue 7: TrayIcons.RefreshIconCaptions");
 		}
+
+		/// <summary>
+		/// Hides the icons that the tray icons page says (for HideRestore.Hide).
+		/// </summary>
+		public static void HideIcons()
+		{
+			throw new NotImplementedException("issue 7: TrayIcons.HideIcons");
+		}
+
+		/// <summary>
+		/// Shows again the icons that HideIcons hid.
+		/// </summary>
+		public static void RestoreIcons()
+		{
+			throw new NotImplementedException("issue 7: TrayIcons.RestoreIcons");
+		}
 	}
 }

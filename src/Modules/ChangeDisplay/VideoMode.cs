@@ -26,5 +26,13 @@ namespace App.Modules.ChangeDisplay
 		{
 			throw new NotImplementedException("issue 8: VideoMode.GetVideoDepths");
 		}
+
+		/// <summary>
+		/// The "display" action: switches to the desktop page's mode (and layout), or back.
+		/// </summary>
+		public static void ToggleDisplay()
+		{
+			throw new NotImplementedException("issue 8: VideoMode.ToggleDisplay");
+		}
 	}
 }

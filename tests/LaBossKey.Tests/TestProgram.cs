@@ -1,0 +1,114 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Win32;
+
+namespace LaBossKey.Tests
+{
+	/// <summary>
+	/// Runs the program for the tests: in this process (its setup, language and default
+	/// settings), or as its own process started from a fresh copy of the program's folder.
+	/// </summary>
+	public static class TestProgram
+	{
+		private static bool m_setUp = false;
+
+		/// <summary>
+		/// The program's folder beside the tests.
+		/// </summary>
+		public static string Folder
+		{
+			get { return Path.GetDirectoryName(typeof(TestProgram).Assembly.Location); }
+		}
+
+		/// <summary>
+		/// AppSetup, the language and the default settings, as the start does them.
+		/// </summary>
+		public static void SetUp()
+		{
+			if (!m_setUp)
+			{
+				AppGlobal.AppSetup.Setup();
+				AppGlobal.Run.AppFileRoot = Folder;
+				if (!App.AppLanguage.LoadLanguage())
+					throw new InvalidOperationException("language not loaded");
+				m_setUp = true;
+			}
+			File.Delete(App.AppSettings.FilePath);
+			App.AppSettings.SetToDefaults();
+		}
+
+		/// <summary>
+		/// Copies the program's folder to a new temporary folder (no settings in it: a first run).
+		/// </summary>
+		public static string CopyFolder()
+		{
+			string lTarget = Path.Combine(Path.GetTempPath(), "labosskey-" + Guid.NewGuid().ToString("N"));
+			foreach (string lDir in Directory.GetDirectories(Folder, "*", SearchOption.AllDirectories))
+				Directory.CreateDirectory(lDir.Replace(Folder, lTarget));
+			Directory.CreateDirectory(lTarget);
+			foreach (string lFile in Directory.GetFiles(Folder, "*", SearchOption.AllDirectories))
+				if (!lFile.EndsWith("settings.xml"))
+					File.Copy(lFile, lFile.Replace(Folder, lTarget));
+			return lTarget;
+		}
+
+		/// <summary>
+		/// Starts LaBossKey.exe from folder under Mono, as the README's start command does.
+		/// </summary>
+		public static Process Start(string folder)
+		{
+			ProcessStartInfo lInfo = new ProcessStartInfo("mono", "LaBossKey.exe");
+			lInfo.WorkingDirectory = folder;
+			lInfo.UseShellExecute = false;
+			lInfo.RedirectStandardError = true;
+			lInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
+			lInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = folder;
+			Process lProcess = Process.Start(lInfo);
+			lProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (StandInLog) StandInLog.AppendLine(e.Data); };
+			lProcess.BeginErrorReadLine();
+			return lProcess;
+		}
+
+		/// <summary>
+		/// What the started program and its stand-in printed on stderr.
+		/// </summary>
+		public static readonly StringBuilder StandInLog = new StringBuilder();
+
+		/// <summary>
+		/// The first top-level window whose title is title and, when visible is set, that is shown.
+		/// </summary>
+		public static IntPtr FindWindow(string title, bool visible)
+		{
+			IntPtr lFound = IntPtr.Zero;
+			Win32Windows.EnumWindows((hWnd, lParam) =>
+			{
+				StringBuilder lSb = new StringBuilder(256);
+				Win32Windows.GetWindowText(hWnd, lSb, 256);
+				if (lSb.ToString() == title && (!visible || Win32Windows.IsWindowVisible(hWnd)))
+				{
+					lFound = hWnd;
+					return false;
+				}
+				return true;
+			}, 0);
+			return lFound;
+		}
+
+		/// <summary>
+		/// Waits up to seconds for condition to hold.
+		/// </summary>
+		public static bool WaitFor(Func<bool> condition, int seconds)
+		{
+			DateTime lEnd = DateTime.Now.AddSeconds(seconds);
+			while (DateTime.Now < lEnd)
+			{
+				if (condition()) return true;
+				Thread.Sleep(100);
+			}
+			return condition();
+		}
+	}
+}
