@@ -70,7 +70,7 @@ namespace App
 		public static string[,] UserDesktopIcons;
 		public static int UserDesktopIconsEnd;
 
-		// Data clean (columns of CustomItems)
+		// Data clean (columns of CustomItems and SavedCookies)
 		public static bool CleanRecentDocs;
 		public static bool CleanRunHistory;
 		public static bool CleanClipboard;
@@ -92,6 +92,9 @@ namespace App
 		public static bool IeAutoComplete;
 		public static string[,] CustomCleanItems;
 		public static int CustomCleanItemsEnd;
+		public static bool CleanAppendLog;
+		public static string[,] SavedCookiesList;
+		public static int SavedCookiesListEnd;
 
 		public static string FilePath
 		{
@@ -158,6 +161,8 @@ namespace App
 					if (lField.FieldType == typeof(bool)) lField.SetValue(null, false);
 			CustomCleanItems = new string[256, 6];
 			CustomCleanItemsEnd = 0;
+			SavedCookiesList = new string[256, 2];
+			SavedCookiesListEnd = 0;
 
 			Shortcuts.SetToDefaults();
 		}

@@ -290,8 +290,6 @@ namespace App
 			lblSavedCookies.Text = AppLanguage.Translate("dataClean", "cookies");
 			lblSavedCookies.BackColor = SystemColors.Control;
 			btnSavedCookies.Image = new Bitmap(AppGlobal.Run.ImagesFolder + @"/keeps_16_256.ico");
-			lblSavedCookies.Visible = false;
-			btnSavedCookies.Visible = false;
 
 			lblOptions.Text = AppLanguage.Translate("dataClean", "options");
 			lblOptions.BackColor = SystemColors.Control;
