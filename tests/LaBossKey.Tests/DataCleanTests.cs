@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using App;
+using Microsoft.Win32;
+using Xunit;
+
+namespace LaBossKey.Tests
+{
+	/// <summary>
+	/// The data clean in this process, on folders, registry values and a Firefox cookie store made
+	/// under a temporary folder (ApplicationData is $XDG_CONFIG_HOME under Mono).
+	/// </summary>
+	public class DataCleanTests : IDisposable
+	{
+		private readonly string m_dir = Path.Combine(Path.GetTempPath(), "dataclean-" + Guid.NewGuid().ToString("N"));
+		private readonly string m_configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+		private const string m_key = @"Software\LaBossKeyTests";
+
+		public DataCleanTests()
+		{
+			TestProgram.SetUp();
+			Directory.CreateDirectory(m_dir);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+		}
+
+		public void Dispose()
+		{
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_configHome);
+			Directory.Delete(m_dir, true);
+			Registry.CurrentUser.DeleteSubKeyTree(m_key, false);
+		}
+
+		/// <summary>
+		/// A custom row in the columns that DataCleanForm.SaveCustomList writes.
+		/// </summary>
+		private static void AddItem(string type, string path, bool recursive, bool deleteTop, bool ticked)
+		{
+			int i = ++AppSettings.CustomCleanItemsEnd;
+			string[] lRow = { "item " + i, type, path, recursive.ToString(), deleteTop.ToString(), ticked.ToString() };
+			for (int j = 0; j < lRow.Length; j++)
+				AppSettings.CustomCleanItems[i, j] = lRow[j];
+		}
+
+		/// <summary>
+		/// A folder holding a.txt and sub/b.txt.
+		/// </summary>
+		private string MakeFolder(string name)
+		{
+			string lFolder = Path.Combine(m_dir, name);
+			Directory.CreateDirectory(Path.Combine(lFolder, "sub"));
+			File.WriteAllText(Path.Combine(lFolder, "a.txt"), "a");
+			File.WriteAllText(Path.Combine(lFolder, "sub", "b.txt"), "b");
+			return lFolder;
+		}
+
+		private static string Log
+		{
+			get { return File.ReadAllText(Path.Combine(AppGlobal.Run.AppFileRoot, "cleanlog.txt")); }
+		}
+
+		[Fact]
+		public void CleanDeletesTickedItemsOnlyAndLogsThem()
+		{
+			string lTicked = MakeFolder("ticked");
+			string lUnticked = MakeFolder("unticked");
+			RegistryKey lKey = Registry.CurrentUser.CreateSubKey(m_key);
+			lKey.SetValue("gone", "x");
+			lKey.SetValue("stays", "y");
+			lKey.Close();
+			AddItem("folder", lTicked, true, true, true);
+			AddItem("folder", lUnticked, true, true, false);
+			AddItem("value", @"HKEY_CURRENT_USER\" + m_key + @"\gone", false, false, true);
+
+			DataClean.Clean();
+
+			Assert.False(Directory.Exists(lTicked));
+			Assert.True(File.Exists(Path.Combine(lUnticked, "sub", "b.txt")));
+			lKey = Registry.CurrentUser.OpenSubKey(m_key);
+			Assert.Equal(new[] { "stays" }, lKey.GetValueNames());
+			lKey.Close();
+			Assert.Contains("Deleted folder: " + lTicked, Log);
+			Assert.Contains(@"Deleted registry value: HKEY_CURRENT_USER\" + m_key + @"\gone", Log);
+			Assert.DoesNotContain(lUnticked, Log);
+		}
+
+		[Theory]
+		[InlineData(false, false, true, true)]
+		[InlineData(false, true, true, true)]
+		[InlineData(true, false, false, true)]
+		[InlineData(true, true, false, false)]
+		public void FolderItemFollowsRecursiveAndDeleteTop(bool recursive, bool deleteTop, bool subStays, bool topStays)
+		{
+			string lFolder = MakeFolder("folder");
+			AddItem("folder", lFolder, recursive, deleteTop, true);
+
+			DataClean.Clean();
+
+			Assert.False(File.Exists(Path.Combine(lFolder, "a.txt")));
+			Assert.Equal(subStays, File.Exists(Path.Combine(lFolder, "sub", "b.txt")));
+			Assert.Equal(topStays, Directory.Exists(lFolder));
+		}
+
+		[Fact]
+		public void FirefoxCookiesCleanKeepsSavedCookies()
+		{
+			string lProfile = Path.Combine(m_dir, "Mozilla", "Firefox", "Profiles", "test.default");
+			Directory.CreateDirectory(lProfile);
+			string lStore = Path.Combine(lProfile, "cookies.txt");
+			File.WriteAllLines(lStore, new[] {
+				"# HTTP Cookie File",
+				".example.com\tTRUE\t/\tFALSE\t2000000000\tsid\tkeep",
+				".example.com\tTRUE\t/\tFALSE\t2000000000\ttrack\tgo",
+				"other.org\tFALSE\t/a/\tFALSE\t2000000000\tsid\tgo" });
+			AppSettings.SavedCookiesList[1, SavedCookies.Url] = "example.com/";
+			AppSettings.SavedCookiesList[1, SavedCookies.Name] = "sid";
+			AppSettings.SavedCookiesListEnd = 1;
+			AppSettings.FirefoxCookies = true;
+
+			DataClean.Clean();
+
+			Assert.Equal(new[] { "# HTTP Cookie File", ".example.com\tTRUE\t/\tFALSE\t2000000000\tsid\tkeep" }, File.ReadAllLines(lStore));
+			Assert.Contains("Kept cookie: example.com/ sid", Log);
+			Assert.Contains("Deleted cookie: other.org/a/ sid", Log);
+		}
+	}
+}
