@@ -67,43 +67,48 @@ namespace App
 				// Firefox, in every profile
 				if (AppSettings.FirefoxCookies) Step("Firefox cookies", delegate
 				{
-					foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.ApplicationData))
-						CleanCookieFile(lProfile + @"\cookies.txt", false);
+					foreach (string lProfile in FirefoxProfiles())
+						CleanCookieFile(Path.Combine(lProfile, "cookies.txt"), false);
 				});
 				if (AppSettings.FirefoxHistory) Step("Firefox internet history", delegate
 				{
-					foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.ApplicationData))
-						DeleteFile(lProfile + @"\history.dat");
+					foreach (string lProfile in FirefoxProfiles())
+						DeleteFile(Path.Combine(lProfile, "history.dat"));
 				});
 				if (AppSettings.FirefoxDownload) Step("Firefox download history", delegate
 				{
-					foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.ApplicationData))
-						DeleteFile(lProfile + @"\downloads.rdf");
+					foreach (string lProfile in FirefoxProfiles())
+						DeleteFile(Path.Combine(lProfile, "downloads.rdf"));
 				});
 				if (AppSettings.FirefoxCache) Step("Firefox internet cache", delegate
 				{
-					// The cache is in the local profile, or in the profile itself.
-					foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.LocalApplicationData))
-						CleanFolder(lProfile + @"\Cache", true, false);
-					foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.ApplicationData))
-						if (Directory.Exists(lProfile + @"\Cache"))
-							CleanFolder(lProfile + @"\Cache", true, false);
+					// The cache is in the profile's local folder, or in the profile itself.
+					foreach (string lProfile in FirefoxProfiles())
+					{
+						string lCache = Path.Combine(Path.Combine(GetFirefoxProfilesFolder(Environment.SpecialFolder.LocalApplicationData), Path.GetFileName(lProfile)), "Cache");
+						if (!Directory.Exists(lCache))
+							lCache = Path.Combine(lProfile, "Cache");
+						CleanFolder(lCache, true, false);
+					}
 				});
 				if (AppSettings.FirefoxAutoComplete) Step("Firefox saved form information", delegate
 				{
-					foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.ApplicationData))
-						DeleteFile(lProfile + @"\formhistory.dat");
+					foreach (string lProfile in FirefoxProfiles())
+						DeleteFile(Path.Combine(lProfile, "formhistory.dat"));
 				});
 				if (AppSettings.FirefoxSessions) Step("Firefox sessions", delegate
 				{
-					foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.ApplicationData))
-						DeleteFile(lProfile + @"\sessionstore.js");
+					foreach (string lProfile in FirefoxProfiles())
+						DeleteFile(Path.Combine(lProfile, "sessionstore.js"));
 				});
 
 				// Internet Explorer
 				if (AppSettings.IeCookies) Step("Internet Explorer cookies", delegate
 				{
-					foreach (string lFile in GetIeCookieFiles())
+					string[] lFiles = GetIeCookieFiles();
+					if (lFiles.Length == 0)
+						Log("No Internet Explorer cookie file found");
+					foreach (string lFile in lFiles)
 						CleanCookieFile(lFile, true);
 				});
 				if (AppSettings.IeHistory) Step("Internet Explorer history", delegate
@@ -172,9 +177,9 @@ namespace App
 		{
 			ArrayList lCookies = new ArrayList();
 			ArrayList lFiles = new ArrayList();
-			foreach (string lProfile in GetFirefoxProfiles(Environment.SpecialFolder.ApplicationData))
-				if (File.Exists(lProfile + @"\cookies.txt"))
-					lFiles.Add(lProfile + @"\cookies.txt");
+			foreach (string lProfile in GetFirefoxProfiles())
+				if (File.Exists(Path.Combine(lProfile, "cookies.txt")))
+					lFiles.Add(Path.Combine(lProfile, "cookies.txt"));
 			int lFirefoxFiles = lFiles.Count;
 			lFiles.AddRange(GetIeCookieFiles());
 			for (int i = 0; i < lFiles.Count; i++)
@@ -240,6 +245,8 @@ namespace App
 				Log("Folder not found: " + path);
 				return;
 			}
+			if (Directory.GetFileSystemEntries(path).Length == 0 && !deleteTop)
+				Log("Folder already empty: " + path);
 			foreach (string lFile in Directory.GetFiles(path))
 				DeleteFile(lFile);
 			if (recursive)
@@ -336,14 +343,34 @@ namespace App
 		}
 
 		/// <summary>
-		/// The profile folders under folder\Mozilla\Firefox\Profiles.
+		/// Firefox's profiles folder under a user folder (Application Data, or Local Settings\Application
+		/// Data for the cache).
 		/// </summary>
-		private static string[] GetFirefoxProfiles(Environment.SpecialFolder folder)
+		private static string GetFirefoxProfilesFolder(Environment.SpecialFolder folder)
 		{
-			string lProfiles = Environment.GetFolderPath(folder) + @"\Mozilla\Firefox\Profiles";
-			if (Environment.GetFolderPath(folder).Length == 0 || !Directory.Exists(lProfiles))
+			return Path.Combine(Path.Combine(Path.Combine(Environment.GetFolderPath(folder), "Mozilla"), "Firefox"), "Profiles");
+		}
+
+		/// <summary>
+		/// The folders of the Firefox profiles.
+		/// </summary>
+		private static string[] GetFirefoxProfiles()
+		{
+			string lProfiles = GetFirefoxProfilesFolder(Environment.SpecialFolder.ApplicationData);
+			if (Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData).Length == 0 || !Directory.Exists(lProfiles))
 				return new string[0];
 			return Directory.GetDirectories(lProfiles);
+		}
+
+		/// <summary>
+		/// GetFirefoxProfiles for a clean step, which logs when there is none.
+		/// </summary>
+		private static string[] FirefoxProfiles()
+		{
+			string[] lProfiles = GetFirefoxProfiles();
+			if (lProfiles.Length == 0)
+				Log("No Firefox profile found");
+			return lProfiles;
 		}
 
 		/// <summary>
