@@ -196,6 +196,9 @@ namespace App {
 			AppGlobal.Run.GetFocusForm = m_getFocusForm;
 			m_settingsForm = new Settings();
 			m_settingsForm.Show();
+			// Windows activates a form within Show; Mono's Windows Forms does it when the messages
+			// are next pumped, which must come before SettingsDisplay shows the form again.
+			Application.DoEvents();
 
 			if (AppGlobal.Run.FreshInstall) SettingsDisplay(true);
 
