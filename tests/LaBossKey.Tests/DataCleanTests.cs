@@ -18,7 +18,10 @@ namespace LaBossKey.Tests
 
 		public DataCleanTests()
 		{
-			TestProgram.SetUp();
+			// TestProgram.SetUp runs AppSetup.Setup, which needs an entry assembly that xunit's
+			// app domain does not have; the clean needs only the folder and the default settings.
+			AppGlobal.Run.AppFileRoot = TestProgram.Folder;
+			AppSettings.SetToDefaults();
 			Directory.CreateDirectory(m_dir);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
 		}
