@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using App;
 using Microsoft.Win32;
 using Xunit;
@@ -19,11 +20,23 @@ namespace LaBossKey.Tests
 		public DataCleanTests()
 		{
 			// TestProgram.SetUp runs AppSetup.Setup, which needs an entry assembly that xunit's
-			// app domain does not have; the clean needs only the folder and the default settings.
-			AppGlobal.Run.AppFileRoot = TestProgram.Folder;
+			// app domain does not have, and TestProgram.Folder is xunit's shadow copy, without the
+			// program's files: the folder is taken from where the tests were built.
+			AppGlobal.Run.AppFileRoot = Path.GetDirectoryName(new Uri(typeof(DataCleanTests).Assembly.CodeBase).LocalPath);
+			AppGlobal.Run.ImagesFolder = AppGlobal.Run.AppFileRoot + "/Images";
+			LoadLanguage();
 			AppSettings.SetToDefaults();
 			Directory.CreateDirectory(m_dir);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", m_dir);
+		}
+
+		/// <summary>
+		/// Apart, so that AppLanguage's path fields take AppFileRoot when Mono compiles this.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static void LoadLanguage()
+		{
+			Assert.True(AppLanguage.LoadLanguage());
 		}
 
 		public void Dispose()
@@ -54,6 +67,27 @@ namespace LaBossKey.Tests
 			File.WriteAllText(Path.Combine(lFolder, "a.txt"), "a");
 			File.WriteAllText(Path.Combine(lFolder, "sub", "b.txt"), "b");
 			return lFolder;
+		}
+
+		private static T Find<T>(Form form, string name) where T : Control
+		{
+			return (T)form.Controls.Find(name, true)[0];
+		}
+
+		private string MakeCookieStore()
+		{
+			string lProfile = Path.Combine(m_dir, "Mozilla", "Firefox", "Profiles", "test.default");
+			Directory.CreateDirectory(lProfile);
+			string lStore = Path.Combine(lProfile, "cookies.txt");
+			File.WriteAllLines(lStore, new[] {
+				"# HTTP Cookie File",
+				".example.com\tTRUE\t/\tFALSE\t2000000000\tsid\tkeep",
+				".example.com\tTRUE\t/\tFALSE\t2000000000\ttrack\tgo",
+				"other.org\tFALSE\t/a/\tFALSE\t2000000000\tsid\tgo" });
+			AppSettings.SavedCookiesList[1, SavedCookies.Url] = "example.com/";
+			AppSettings.SavedCookiesList[1, SavedCookies.Name] = "sid";
+			AppSettings.SavedCookiesListEnd = 1;
+			return lStore;
 		}
 
 		private static string Log
@@ -106,17 +140,7 @@ namespace LaBossKey.Tests
 		[Fact]
 		public void FirefoxCookiesCleanKeepsSavedCookies()
 		{
-			string lProfile = Path.Combine(m_dir, "Mozilla", "Firefox", "Profiles", "test.default");
-			Directory.CreateDirectory(lProfile);
-			string lStore = Path.Combine(lProfile, "cookies.txt");
-			File.WriteAllLines(lStore, new[] {
-				"# HTTP Cookie File",
-				".example.com\tTRUE\t/\tFALSE\t2000000000\tsid\tkeep",
-				".example.com\tTRUE\t/\tFALSE\t2000000000\ttrack\tgo",
-				"other.org\tFALSE\t/a/\tFALSE\t2000000000\tsid\tgo" });
-			AppSettings.SavedCookiesList[1, SavedCookies.Url] = "example.com/";
-			AppSettings.SavedCookiesList[1, SavedCookies.Name] = "sid";
-			AppSettings.SavedCookiesListEnd = 1;
+			string lStore = MakeCookieStore();
 			AppSettings.FirefoxCookies = true;
 
 			DataClean.Clean();
@@ -124,6 +148,60 @@ namespace LaBossKey.Tests
 			Assert.Equal(new[] { "# HTTP Cookie File", ".example.com\tTRUE\t/\tFALSE\t2000000000\tsid\tkeep" }, File.ReadAllLines(lStore));
 			Assert.Contains("Kept cookie: example.com/ sid", Log);
 			Assert.Contains("Deleted cookie: other.org/a/ sid", Log);
+		}
+
+		[Fact]
+		public void CleanItemFormSubmitsOnOkOnlyAndFlagsOnlyForFolders()
+		{
+			CleanItemForm lForm = new CleanItemForm();
+			lForm.ItemName = "run";
+			lForm.ItemType = "value";
+			lForm.ItemPath = @"HKEY_CURRENT_USER\Software\X\v";
+			lForm.Recursive = true;
+			lForm.FormState = "default";
+			lForm.FormMode = "edit";
+			lForm.Show();
+			Assert.False(Find<CheckBox>(lForm, "chkRecursive").Enabled);
+			Assert.Equal("default", lForm.FormState);
+
+			Find<Button>(lForm, "btnOk").PerformClick();
+
+			Assert.Equal("submit", lForm.FormState);
+			Assert.Equal("value", lForm.ItemType);
+			Assert.False(lForm.Recursive);
+		}
+
+		[Fact]
+		public void SavedCookiesFormListsStoreAndKeepsTickedCookies()
+		{
+			MakeCookieStore();
+			SavedCookiesForm lForm = new SavedCookiesForm();
+			lForm.Show();
+			ListView lList = Find<ListView>(lForm, "lvwCookies");
+			Assert.Equal(3, lList.Items.Count);
+			Assert.True(lList.Items[0].Checked);
+			lList.Items[2].Checked = true;
+
+			Find<Button>(lForm, "btnOk").PerformClick();
+
+			Assert.Equal(2, AppSettings.SavedCookiesListEnd);
+			Assert.Equal("other.org/a/", AppSettings.SavedCookiesList[2, SavedCookies.Url]);
+		}
+
+		[Fact]
+		public void CleanOptionsAppendLogKeepsEarlierCleans()
+		{
+			CleanOptionsForm lForm = new CleanOptionsForm();
+			lForm.Show();
+			Find<CheckBox>(lForm, "chkAppendLog").Checked = true;
+			Find<Button>(lForm, "btnOk").PerformClick();
+			File.Delete(Path.Combine(AppGlobal.Run.AppFileRoot, "cleanlog.txt"));
+
+			DataClean.Clean();
+			DataClean.Clean();
+
+			Assert.Equal("submit", lForm.FormState);
+			Assert.Equal(2, Log.Split(new[] { "Data clean done" }, StringSplitOptions.None).Length - 1);
 		}
 	}
 }
