@@ -5,6 +5,9 @@ using System.Text;
 using System.Threading;
 using Win32;
 
+// The tests share one display and the program's files: they run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LaBossKey.Tests
 {
 	/// <summary>
@@ -41,7 +44,8 @@ namespace LaBossKey.Tests
 		}
 
 		/// <summary>
-		/// Copies the program's folder to a new temporary folder (no settings in it: a first run).
+		/// Copies the program's folder to a new temporary folder (no settings in it: a first run). The
+		/// stand-in's libraries stay where they are: their names are links to one library.
 		/// </summary>
 		public static string CopyFolder()
 		{
@@ -50,7 +54,7 @@ namespace LaBossKey.Tests
 				Directory.CreateDirectory(lDir.Replace(Folder, lTarget));
 			Directory.CreateDirectory(lTarget);
 			foreach (string lFile in Directory.GetFiles(Folder, "*", SearchOption.AllDirectories))
-				if (!lFile.EndsWith("settings.xml"))
+				if (!lFile.EndsWith("settings.xml") && !lFile.EndsWith(".so"))
 					File.Copy(lFile, lFile.Replace(Folder, lTarget));
 			return lTarget;
 		}
@@ -65,11 +69,41 @@ namespace LaBossKey.Tests
 			lInfo.UseShellExecute = false;
 			lInfo.RedirectStandardError = true;
 			lInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
-			lInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = folder;
+			lInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = Folder;
 			Process lProcess = Process.Start(lInfo);
 			lProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (StandInLog) StandInLog.AppendLine(e.Data); };
 			lProcess.BeginErrorReadLine();
 			return lProcess;
+		}
+
+		/// <summary>
+		/// Writes the default settings into folder, so that a start there is not a first run.
+		/// </summary>
+		public static void SaveDefaultSettings(string folder)
+		{
+			SetUp();
+			AppGlobal.Run.AppFileRoot = folder;
+			App.AppSettings.Save();
+			AppGlobal.Run.AppFileRoot = Folder;
+		}
+
+		/// <summary>
+		/// Runs an xdotool command on the display (clicks are held, so the hook's polling sees them).
+		/// </summary>
+		public static void XDoTool(string arguments)
+		{
+			Process lProcess = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false });
+			lProcess.WaitForExit();
+		}
+
+		/// <summary>
+		/// The screen rectangle of a window.
+		/// </summary>
+		public static Win32Struct.RECT Rect(IntPtr hWnd)
+		{
+			Win32Struct.RECT lRect = new Win32Struct.RECT();
+			Win32Windows.GetWindowRect(hWnd, ref lRect);
+			return lRect;
 		}
 
 		/// <summary>

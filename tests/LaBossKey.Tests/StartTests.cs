@@ -1,0 +1,76 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Win32;
+using Xunit;
+
+namespace LaBossKey.Tests
+{
+	/// <summary>
+	/// The program's start, its settings window shown through the posted message, and its exit.
+	/// </summary>
+	public class StartTests : IDisposable
+	{
+		private readonly string m_folder = TestProgram.CopyFolder();
+		private Process m_program;
+
+		public void Dispose()
+		{
+			if (m_program != null && !m_program.HasExited) m_program.Kill();
+			m_program?.WaitForExit();
+			Directory.Delete(m_folder, true);
+		}
+
+		private IntPtr StartAndFindMainForm()
+		{
+			m_program = TestProgram.Start(m_folder);
+			IntPtr lMainForm = IntPtr.Zero;
+			Assert.True(TestProgram.WaitFor(() => (lMainForm = TestProgram.FindWindow("LaBossKeyMainForm", false)) != IntPtr.Zero
+				&& TestProgram.StandInLog.ToString().Contains("hook installed"), 30));
+			return lMainForm;
+		}
+
+		[Fact]
+		public void FirstRunShowsTheSettingsWindow()
+		{
+			StartAndFindMainForm();
+			Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("La Boss Key", true) != IntPtr.Zero, 10));
+		}
+
+		[Fact]
+		public void ShowSettingsMessageShowsTheSettingsWindow()
+		{
+			TestProgram.SaveDefaultSettings(m_folder);
+			IntPtr lMainForm = StartAndFindMainForm();
+			Assert.False(TestProgram.WaitFor(() => TestProgram.FindWindow("La Boss Key", true) != IntPtr.Zero, 2));
+
+			Win32Windows.PostMessage(lMainForm, 7025, 0, 0);
+
+			Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("La Boss Key", true) != IntPtr.Zero, 10));
+		}
+
+		[Fact]
+		public void TrayMenuExitEndsTheProgram()
+		{
+			if (TestProgram.FindWindow("panel", true) == IntPtr.Zero)
+				Process.Start(new ProcessStartInfo("trayer", "--edge top --align right --widthtype request --height 24") { UseShellExecute = false });
+			Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("panel", true) != IntPtr.Zero, 10));
+			TestProgram.SaveDefaultSettings(m_folder);
+			StartAndFindMainForm();
+
+			// The tray icon is the panel's only one: a right click on it opens the menu, whose last item is Exit.
+			Win32Struct.RECT lPanel = TestProgram.Rect(TestProgram.FindWindow("panel", true));
+			IntPtr lMenu = IntPtr.Zero;
+			Assert.True(TestProgram.WaitFor(() =>
+			{
+				TestProgram.XDoTool("mousemove " + (lPanel.Left + lPanel.Right) / 2 + " " + (lPanel.Top + lPanel.Bottom) / 2 + " mousedown 3 sleep 0.05 mouseup 3");
+				return TestProgram.WaitFor(() => (lMenu = TestProgram.FindWindow("Menu PopUp", true)) != IntPtr.Zero, 2);
+			}, 20));
+			Win32Struct.RECT lRect = TestProgram.Rect(lMenu);
+			TestProgram.XDoTool("mousemove " + (lRect.Left + lRect.Right) / 2 + " " + (lRect.Bottom - 10) + " mousedown 1 sleep 0.05 mouseup 1");
+
+			Assert.True(m_program.WaitForExit(20000));
+			Assert.Contains("hook removed", TestProgram.StandInLog.ToString());
+		}
+	}
+}
