@@ -262,7 +262,7 @@ namespace App
 		}
 
 		private static readonly string[] m_shortcutProperties = {
-			"Caption", "Type", "HotKey", "HotKeyVk", "HotClickType", "HotClickKeyDown", "HotClickDelay",
+			"Caption", "Active", "Type", "HotKey", "HotKeyVk", "HotClickType", "HotClickKeyDown", "HotClickDelay",
 			"HotZonePos", "HotZoneDelay", "HotZoneSize" };
 
 		private static XmlElement WriteShortcut(XmlDocument doc, Shortcut shortcut)
@@ -277,7 +277,7 @@ namespace App
 			foreach (Action lAction in shortcut.Actions)
 			{
 				XmlElement lCmd = doc.CreateElement("Action");
-				lCmd.InnerText = lAction.ActionCmd;
+				lCmd.InnerText = XML.ConvertSpecialCharsToTags(lAction.ActionCmd);
 				lElement.AppendChild(lCmd);
 			}
 			return lElement;
@@ -296,7 +296,7 @@ namespace App
 			for (int i = 0; i < lCmds.Count; i++)
 			{
 				lActions[i] = new Action();
-				lActions[i].ActionCmd = lCmds[i].InnerText;
+				lActions[i].ActionCmd = XML.ConvertTagsToSpecialChars(lCmds[i].InnerText);
 			}
 			shortcut.Actions = lActions;
 		}

@@ -55,6 +55,7 @@ namespace App
 		private System.Timers.Timer tmrHotClick;
 
 		private bool m_enabled;
+		private bool m_active;
 		private string m_caption;
 		private string m_type;
 
@@ -86,6 +87,7 @@ namespace App
 		public Shortcut()
 		{
 			m_enabled = false;
+			m_active = true;
 
 			//
 			// Setup timer used for placing a delay on the HotClick shortcut
@@ -563,6 +565,16 @@ namespace App
 		{
 			get { return m_enabled; }
 			set { m_enabled = value; }
+		}
+
+		/// <summary>
+		/// The user's on/off for this shortcut (the program page). Enabled is only the run-time
+		/// switch of Shortcuts.Enabled, which turns on the active shortcuts alone.
+		/// </summary>
+		public Boolean Active
+		{
+			get { return m_active; }
+			set { m_active = value; }
 		}
 
 		public string Caption

@@ -16,7 +16,8 @@ namespace App
         private static Shortcut[] m_shortcutList = new Shortcut[6];
 
         /// <summary>
-        /// Sets Enabled on every shortcut to the same value. It needs all six slots filled, so call
+        /// Sets Enabled on every shortcut to the same value, except that a shortcut the user has
+        /// turned off (Active false) stays disabled. It needs all six slots filled, so call
         /// SetToDefaults or assign a full list first, or this throws on the first null slot.
         /// </summary>
         public static void Enabled(bool state)
@@ -24,7 +25,7 @@ namespace App
             // The bound is a fixed 6, not the array length. A replacement list shorter than six
             // throws IndexOutOfRangeException, and entries past the sixth are never touched.
             for (int i = 0; i < 6; i++)
-                ShortcutList[i].Enabled = state;
+                ShortcutList[i].Enabled = state && ShortcutList[i].Active;
         }
 
         /// <summary>
