@@ -1094,13 +1094,13 @@ namespace App
 			m_hotKeyKey = txtHotKey.Text;
 		    m_hotKeyKeyVk = txtHotKey.VkHotKeyString;
 			
-			// Hot Click panel
-			m_hotClickType = cboHotClickType.Text;
-			m_hotClickKeyDown = cboHotClickKeyDown.Text;
+			// Hot Click panel (the untranslated IDs, which Shortcut and the name tables use)
+			m_hotClickType = ((ComboItem)cboHotClickType.SelectedItem).ID;
+			m_hotClickKeyDown = ((ComboItem)cboHotClickKeyDown.SelectedItem).ID;
 			m_hotClickDelay = (int)numHotClickDelay.Value;
 			
 			// Hot Zone panel
-			m_hotZonePosition = cboHotZonePosition.Text;
+			m_hotZonePosition = ((ComboItem)cboHotZonePosition.SelectedItem).ID;
 			m_hotZoneDelay = (int)numHotZoneDelay.Value;
 			m_hotZoneSize = (int)numHotZoneSize.Value;
 			
