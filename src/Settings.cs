@@ -378,6 +378,7 @@ namespace App {
    			if (AppGlobal.Run.ExitApp) {
      			// Flag cleanup
      			Tracing.TraceAdd(m_traceArea, "Form_Closing exit app");
+     			AppSettings.Save();
      			
           		this.Dispose(true);
    			} else {
