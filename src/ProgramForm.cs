@@ -69,7 +69,6 @@ namespace App
 			this.lvwShortcuts.Size = new System.Drawing.Size(352, 216);
 			this.lvwShortcuts.TabIndex = 0;
 			this.lvwShortcuts.View = System.Windows.Forms.View.Details;
-			this.lvwShortcuts.DoubleClick += new System.EventHandler(this.lvwShortcuts_DoubleClick);
 			this.lvwShortcuts.ItemChecked += new System.Windows.Forms.ItemCheckedEventHandler(this.lvwShortcuts_ItemChecked);
 			// 
 			// btnEdit
@@ -276,12 +275,6 @@ namespace App
 				lvwShortcuts.Focus();
 				return;
 			}
-			EditShortcut(lvwShortcuts.SelectedIndices[0]);
-		}
-
-		private void lvwShortcuts_DoubleClick(object sender, System.EventArgs e)
-		{
-			if (lvwShortcuts.SelectedIndices.Count == 0) return;
 			EditShortcut(lvwShortcuts.SelectedIndices[0]);
 		}
 

@@ -508,8 +508,9 @@ namespace App
 			// Offset from the settings dialog. The designer's Manual StartPosition makes this
 			// Location take effect.
 			this.Location = new Point(AppSettings.SettingsFormLeft + 60, AppSettings.SettingsFormTop + 40);
-			this.Width = 310;
-			this.Height = 210;
+			// The dialog ends just past its buttons (310 x 210 with its frame at the designer's font
+			// size), so it keeps them where the form is scaled to another font, as on Mono.
+			this.ClientSize = new Size(btnCancel.Right + 8, btnCancel.Bottom + 8);
 			this.KeyPreview = true;
 			
 			this.Text = AppLanguage.Translate("shortcut", "shortcut");
