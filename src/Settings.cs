@@ -332,8 +332,10 @@ namespace App {
 				txtCursorTrap.Focus();
 				
 				// The form is hidden before the full region is restored, so the user never sees
-				// it.
-				Hide();
+				// it. Where the first activation comes only after the window was asked for
+				// (ProgMode "show": a first run, or Restore; activation is asynchronous on X11), it
+				// stays shown.
+				if (AppGlobal.Run.ProgMode != "show") Hide();
 				
 				// Clear window region
 				IntPtr hRegion;
