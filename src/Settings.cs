@@ -332,10 +332,8 @@ namespace App {
 				txtCursorTrap.Focus();
 				
 				// The form is hidden before the full region is restored, so the user never sees
-				// it. Where the first activation comes only after the window was asked for
-				// (ProgMode "show": a first run, or Restore; activation is asynchronous on X11), it
-				// stays shown.
-				if (AppGlobal.Run.ProgMode != "show") Hide();
+				// it.
+				Hide();
 				
 				// Clear window region
 				IntPtr hRegion;
