@@ -47,6 +47,14 @@ namespace App
 			if (lLines.Length > 1) RegistrationCode = lLines[1].Trim();
 		}
 
+		/// <summary>
+		/// Stores the user name and code for the next LoadRegistration.
+		/// </summary>
+		public static void SaveRegistration(string userName, string code)
+		{
+			File.WriteAllLines(FilePath, new string[] { userName, code });
+		}
+
 		public static bool CheckRegistration()
 		{
 			if (!m_loaded)
