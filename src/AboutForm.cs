@@ -52,40 +52,40 @@ namespace App
 			this.lblAppName.Location = new System.Drawing.Point(16, 16);
 			this.lblAppName.Name = "lblAppName";
 			this.lblAppName.Size = new System.Drawing.Size(264, 20);
-			this.lblAppName.TabIndex = 0;
+			this.lblAppName.TabIndex = 1;
 			this.lblAppName.Text = "La Boss Key";
 
 			// lblVersion
 			this.lblVersion.Location = new System.Drawing.Point(16, 40);
 			this.lblVersion.Name = "lblVersion";
 			this.lblVersion.Size = new System.Drawing.Size(264, 16);
-			this.lblVersion.TabIndex = 1;
+			this.lblVersion.TabIndex = 2;
 
 			// lblRegistration
 			this.lblRegistration.Location = new System.Drawing.Point(16, 60);
 			this.lblRegistration.Name = "lblRegistration";
 			this.lblRegistration.Size = new System.Drawing.Size(264, 16);
-			this.lblRegistration.TabIndex = 2;
+			this.lblRegistration.TabIndex = 3;
 
 			// lblHomepage
 			this.lblHomepage.Location = new System.Drawing.Point(16, 88);
 			this.lblHomepage.Name = "lblHomepage";
 			this.lblHomepage.Size = new System.Drawing.Size(264, 16);
-			this.lblHomepage.TabIndex = 3;
+			this.lblHomepage.TabIndex = 4;
 			this.lblHomepage.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lblHomepage_LinkClicked);
 
 			// lblSupportEmail
 			this.lblSupportEmail.Location = new System.Drawing.Point(16, 108);
 			this.lblSupportEmail.Name = "lblSupportEmail";
 			this.lblSupportEmail.Size = new System.Drawing.Size(264, 16);
-			this.lblSupportEmail.TabIndex = 4;
+			this.lblSupportEmail.TabIndex = 5;
 			this.lblSupportEmail.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lblSupportEmail_LinkClicked);
 
 			// btnOk
 			this.btnOk.Location = new System.Drawing.Point(200, 136);
 			this.btnOk.Name = "btnOk";
 			this.btnOk.Size = new System.Drawing.Size(80, 23);
-			this.btnOk.TabIndex = 5;
+			this.btnOk.TabIndex = 0;
 			this.btnOk.Text = "OK";
 			this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
 
