@@ -134,7 +134,7 @@ namespace LaBossKey.Tests
 			}
 			finally
 			{
-				lProcess.Kill();
+				if (!lProcess.HasExited) lProcess.Kill();
 			}
 		}
 	}
