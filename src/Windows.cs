@@ -45,13 +45,13 @@ namespace App
 			m_hProcess = Win32ProcessThread.OpenProcess(Win32ProcessThread.PROCESS_VM_OPERATION
 				| Win32ProcessThread.PROCESS_VM_READ | Win32ProcessThread.PROCESS_VM_WRITE, false, lProcessId);
 			m_sharedMemory = Win32ProcessThread.VirtualAllocEx(m_hProcess, IntPtr.Zero,
-				(uint)Marshal.SizeOf(typeof(Win32Struct.TBBUTTON)), Win32ProcessThread.MEM_COMMIT, Win32ProcessThread.PAGE_READWRITE);
+				(UIntPtr)Marshal.SizeOf(typeof(Win32Struct.TBBUTTON)), Win32ProcessThread.MEM_COMMIT, Win32ProcessThread.PAGE_READWRITE);
 		}
 
 		public static void FreeSharedMemory()
 		{
 			if (m_hProcess == IntPtr.Zero) return;
-			Win32ProcessThread.VirtualFreeEx(m_hProcess, m_sharedMemory, 0, Win32ProcessThread.MEM_RELEASE);
+			Win32ProcessThread.VirtualFreeEx(m_hProcess, m_sharedMemory, UIntPtr.Zero, Win32ProcessThread.MEM_RELEASE);
 			Win32ProcessThread.CloseHandle(m_hProcess);
 			m_sharedMemory = IntPtr.Zero;
 			m_hProcess = IntPtr.Zero;
@@ -75,10 +75,10 @@ namespace App
 			{
 				Win32Struct.TBBUTTON lButton = new Win32Struct.TBBUTTON();
 				IntPtr lHwnd = IntPtr.Zero;
-				int lRead;
+				UIntPtr lRead;
 				Win32Windows.SendMessage(m_hToolbar, Win32Const.TB_GETBUTTON, (IntPtr)i, m_sharedMemory);
-				Win32ProcessThread.ReadProcessMemory(m_hProcess, m_sharedMemory, ref lButton, Marshal.SizeOf(lButton), out lRead);
-				Win32ProcessThread.ReadProcessMemory(m_hProcess, lButton.dwData, ref lHwnd, IntPtr.Size, out lRead);
+				Win32ProcessThread.ReadProcessMemory(m_hProcess, m_sharedMemory, ref lButton, (UIntPtr)Marshal.SizeOf(lButton), out lRead);
+				Win32ProcessThread.ReadProcessMemory(m_hProcess, lButton.dwData, ref lHwnd, (UIntPtr)IntPtr.Size, out lRead);
 				if (lHwnd == IntPtr.Zero || IsSpecialWindow(lHwnd)) continue;
 
 				int lRow = ++WindowsLists.TaskbarButtonHwndsEnd;

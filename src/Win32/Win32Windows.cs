@@ -15,16 +15,16 @@ namespace Win32
 		public static extern bool CloseHandle(IntPtr hObject);
 
 		[DllImport("kernel32.dll")]
-		public static extern IntPtr VirtualAllocEx(IntPtr hProcess, IntPtr lpAddress, uint dwSize, uint flAllocationType, uint flProtect);
+		public static extern IntPtr VirtualAllocEx(IntPtr hProcess, IntPtr lpAddress, UIntPtr dwSize, uint flAllocationType, uint flProtect);
 
 		[DllImport("kernel32.dll")]
-		public static extern bool VirtualFreeEx(IntPtr hProcess, IntPtr lpAddress, uint dwSize, uint dwFreeType);
+		public static extern bool VirtualFreeEx(IntPtr hProcess, IntPtr lpAddress, UIntPtr dwSize, uint dwFreeType);
 
 		[DllImport("kernel32.dll")]
-		public static extern bool ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref Win32Struct.TBBUTTON lpBuffer, int nSize, out int lpNumberOfBytesRead);
+		public static extern bool ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref Win32Struct.TBBUTTON lpBuffer, UIntPtr nSize, out UIntPtr lpNumberOfBytesRead);
 
 		[DllImport("kernel32.dll")]
-		public static extern bool ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref IntPtr lpBuffer, int nSize, out int lpNumberOfBytesRead);
+		public static extern bool ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref IntPtr lpBuffer, UIntPtr nSize, out UIntPtr lpNumberOfBytesRead);
 
 		[DllImport("psapi.dll", CharSet = CharSet.Auto)]
 		public static extern uint GetModuleFileNameEx(IntPtr hProcess, IntPtr hModule, StringBuilder lpFilename, uint nSize);
