@@ -551,20 +551,7 @@ EXPORT int32_t RedrawWindow(HWND h, RECT *update, HANDLE rgn, uint32_t flags)
 	return 1;
 }
 
-static HWND capture;
-
-EXPORT HWND SetCapture(HWND h)
-{
-	HWND prev = capture;
-	capture = h;
-	return prev;
-}
-
-EXPORT int32_t ReleaseCapture(void)
-{
-	capture = 0;
-	return 1;
-}
+/* SetCapture and ReleaseCapture are in capture.c. */
 
 EXPORT HWND WindowFromPoint(POINT pt)
 {
