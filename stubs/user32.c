@@ -12,6 +12,7 @@
 #include <X11/Xutil.h>
 #include <X11/XKBlib.h>
 #include <X11/extensions/XTest.h>
+#include <X11/extensions/XRes.h>
 
 #define WIN(h) ((Window)(uintptr_t)(h))
 #define HW(w) ((HWND)(uintptr_t)(w))
@@ -108,7 +109,17 @@ static long window_pid(Window w)
 		}
 		w = host_toplevel(w);
 	}
-	return 0;
+	/* A window without _NET_WM_PID (Mono's forms, xmessage): the pid of the local client that made it,
+	   from the X-Resource extension. */
+	XResClientIdSpec spec = { w, XRES_CLIENT_ID_PID_MASK };
+	XResClientIdValue *ids = NULL;
+	long n = 0, pid = 0;
+	if (XResQueryClientIds(host_display(), 1, &spec, &n, &ids) == Success) {
+		for (long i = 0; i < n && pid <= 0; i++)
+			pid = XResGetClientPid(&ids[i]);
+		XResClientIdsDestroy(n, ids);
+	}
+	return pid > 0 ? pid : 0;
 }
 
 static int takes_delete(Window w)
