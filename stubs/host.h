@@ -60,6 +60,7 @@ typedef struct {
 	RECT rect;
 	host_proc proc;     /* may be NULL */
 	void *data;         /* for the owner's use */
+	char exe[260];      /* the exe of the window's process (see psapi.c); "": the stand-in's own */
 } host_window;
 HWND host_window_add(const char *cls, const char *title, HWND parent, host_proc proc);
 host_window *host_window_get(HWND hwnd);     /* NULL if hwnd is no shell window */

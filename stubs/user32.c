@@ -590,8 +590,9 @@ EXPORT uint32_t GetWindowThreadProcessId(HWND h, uint32_t *pid)
 {
 	XWindowAttributes a;
 	long p = 0;
-	if (host_window_get(h))
-		p = getpid();
+	host_window *sw = host_window_get(h);
+	if (sw)
+		p = sw->exe[0] ? (long)(uintptr_t)h : getpid();     /* a process of its own: its pid is the HWND */
 	else if (h && XGetWindowAttributes(host_display(), WIN(h), &a))
 		p = window_pid(WIN(h));
 	if (pid)

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using App;
+using Xunit;
+
+namespace LaBossKey.Tests
+{
+	public class TrayIconsTests
+	{
+		/// <summary>
+		/// The example host data (stubs/winhost.txt) holds four icons, the last one hidden.
+		/// </summary>
+		private static void SetUpTray()
+		{
+			if (Environment.GetEnvironmentVariable("WINHOST_DATA") == null)
+				Environment.SetEnvironmentVariable("WINHOST_DATA", Path.GetFullPath(Path.Combine(TestProgram.Folder, "../../../../../stubs/winhost.txt")));
+			TestProgram.SetUp();
+			TrayIcons.SetUpDummyIcons();
+			TrayIcons.SetUpSharedMemory();
+		}
+
+		[Fact]
+		public void GetSysTrayIcons_ReadsEveryIconOfTheNotificationArea()
+		{
+			SetUpTray();
+			TrayIcon[] lIcons = new TrayIcon[101];
+			int lEnd = 0;
+			TrayIcons.GetSysTrayIcons(ref lIcons, ref lEnd);
+
+			Assert.Equal(4, lEnd);
+			Assert.Equal("Mail: 3 unread", lIcons[3].Caption);
+			Assert.Equal("MailNotifyWnd", lIcons[3].ClassName);
+			Assert.Equal(@"C:\Program Files\Mail\mail.exe", lIcons[3].AppExe);
+			Assert.Equal(16, lIcons[3].SmallIcon.Width);
+			Assert.False(lIcons[3].IsHidden);
+			Assert.True(lIcons[4].IsHidden);
+		}
+
+		[Fact]
+		public void GetIconIdentifier_SpecialLeavesOutTheCaption()
+		{
+			Assert.Equal(TrayIcons.GetIconIdentifier("Mail (3 new)", "MailTray", "mail.exe", "special"), TrayIcons.GetIconIdentifier("Mail (5 new)", "MailTray", "mail.exe", "special"));
+			Assert.NotEqual(TrayIcons.GetIconIdentifier("Mail (3 new)", "MailTray", "mail.exe", "full"), TrayIcons.GetIconIdentifier("Mail (5 new)", "MailTray", "mail.exe", "full"));
+			Assert.NotEqual(TrayIcons.GetIconIdentifier("a", "bc", "x.exe", "full"), TrayIcons.GetIconIdentifier("ab", "c", "x.exe", "full"));
+			Assert.NotEqual(TrayIcons.GetIconIdentifier("a", "Tray", "x.exe", "special"), TrayIcons.GetIconIdentifier("a", "Tray", "y.exe", "special"));
+		}
+
+		/// <summary>
+		/// Icons listed show, hide (special, with another caption) and off, one not listed, one
+		/// hidden and the program's own: what SortIcons records for each visible one.
+		/// </summary>
+		[Theory]
+		[InlineData(false, false, "show hide show show")]
+		[InlineData(true, false, "show hide hide hide")]
+		[InlineData(false, true, "hide hide hide hide")]
+		public void SortIcons_FollowsTheShowBoxAndTheOptions(bool hideUnlisted, bool hideAll, string expected)
+		{
+			TestProgram.SetUp();
+			AddListRow("Volume", TrayIconCheckState.True, false, "VolumeTray", "sndvol.exe");
+			AddListRow("Mail (3 new)", TrayIconCheckState.False, true, "MailTray", "mail.exe");
+			AddListRow("Network", TrayIconCheckState.Indeterminate, false, "NetTray", "net.exe");
+			AddListRow("Hidden", TrayIconCheckState.True, false, "HiddenTray", "hidden.exe");
+			AppSettings.HideUnlistedIcons = hideUnlisted;
+			AppSettings.HideAllIcons = hideAll;
+			IconLists.TrayIconsEnd = 0;
+			AddIcon("Volume", "VolumeTray", "sndvol.exe", false);
+			AddIcon("Mail (5 new)", "MailTray", "mail.exe", false);
+			AddIcon("Network", "NetTray", "net.exe", false);
+			AddIcon("Printer", "PrintTray", "print.exe", false);
+			AddIcon("Hidden", "HiddenTray", "hidden.exe", true);
+			AddIcon("La Boss Key", "WindowsForms10", "LaBossKey.exe", false);
+
+			TrayIcons.SortIcons();
+
+			string actions = "";
+			for (int i = 1; i <= IconLists.VisibleIconsEnd; i++)
+				actions += (i > 1 ? " " : "") + IconLists.VisibleIcons[i, 5];
+			Assert.Equal(expected, actions);
+			Assert.Equal("Volume", IconLists.ListedShowIcons[IconLists.ListedShowIconsEnd, 0]);
+			Assert.Equal("Mail (5 new)", IconLists.ListedHideIcons[IconLists.ListedHideIconsEnd, 0]);
+			Assert.Equal("Network", IconLists.ListedOffIcons[IconLists.ListedOffIconsEnd, 0]);
+			Assert.Equal("Printer", IconLists.NonListedIcons[IconLists.NonListedIconsEnd, 0]);
+			Assert.Equal(1, IconLists.NonListedIconsEnd);
+		}
+
+		private static void AddListRow(string caption, int show, bool special, string className, string appExe)
+		{
+			int i = ++AppSettings.TrayIconsListEnd;
+			AppSettings.TrayIconsList[i, 0] = caption;
+			AppSettings.TrayIconsList[i, 1] = show.ToString();
+			AppSettings.TrayIconsList[i, 2] = special.ToString();
+			AppSettings.TrayIconsList[i, 3] = className;
+			AppSettings.TrayIconsList[i, 4] = appExe;
+			AppSettings.TrayIconsList[i, 5] = "1";
+		}
+
+		private static void AddIcon(string caption, string className, string appExe, bool hidden)
+		{
+			TrayIcon lIcon = new TrayIcon();
+			lIcon.Caption = caption;
+			lIcon.ClassName = className;
+			lIcon.AppExe = appExe;
+			lIcon.IsHidden = hidden;
+			lIcon.ButtonId = IconLists.TrayIconsEnd;
+			IconLists.TrayIcons[++IconLists.TrayIconsEnd] = lIcon;
+		}
+	}
+}
