@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using App;
 using Xunit;
 
@@ -34,6 +35,74 @@ namespace LaBossKey.Tests
 			Assert.Equal(16, lIcons[3].SmallIcon.Width);
 			Assert.False(lIcons[3].IsHidden);
 			Assert.True(lIcons[4].IsHidden);
+		}
+
+		[Fact]
+		public void HideIcons_HidesTheIconListedHide_RestoreIconsShowsItAgain()
+		{
+			SetUpTray();
+			AddListRow("Local Area Connection", TrayIconCheckState.False, false, "ConnectionsTray", @"C:\Windows\System32\netshell.exe");
+
+			TrayIcons.HideIcons();
+			Assert.Equal("False True False True", HiddenStates());
+			TrayIcons.RestoreIcons();
+			Assert.Equal("False False False True", HiddenStates());
+		}
+
+		[Fact]
+		public void TrayIconsForm_AddsTheIconPickedInIconSelectForm()
+		{
+			SetUpTray();
+			AppSettings.TrayIconsEnabled = true;
+			Directory.CreateDirectory(AppGlobal.Run.TrayIconsFolder);
+			Form lForm = new Form();
+			lForm.Controls.Add(new TrayIconsForm());
+			lForm.Show();
+			string lListed = "";
+			Timer lTimer = new Timer();
+			lTimer.Interval = 200;
+			lTimer.Tick += (s, e) =>
+			{
+				foreach (Form lOpen in Application.OpenForms)
+				{
+					if (!(lOpen is IconSelectForm) || !lOpen.Visible) continue;
+					lTimer.Stop();
+					ListView lList = (ListView)lOpen.Controls["lvwTrayIcons"];
+					foreach (ListViewItem lItem in lList.Items)
+						lListed += lItem.Text + "|" + lItem.SubItems[1].Text + "|" + lItem.SubItems[2].Text + "|" + lItem.ImageIndex + ";";
+					lList.Items[2].Selected = true;
+					((Button)lOpen.Controls["btnSelect"]).PerformClick();
+					return;
+				}
+			};
+			lTimer.Start();
+			((Button)lForm.Controls[0].Controls["btnAdd"]).PerformClick();
+
+			Assert.Equal(@"Volume|VolumeTrayWnd|C:\Windows\System32\sndvol32.exe|0;"
+				+ @"Local Area Connection|ConnectionsTray|C:\Windows\System32\netshell.exe|1;"
+				+ @"Mail: 3 unread|MailNotifyWnd|C:\Program Files\Mail\mail.exe|2;", lListed);
+			Assert.Equal(1, AppSettings.TrayIconsListEnd);
+			Assert.Equal("Mail: 3 unread|1|False|MailNotifyWnd", AppSettings.TrayIconsList[1, 0] + "|" + AppSettings.TrayIconsList[1, 1] + "|" + AppSettings.TrayIconsList[1, 2] + "|" + AppSettings.TrayIconsList[1, 3]);
+			Assert.True(File.Exists(AppGlobal.Run.TrayIconsFolder + "\\" + AppSettings.TrayIconsList[1, 5] + ".png"));
+			lForm.Close();
+
+			// After a restart the page shows the icon from the saved settings.
+			AppSettings.Save();
+			AppSettings.SetToDefaults();
+			AppSettings.Load();
+			ListView lPageList = (ListView)new TrayIconsForm().Controls["lvwTrayIcons"];
+			Assert.Equal("Mail: 3 unread", lPageList.Items[0].Text);
+		}
+
+		private static string HiddenStates()
+		{
+			TrayIcon[] lIcons = new TrayIcon[101];
+			int lEnd = 0;
+			TrayIcons.GetSysTrayIcons(ref lIcons, ref lEnd);
+			string lStates = "";
+			for (int i = 1; i <= lEnd; i++)
+				lStates += (i > 1 ? " " : "") + lIcons[i].IsHidden;
+			return lStates;
 		}
 
 		[Fact]
