@@ -124,7 +124,7 @@ namespace LaBossKey.Tests
 		[InlineData(false, true, "hide hide hide hide")]
 		public void SortIcons_FollowsTheShowBoxAndTheOptions(bool hideUnlisted, bool hideAll, string expected)
 		{
-			TestProgram.SetUp();
+			AppSettings.SetToDefaults();
 			AddListRow("Volume", TrayIconCheckState.True, false, "VolumeTray", "sndvol.exe");
 			AddListRow("Mail (3 new)", TrayIconCheckState.False, true, "MailTray", "mail.exe");
 			AddListRow("Network", TrayIconCheckState.Indeterminate, false, "NetTray", "net.exe");
