@@ -57,6 +57,7 @@ typedef struct {
 	char title[256];
 	HWND parent;        /* 0: top-level */
 	int visible;
+	uint32_t style;     /* style bits beyond WS_VISIBLE and WS_CHILD (GetWindowLong/SetWindowLong GWL_STYLE) */
 	RECT rect;
 	host_proc proc;     /* may be NULL */
 	void *data;         /* for the owner's use */

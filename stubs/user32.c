@@ -434,9 +434,28 @@ EXPORT int32_t GetWindowLong(HWND h, int32_t index)
 		return 0;
 	host_window *sw = host_window_get(h);
 	if (sw)
-		return (sw->visible ? WS_VISIBLE : 0) | (sw->parent ? WS_CHILD : 0);
+		return (sw->visible ? WS_VISIBLE : 0) | (sw->parent ? WS_CHILD : 0) | (int32_t)sw->style;
 	/* No scroll bar or frame bits: X does not tell them. */
 	return (viewable(WIN(h)) ? WS_VISIBLE : 0) | (host_toplevel(WIN(h)) != WIN(h) ? WS_CHILD : 0);
+}
+
+#define WM_STYLECHANGED 0x007D
+
+typedef struct { uint32_t styleOld, styleNew; } STYLESTRUCT;
+
+/* The style of a shell window (its owner's proc hears of it by WM_STYLECHANGED, as on Windows); X windows'
+   styles are not kept. */
+EXPORT int32_t SetWindowLong(HWND h, int32_t index, int32_t value)
+{
+	host_window *sw = host_window_get(h);
+	if (index != GWL_STYLE || !sw)
+		return 0;
+	int32_t old = GetWindowLong(h, index);
+	STYLESTRUCT ss = { (uint32_t)old, (uint32_t)value };
+	sw->style = (uint32_t)value & ~(uint32_t)(WS_VISIBLE | WS_CHILD);
+	if (sw->proc)
+		sw->proc(h, WM_STYLECHANGED, (WPARAM)(intptr_t)GWL_STYLE, (LPARAM)&ss);
+	return old;
 }
 
 typedef struct {
