@@ -95,9 +95,11 @@ static LRESULT listview(HWND hwnd, UINT msg, WPARAM wparam, LPARAM lparam)
 			host_log("desktop icon '%s' stays at %d,%d: auto-arrange", icons[i].name, icons[i].x, icons[i].y);
 			return 1;
 		}
-		icons[i].x = (int16_t)(lparam & 0xFFFF);
-		icons[i].y = (int16_t)((lparam >> 16) & 0xFFFF);
-		host_log("desktop icon '%s' moved to %d,%d", icons[i].name, icons[i].x, icons[i].y);
+		if (icons[i].x != (int16_t)(lparam & 0xFFFF) || icons[i].y != (int16_t)((lparam >> 16) & 0xFFFF)) {
+			icons[i].x = (int16_t)(lparam & 0xFFFF);
+			icons[i].y = (int16_t)((lparam >> 16) & 0xFFFF);
+			host_log("desktop icon '%s' moved to %d,%d", icons[i].name, icons[i].x, icons[i].y);
+		}
 		return 1;
 	case LVM_GETITEMTEXTW:
 		if (i < 0 || i >= nicons)
