@@ -30,32 +30,10 @@ namespace Win32
 	public partial class Win32ProcessThread
 	{
 		[DllImport("kernel32.dll")]
-		public static extern IntPtr OpenProcess(uint dwDesiredAccess, bool bInheritHandle, uint dwProcessId);
+		public static extern bool ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref Win32Struct.POINT lpBuffer, UIntPtr nSize, out UIntPtr lpNumberOfBytesRead);
 
 		[DllImport("kernel32.dll")]
-		public static extern bool CloseHandle(IntPtr hObject);
-
-		[DllImport("kernel32.dll")]
-		public static extern IntPtr VirtualAllocEx(IntPtr hProcess, IntPtr lpAddress, uint dwSize, uint flAllocationType, uint flProtect);
-
-		[DllImport("kernel32.dll")]
-		public static extern bool VirtualFreeEx(IntPtr hProcess, IntPtr lpAddress, uint dwSize, uint dwFreeType);
-
-		[DllImport("kernel32.dll")]
-		public static extern bool ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref Win32Struct.POINT lpBuffer, IntPtr nSize, out IntPtr lpNumberOfBytesRead);
-
-		[DllImport("kernel32.dll")]
-		public static extern bool ReadProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, byte[] lpBuffer, IntPtr nSize, out IntPtr lpNumberOfBytesRead);
-
-		[DllImport("kernel32.dll")]
-		public static extern bool WriteProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref Win32Struct.LVITEM lpBuffer, IntPtr nSize, out IntPtr lpNumberOfBytesWritten);
-
-		public const uint PROCESS_VM_OPERATION = 0x0008;
-		public const uint PROCESS_VM_READ = 0x0010;
-		public const uint PROCESS_VM_WRITE = 0x0020;
-		public const uint MEM_COMMIT = 0x1000;
-		public const uint MEM_RELEASE = 0x8000;
-		public const uint PAGE_READWRITE = 0x04;
+		public static extern bool WriteProcessMemory(IntPtr hProcess, IntPtr lpBaseAddress, ref Win32Struct.LVITEM lpBuffer, UIntPtr nSize, out UIntPtr lpNumberOfBytesWritten);
 	}
 
 	public partial class Win32Const

@@ -42,13 +42,13 @@ namespace App.Modules.ChangeDisplay
 			uint lProcessId;
 			Win32Windows.GetWindowThreadProcessId(m_listView, out lProcessId);
 			m_process = Win32ProcessThread.OpenProcess(Win32ProcessThread.PROCESS_VM_OPERATION | Win32ProcessThread.PROCESS_VM_READ | Win32ProcessThread.PROCESS_VM_WRITE, false, lProcessId);
-			m_sharedMemory = Win32ProcessThread.VirtualAllocEx(m_process, IntPtr.Zero, (uint)(Marshal.SizeOf(typeof(Win32Struct.LVITEM)) + m_textMax * 2), Win32ProcessThread.MEM_COMMIT, Win32ProcessThread.PAGE_READWRITE);
+			m_sharedMemory = Win32ProcessThread.VirtualAllocEx(m_process, IntPtr.Zero, (UIntPtr)(Marshal.SizeOf(typeof(Win32Struct.LVITEM)) + m_textMax * 2), Win32ProcessThread.MEM_COMMIT, Win32ProcessThread.PAGE_READWRITE);
 			Tracing.TraceAdd(m_traceArea, "SetUpSharedMemory: list view " + m_listView + ", memory " + m_sharedMemory);
 		}
 
 		public static void FreeSharedMemory()
 		{
-			Win32ProcessThread.VirtualFreeEx(m_process, m_sharedMemory, 0, Win32ProcessThread.MEM_RELEASE);
+			Win32ProcessThread.VirtualFreeEx(m_process, m_sharedMemory, UIntPtr.Zero, Win32ProcessThread.MEM_RELEASE);
 			Win32ProcessThread.CloseHandle(m_process);
 			m_sharedMemory = IntPtr.Zero;
 			m_process = IntPtr.Zero;
@@ -63,9 +63,9 @@ namespace App.Modules.ChangeDisplay
 			for (int i = 0; i < lCount; i++)
 			{
 				Win32Struct.POINT lPoint = new Win32Struct.POINT();
-				IntPtr lRead;
+				UIntPtr lRead;
 				Win32Windows.SendMessage(m_listView, Win32Const.LVM_GETITEMPOSITION, (IntPtr)i, m_sharedMemory);
-				Win32ProcessThread.ReadProcessMemory(m_process, m_sharedMemory, ref lPoint, (IntPtr)Marshal.SizeOf(lPoint), out lRead);
+				Win32ProcessThread.ReadProcessMemory(m_process, m_sharedMemory, ref lPoint, (UIntPtr)Marshal.SizeOf(lPoint), out lRead);
 				CurrentIcons[i + 1, 0] = GetIconText(i);
 				CurrentIcons[i + 1, 1] = lPoint.x.ToString();
 				CurrentIcons[i + 1, 2] = lPoint.y.ToString();
@@ -145,11 +145,11 @@ namespace App.Modules.ChangeDisplay
 			lItem.iItem = item;
 			lItem.pszText = (IntPtr)(m_sharedMemory.ToInt64() + lItemSize);
 			lItem.cchTextMax = m_textMax;
-			IntPtr lDone;
-			Win32ProcessThread.WriteProcessMemory(m_process, m_sharedMemory, ref lItem, (IntPtr)lItemSize, out lDone);
+			UIntPtr lDone;
+			Win32ProcessThread.WriteProcessMemory(m_process, m_sharedMemory, ref lItem, (UIntPtr)lItemSize, out lDone);
 			int lLength = (int)Win32Windows.SendMessage(m_listView, Win32Const.LVM_GETITEMTEXTW, (IntPtr)item, m_sharedMemory);
 			byte[] lText = new byte[lLength * 2];
-			Win32ProcessThread.ReadProcessMemory(m_process, lItem.pszText, lText, (IntPtr)lText.Length, out lDone);
+			Win32ProcessThread.ReadProcessMemory(m_process, lItem.pszText, lText, (UIntPtr)lText.Length, out lDone);
 			return Encoding.Unicode.GetString(lText);
 		}
 	}
