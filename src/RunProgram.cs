@@ -21,10 +21,8 @@ namespace App
 
       if (File.Exists(progFilePath))
       {
-        // The working directory is the text before the last backslash, so C:\Tools\a.exe runs in
-        // C:\Tools.
-        int n = progFilePath.LastIndexOf(@"\", progFilePath.Length);
-        string progPath = progFilePath.Substring(0, n);
+        // The working directory is the program's folder, so C:\Tools\a.exe runs in C:\Tools.
+        string progPath = Path.GetDirectoryName(progFilePath);
 
         Process process = new Process();
         process.StartInfo.FileName = progFilePath;
