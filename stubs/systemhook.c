@@ -1,5 +1,7 @@
 /* Host stand-in for SystemHook.dll (the program's global keyboard and mouse hook) on Linux/X11: a thread
-   with its own X connection polls the keyboard and the pointer and posts what the hook posts on Windows. */
+   with its own X connections takes the key and button events from the RECORD extension (a click that
+   xdotool makes has no length, so polling would miss it), polls the pointer's position, and posts what
+   the hook posts on Windows. */
 #include "host.h"
 #include "custommessages.h"
 
@@ -7,8 +9,8 @@
 #include <string.h>
 #include <time.h>
 #include <X11/XKBlib.h>
+#include <X11/extensions/record.h>
 
-/* xdotool holds a key for about 12 ms: poll more often than that. */
 #define POLL_MS 5
 
 static pthread_t thread;
@@ -16,53 +18,58 @@ static volatile int running;
 static volatile int trap;
 static Window target;
 
-static int is_modifier(unsigned vk)
+static unsigned char vk[256];
+
+/* One recorded key or button event, in the order they happened: a key going down, a button down or up. */
+static void on_record(XPointer closure, XRecordInterceptData *data)
 {
-	return vk == 0x10 || vk == 0x11 || vk == 0x12 || vk == 0x5B || vk == 0x5C;
+	static const long buttons[][2] = {
+		{ HCM_LEFTDOWN, HCM_LEFTUP }, { HCM_MIDDLEDOWN, HCM_MIDDLEUP }, { HCM_RIGHTDOWN, HCM_RIGHTUP },
+	};
+	Display *d = (Display *)closure;
+	if (data->category == XRecordFromServer && !trap) {     /* trap: swallowed, nothing is posted */
+		int type = data->data[0] & 0x7F, detail = data->data[1];     /* the xEvent's type and detail */
+		if (type == KeyPress && vk[detail])
+			host_post(d, target, GH_KEYBOARD, vk[detail], 0);
+		else if ((type == ButtonPress || type == ButtonRelease) && detail >= 1 && detail <= 3)
+			host_post(d, target, buttons[detail - 1][type == ButtonRelease], 0, 0);
+	}
+	XRecordFreeData(data);
 }
 
 static void *poll_input(void *arg)
 {
-	Display *d = host_open_display();
+	Display *d = host_open_display(), *rd = host_open_display();
 	Window root = DefaultRootWindow(d), r, c;
-	unsigned char vk[256] = { 0 };
 	for (int kc = 8; kc < 256; kc++)
 		vk[kc] = (unsigned char)host_sym_vk(XkbKeycodeToKeysym(d, (KeyCode)kc, 0, 0));
-	char keys[32], old[32];
+	XRecordClientSpec clients = XRecordAllClients;
+	XRecordRange *range = XRecordAllocRange();
+	range->device_events.first = KeyPress;
+	range->device_events.last = ButtonRelease;
+	XRecordContext ctx = XRecordCreateContext(d, 0, &clients, 1, &range, 1);
+	XFree(range);
+	XSync(d, False);
+	if (!ctx || !XRecordEnableContextAsync(rd, ctx, on_record, (XPointer)d))
+		host_log("hook: no RECORD extension, no key or button messages");
 	int x, y, ox, oy, wx, wy;
-	unsigned mask, omask;
-	XQueryKeymap(d, old);
-	XQueryPointer(d, root, &r, &c, &ox, &oy, &wx, &wy, &omask);
-	static const struct { unsigned bit; long down, up; } buttons[] = {
-		{ Button1Mask, HCM_LEFTDOWN, HCM_LEFTUP }, { Button2Mask, HCM_MIDDLEDOWN, HCM_MIDDLEUP },
-		{ Button3Mask, HCM_RIGHTDOWN, HCM_RIGHTUP },
-	};
+	unsigned mask;
+	XQueryPointer(d, root, &r, &c, &ox, &oy, &wx, &wy, &mask);
 	while (running) {
 		struct timespec t = { 0, POLL_MS * 1000000L };
 		nanosleep(&t, NULL);
-		XQueryKeymap(d, keys);
+		XRecordProcessReplies(rd);
 		XQueryPointer(d, root, &r, &c, &x, &y, &wx, &wy, &mask);
-		if (trap) {                     /* swallowed: nothing is posted */
-			memcpy(old, keys, sizeof keys);
-			ox = x, oy = y, omask = mask;
-			continue;
-		}
-		/* Keys that went down since the last poll, modifiers first (as they are pressed first). */
-		for (int pass = 0; pass < 2; pass++)
-			for (int kc = 8; kc < 256; kc++) {
-				int down = keys[kc >> 3] & (1 << (kc & 7)), was = old[kc >> 3] & (1 << (kc & 7));
-				if (down && !was && vk[kc] && is_modifier(vk[kc]) == !pass)
-					host_post(d, target, GH_KEYBOARD, vk[kc], 0);
-			}
-		memcpy(old, keys, sizeof keys);
-		if (x != ox || y != oy)
+		if ((x != ox || y != oy) && !trap)
 			host_post(d, target, HZM_ZONEACTIVATED, x, y);
 		ox = x, oy = y;
-		for (size_t i = 0; i < sizeof buttons / sizeof buttons[0]; i++)
-			if ((mask ^ omask) & buttons[i].bit)
-				host_post(d, target, (mask & buttons[i].bit) ? buttons[i].down : buttons[i].up, 0, 0);
-		omask = mask;
 	}
+	if (ctx) {
+		XRecordDisableContext(d, ctx);
+		XRecordFreeContext(d, ctx);
+		XSync(d, False);
+	}
+	XCloseDisplay(rd);
 	XCloseDisplay(d);
 	return NULL;
 }
