@@ -508,8 +508,9 @@ namespace App
 			// Offset from the settings dialog. The designer's Manual StartPosition makes this
 			// Location take effect.
 			this.Location = new Point(AppSettings.SettingsFormLeft + 60, AppSettings.SettingsFormTop + 40);
-			this.Width = 310;
-			this.Height = 210;
+			// The dialog ends just past its buttons (310 x 210 with its frame at the designer's font
+			// size), so it keeps them where the form is scaled to another font, as on Mono.
+			this.ClientSize = new Size(btnCancel.Right + 8, btnCancel.Bottom + 8);
 			this.KeyPreview = true;
 			
 			this.Text = AppLanguage.Translate("shortcut", "shortcut");
@@ -1094,13 +1095,13 @@ namespace App
 			m_hotKeyKey = txtHotKey.Text;
 		    m_hotKeyKeyVk = txtHotKey.VkHotKeyString;
 			
-			// Hot Click panel
-			m_hotClickType = cboHotClickType.Text;
-			m_hotClickKeyDown = cboHotClickKeyDown.Text;
+			// Hot Click panel (the untranslated IDs, which Shortcut and the name tables use)
+			m_hotClickType = ((ComboItem)cboHotClickType.SelectedItem).ID;
+			m_hotClickKeyDown = ((ComboItem)cboHotClickKeyDown.SelectedItem).ID;
 			m_hotClickDelay = (int)numHotClickDelay.Value;
 			
 			// Hot Zone panel
-			m_hotZonePosition = cboHotZonePosition.Text;
+			m_hotZonePosition = ((ComboItem)cboHotZonePosition.SelectedItem).ID;
 			m_hotZoneDelay = (int)numHotZoneDelay.Value;
 			m_hotZoneSize = (int)numHotZoneSize.Value;
 			

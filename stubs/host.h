@@ -57,9 +57,11 @@ typedef struct {
 	char title[256];
 	HWND parent;        /* 0: top-level */
 	int visible;
+	uint32_t style;     /* style bits beyond WS_VISIBLE and WS_CHILD (GetWindowLong/SetWindowLong GWL_STYLE) */
 	RECT rect;
 	host_proc proc;     /* may be NULL */
 	void *data;         /* for the owner's use */
+	char exe[260];      /* the exe of the window's process (see psapi.c); "": the stand-in's own */
 } host_window;
 HWND host_window_add(const char *cls, const char *title, HWND parent, host_proc proc);
 host_window *host_window_get(HWND hwnd);     /* NULL if hwnd is no shell window */

@@ -12,6 +12,7 @@
 #include <X11/Xutil.h>
 #include <X11/XKBlib.h>
 #include <X11/extensions/XTest.h>
+#include <X11/extensions/XRes.h>
 
 #define WIN(h) ((Window)(uintptr_t)(h))
 #define HW(w) ((HWND)(uintptr_t)(w))
@@ -108,7 +109,17 @@ static long window_pid(Window w)
 		}
 		w = host_toplevel(w);
 	}
-	return 0;
+	/* A window without _NET_WM_PID (Mono's forms, xmessage): the pid of the local client that made it,
+	   from the X-Resource extension. */
+	XResClientIdSpec spec = { w, XRES_CLIENT_ID_PID_MASK };
+	XResClientIdValue *ids = NULL;
+	long n = 0, pid = 0;
+	if (XResQueryClientIds(host_display(), 1, &spec, &n, &ids) == Success) {
+		for (long i = 0; i < n && pid <= 0; i++)
+			pid = XResGetClientPid(&ids[i]);
+		XResClientIdsDestroy(n, ids);
+	}
+	return pid > 0 ? pid : 0;
 }
 
 static int takes_delete(Window w)
@@ -434,9 +445,28 @@ EXPORT int32_t GetWindowLong(HWND h, int32_t index)
 		return 0;
 	host_window *sw = host_window_get(h);
 	if (sw)
-		return (sw->visible ? WS_VISIBLE : 0) | (sw->parent ? WS_CHILD : 0);
+		return (sw->visible ? WS_VISIBLE : 0) | (sw->parent ? WS_CHILD : 0) | (int32_t)sw->style;
 	/* No scroll bar or frame bits: X does not tell them. */
 	return (viewable(WIN(h)) ? WS_VISIBLE : 0) | (host_toplevel(WIN(h)) != WIN(h) ? WS_CHILD : 0);
+}
+
+#define WM_STYLECHANGED 0x007D
+
+typedef struct { uint32_t styleOld, styleNew; } STYLESTRUCT;
+
+/* The style of a shell window (its owner's proc hears of it by WM_STYLECHANGED, as on Windows); X windows'
+   styles are not kept. */
+EXPORT int32_t SetWindowLong(HWND h, int32_t index, int32_t value)
+{
+	host_window *sw = host_window_get(h);
+	if (index != GWL_STYLE || !sw)
+		return 0;
+	int32_t old = GetWindowLong(h, index);
+	STYLESTRUCT ss = { (uint32_t)old, (uint32_t)value };
+	sw->style = (uint32_t)value & ~(uint32_t)(WS_VISIBLE | WS_CHILD);
+	if (sw->proc)
+		sw->proc(h, WM_STYLECHANGED, (WPARAM)(intptr_t)GWL_STYLE, (LPARAM)&ss);
+	return old;
 }
 
 typedef struct {
@@ -551,20 +581,7 @@ EXPORT int32_t RedrawWindow(HWND h, RECT *update, HANDLE rgn, uint32_t flags)
 	return 1;
 }
 
-static HWND capture;
-
-EXPORT HWND SetCapture(HWND h)
-{
-	HWND prev = capture;
-	capture = h;
-	return prev;
-}
-
-EXPORT int32_t ReleaseCapture(void)
-{
-	capture = 0;
-	return 1;
-}
+/* SetCapture and ReleaseCapture are in capture.c. */
 
 EXPORT HWND WindowFromPoint(POINT pt)
 {
@@ -590,8 +607,9 @@ EXPORT uint32_t GetWindowThreadProcessId(HWND h, uint32_t *pid)
 {
 	XWindowAttributes a;
 	long p = 0;
-	if (host_window_get(h))
-		p = getpid();
+	host_window *sw = host_window_get(h);
+	if (sw)
+		p = sw->exe[0] ? (long)(uintptr_t)h : getpid();     /* a process of its own: its pid is the HWND */
 	else if (h && XGetWindowAttributes(host_display(), WIN(h), &a))
 		p = window_pid(WIN(h));
 	if (pid)
