@@ -87,7 +87,7 @@ namespace LaBossKey.Tests
 				Assert.True(Find<TreeView>(lForm, "tvwPreset").Nodes[0].Nodes[1].Checked);
 		}
 
-		[Fact(Skip = "issue 8: DesktopForm opens only with VideoMode's lists")]
+		[Fact]
 		public void DesktopPage_RestoreOrderAndProgramPathSurviveRestart()
 		{
 			TestProgram.SetUp();
