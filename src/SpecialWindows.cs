@@ -105,9 +105,13 @@ namespace App
 
         public static void Wallpaper( bool enabled )
         {
-            // Restoring reuses the path saved by the last call with false.
+            // Restoring reuses the path saved by the last call with false; with no path saved
+            // that call changed nothing, so there is nothing to put back.
             if( enabled )
-                Win32.Win32System.SystemParametersInfo(20, 0, m_wallpaperPath, 3);
+            {
+                if( !String.IsNullOrEmpty(m_wallpaperPath) )
+                    Win32.Win32System.SystemParametersInfo(20, 0, m_wallpaperPath, 3);
+            }
             else
             {
                 Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\Desktop\General");
