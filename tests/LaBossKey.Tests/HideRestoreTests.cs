@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using App;
+using Win32;
+using Xunit;
+
+namespace LaBossKey.Tests
+{
+	// The hide reaches every window on the display, so these tests run alone.
+	[CollectionDefinition("HideRestore", DisableParallelization = true)]
+	public class HideRestoreCollection
+	{
+	}
+
+	/// <summary>
+	/// The "hide" action: HideRestore.Hide and Restore in this process, as the action and the main
+	/// form call them, on xmessage and xclock windows of the test's own; and the program's exit
+	/// while hidden.
+	/// </summary>
+	[Collection("HideRestore")]
+	public class HideRestoreTests : IDisposable
+	{
+		private static bool m_trayIconSetUp = false;
+		private readonly List<Process> m_processes = new List<Process>();
+		private readonly string m_id = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+		public HideRestoreTests()
+		{
+			TestProgram.SetUp();
+			if (!m_trayIconSetUp) AppTrayIcon.SetUp();
+			m_trayIconSetUp = true;
+			HideRestore.SetUpTimer();
+		}
+
+		public void Dispose()
+		{
+			if (AppGlobal.Run.HideMode == "hide") HideRestore.Restore();
+			foreach (Process lProcess in m_processes)
+			{
+				if (!lProcess.HasExited) lProcess.Kill();
+				lProcess.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// Starts xmessage or xclock with the title name (made unique) and returns the title.
+		/// </summary>
+		private string Start(string program, string name)
+		{
+			string lTitle = "hr-" + name + "-" + m_id;
+			ProcessStartInfo lInfo = new ProcessStartInfo(program, "-title " + lTitle + (program == "xmessage" ? " " + lTitle : ""));
+			lInfo.UseShellExecute = false;
+			m_processes.Add(Process.Start(lInfo));
+			return lTitle;
+		}
+
+		private IntPtr Open(string program, string name)
+		{
+			string lTitle = Start(program, name);
+			IntPtr lHwnd = IntPtr.Zero;
+			Assert.True(TestProgram.WaitFor(() => (lHwnd = TestProgram.FindWindow(lTitle, true)) != IntPtr.Zero, 10), lTitle);
+			return lHwnd;
+		}
+
+		private static void AddRow(string[,] list, ref int end, string title, string className)
+		{
+			end++;
+			list[end, ListedWindows.Title] = title;
+			list[end, ListedWindows.ClassName] = className;
+			list[end, ListedWindows.ExePath] = "";
+		}
+
+		private static bool Visible(IntPtr hWnd)
+		{
+			return Win32Windows.IsWindowVisible(hWnd);
+		}
+
+		[Fact]
+		public void BlackList_HidesItsWindows_AndRestoreShowsThem()
+		{
+			IntPtr lBlack = Open("xmessage", "black");
+			IntPtr lOther = Open("xclock", "other");
+			AddRow(AppSettings.WinBlackList, ref AppSettings.WinBlackListEnd, "hr-black-" + m_id, "Xmessage");
+
+			HideRestore.Hide();
+			Assert.Equal("hide", AppGlobal.Run.HideMode);
+			Assert.False(Visible(lBlack));
+			Assert.True(Visible(lOther));
+
+			HideRestore.Restore();
+			Assert.Equal("show", AppGlobal.Run.HideMode);
+			Assert.True(Visible(lBlack));
+		}
+
+		[Fact]
+		public void WhiteList_HidesEveryOtherWindow_AndRestoreShowsThem()
+		{
+			IntPtr lOther = Open("xmessage", "other");
+			IntPtr lWhite = Open("xclock", "white");
+			AppSettings.BlackListEnabled = false;
+			AppSettings.WhiteListEnabled = true;
+			AddRow(AppSettings.WinWhiteList, ref AppSettings.WinWhiteListEnd, "", "XClock");
+
+			HideRestore.Hide();
+			Assert.False(Visible(lOther));
+			Assert.True(Visible(lWhite));
+
+			HideRestore.Restore();
+			Assert.True(Visible(lOther));
+		}
+
+		[Fact]
+		public void HideNewWindows_HidesAWindowOpenedWhileHidden()
+		{
+			AppSettings.HideNewWindows = true;
+			AddRow(AppSettings.WinBlackList, ref AppSettings.WinBlackListEnd, "", "Xmessage");
+			HideRestore.Hide();
+
+			string lTitle = Start("xmessage", "new");
+			IntPtr lNew = IntPtr.Zero;
+			// the timer ticks in this thread's message loop
+			Assert.True(TestProgram.WaitFor(() =>
+			{
+				Application.DoEvents();
+				lNew = TestProgram.FindWindow(lTitle, false);
+				return lNew != IntPtr.Zero && !Visible(lNew);
+			}, 10));
+
+			HideRestore.Restore();
+			Assert.True(Visible(lNew));
+		}
+
+		[Fact]
+		public void DesktopParts_AreHiddenAndRestored()
+		{
+			AppSettings.HideTaskbar = true;
+			AppSettings.HideDesktopIcons = true;
+			AppSettings.SetSoundVolume = true;
+			AppSettings.VolumeLevel = 5;
+			IntPtr lTaskbar = Win32Windows.FindWindow("Shell_TrayWnd", null);
+			IntPtr lIcons = Win32Windows.FindWindowEx(Win32Windows.FindWindowEx(Win32Windows.FindWindow("Progman", null), IntPtr.Zero, "SHELLDLL_DefView", null), IntPtr.Zero, "SysListView32", null);
+			int lVolume = Audio.GetVolume();
+
+			HideRestore.Hide();
+			Assert.False(Visible(lTaskbar));
+			Assert.False(Visible(lIcons));
+			Assert.Equal(16383, Audio.GetVolume());
+
+			HideRestore.Restore();
+			Assert.True(Visible(lTaskbar));
+			Assert.True(Visible(lIcons));
+			Assert.Equal(lVolume, Audio.GetVolume());
+		}
+
+		[Fact]
+		public void Clock_IsHiddenAndRestored()
+		{
+			AppSettings.HideClock = true;
+			IntPtr lClock = Win32Windows.FindWindowEx(Win32Windows.FindWindowEx(Win32Windows.FindWindow("Shell_TrayWnd", null), IntPtr.Zero, "TrayNotifyWnd", null), IntPtr.Zero, "TrayClockWClass", null);
+
+			HideRestore.Hide();
+			Assert.False(Visible(lClock));
+
+			HideRestore.Restore();
+			Assert.True(Visible(lClock));
+		}
+
+		[Fact]
+		public void ListRow_MatchesClass_AndTitleUnlessEmpty()
+		{
+			IntPtr lAnyTitle = Open("xclock", "any");
+			IntPtr lTitled = Open("xmessage", "titled");
+			IntPtr lOtherTitle = Open("xmessage", "othertitle");
+			AddRow(AppSettings.WinBlackList, ref AppSettings.WinBlackListEnd, "", "XClock");
+			AddRow(AppSettings.WinBlackList, ref AppSettings.WinBlackListEnd, "hr-titled-" + m_id, "Xmessage");
+			AddRow(AppSettings.WinBlackList, ref AppSettings.WinBlackListEnd, "hr-othertitle-" + m_id, "XClock");
+
+			HideRestore.Hide();
+			Assert.False(Visible(lAnyTitle));
+			Assert.False(Visible(lTitled));
+			Assert.True(Visible(lOtherTitle));
+		}
+
+		[Fact]
+		public void HideAllActiveWins_HidesUnlistedWindows_ButNotWhiteListedOnesWhileTheWhiteListIsOn()
+		{
+			IntPtr lOther = Open("xmessage", "other");
+			IntPtr lWhite = Open("xclock", "white");
+			AppSettings.HideAllActiveWins = true;
+			AddRow(AppSettings.WinWhiteList, ref AppSettings.WinWhiteListEnd, "", "XClock");
+
+			HideRestore.Hide();
+			Assert.False(Visible(lOther));
+			Assert.False(Visible(lWhite));
+			HideRestore.Restore();
+
+			AppSettings.WhiteListEnabled = true;
+			HideRestore.Hide();
+			Assert.False(Visible(lOther));
+			Assert.True(Visible(lWhite));
+		}
+
+		[Fact]
+		public void Restore_ShowsTheGroupsInTheOrderOfWinRestoreOrder()
+		{
+			Open("xmessage", "black");
+			Open("xclock", "white");
+			Open("xmessage", "other");
+			AppSettings.HideAllActiveWins = true;
+			AppSettings.WinRestoreOrder = "Other Windows,Black List,White List";
+			AddRow(AppSettings.WinBlackList, ref AppSettings.WinBlackListEnd, "hr-black-" + m_id, "Xmessage");
+			AddRow(AppSettings.WinWhiteList, ref AppSettings.WinWhiteListEnd, "", "XClock");
+			Tracing.ToMemory = true;
+
+			HideRestore.Hide();
+			HideRestore.Restore();
+			string lTrace = Tracing.DumpArrayToString();
+			lTrace = lTrace.Substring(lTrace.LastIndexOf("Restore()"));
+			int lOther = lTrace.IndexOf("hr-other-" + m_id);
+			int lBlack = lTrace.IndexOf("hr-black-" + m_id);
+			int lWhite = lTrace.IndexOf("hr-white-" + m_id);
+			Assert.True(lOther > 0 && lOther < lBlack && lBlack < lWhite, lTrace);
+		}
+
+		[Fact]
+		public void Exit_WhileHidden_RestoresEverything()
+		{
+			IntPtr lBlack = Open("xmessage", "black");
+			string lFolder = TestProgram.CopyFolder();
+			File.WriteAllText(Path.Combine(lFolder, "settings.xml"), "<settings fileVersion=\"1.0\">"
+				+ "<HideTaskbar>True</HideTaskbar><HideDesktopIcons>True</HideDesktopIcons><HideWallpaper>True</HideWallpaper>"
+				+ "<SetSoundVolume>True</SetSoundVolume><VolumeLevel>5</VolumeLevel><WinBlackListEnd>1</WinBlackListEnd>"
+				+ "<WinBlackList><Row><C>hr-black-" + m_id + "</C><C>Xmessage</C><C></C></Row></WinBlackList></settings>");
+			// the wallpaper that the hide reads from the registry and the restore puts back
+			using (Microsoft.Win32.RegistryKey lKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop"))
+			{
+				lKey.SetValue("Wallpaper", "/tmp/hr-wallpaper.bmp");
+				lKey.Flush();
+			}
+			int lLogStart = TestProgram.StandInLog.Length;
+			Func<string> lLog = () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString().Substring(lLogStart); };
+			try
+			{
+				Process lProgram = TestProgram.Start(lFolder);
+				m_processes.Add(lProgram);
+				Assert.True(TestProgram.WaitFor(() => lLog().Contains("hook installed"), 30), lLog());
+
+				Process.Start("xdotool", "key alt+Down").WaitForExit();
+				Assert.True(TestProgram.WaitFor(() => !Visible(lBlack), 10), lLog());
+				Assert.Contains("ShowWindow Shell_TrayWnd hide", lLog());
+				Assert.Contains("volume 65535 -> 16383", lLog());
+				Assert.Contains("wallpaper set to \"\"", lLog());
+
+				Win32Windows.PostMessage(TestProgram.FindWindow("LaBossKeyMainForm", false), 0x0010, 0, 0);  // WM_CLOSE
+				Assert.True(lProgram.WaitForExit(20000), lLog());
+				Assert.True(Visible(lBlack));
+				Assert.Contains("ShowWindow Shell_TrayWnd show", lLog());
+				Assert.Contains("ShowWindow SysListView32 show", lLog());
+				Assert.Contains("volume 16383 -> 65535", lLog());
+				Assert.Contains("wallpaper set to \"/tmp/hr-wallpaper.bmp\"", lLog());
+			}
+			finally
+			{
+				using (Microsoft.Win32.RegistryKey lKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop"))
+					lKey.DeleteValue("Wallpaper", false);
+				Directory.Delete(lFolder, true);
+			}
+		}
+	}
+}
