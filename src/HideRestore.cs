@@ -202,11 +202,11 @@ namespace App
 				int lBlackRow = 0;
 				if (AppSettings.BlackListEnabled) lBlackRow = ListRow(AppSettings.WinBlackList, AppSettings.WinBlackListEnd, lTitle, lClass);
 				int lWhiteRow = ListRow(AppSettings.WinWhiteList, AppSettings.WinWhiteListEnd, lTitle, lClass);
-				if (lBlackRow > 0) {
-					if (!m_hideBlack) continue;
-				} else if (lWhiteRow > 0) {
-					if (!m_hideWhite) continue;
-				} else if (!m_hideOther) continue;
+				bool lHide;
+				if (lBlackRow > 0) lHide = m_hideBlack;
+				else if (lWhiteRow > 0) lHide = m_hideWhite;
+				else lHide = m_hideOther;
+				if (!lHide) continue;
 
 				if (lHwnd == active) {
 					Tracing.TraceAdd(m_traceArea, "close " + lHwnd + " " + lClass + " " + lTitle);
@@ -215,12 +215,13 @@ namespace App
 				}
 				Tracing.TraceAdd(m_traceArea, "hide " + lHwnd + " " + lClass + " " + lTitle);
 				Win32Windows.ShowWindow(lHwnd, Win32Windows.ShowWindowCommands.SW_HIDE);
-				WindowsLists.VisibleWindows[i, CurrentWindows.ListOrder] = Convert.ToString(Math.Max(lBlackRow, lWhiteRow));
-				if (lBlackRow > 0)
+				if (lBlackRow > 0) {
+					WindowsLists.VisibleWindows[i, CurrentWindows.ListOrder] = Convert.ToString(lBlackRow);
 					AddWindow(WindowsLists.BlackWindows, ref WindowsLists.BlackWindowsEnd, i);
-				else if (lWhiteRow > 0)
+				} else if (lWhiteRow > 0) {
+					WindowsLists.VisibleWindows[i, CurrentWindows.ListOrder] = Convert.ToString(lWhiteRow);
 					AddWindow(WindowsLists.WhiteWindows, ref WindowsLists.WhiteWindowsEnd, i);
-				else
+				} else
 					AddWindow(WindowsLists.NonListedWindows, ref WindowsLists.NonListedWindowsEnd, i);
 			}
 		}
