@@ -248,18 +248,20 @@ namespace App
 		}
 
 		/// <summary>
-		/// Brings to the front the visible window that matches the earliest row of the white list.
+		/// Brings to the front the shown window that matches the earliest row of the white list.
 		/// </summary>
 		private static void BringFirstWhiteWindowToTop()
 		{
 			IntPtr lHwnd = IntPtr.Zero;
 			int lFirstRow = 0;
 			for (int i = 1; i < WindowsLists.VisibleWindowsEnd + 1; i++) {
+				IntPtr lWindow = (IntPtr)Convert.ToInt64(WindowsLists.VisibleWindows[i, CurrentWindows.Hwnd]);
 				int lRow = ListRow(AppSettings.WinWhiteList, AppSettings.WinWhiteListEnd,
 					WindowsLists.VisibleWindows[i, CurrentWindows.Title], WindowsLists.VisibleWindows[i, CurrentWindows.ClassName]);
-				if (lRow > 0 && (lFirstRow == 0 || lRow < lFirstRow)) {
+				// a window on the black list too has just been hidden
+				if (lRow > 0 && (lFirstRow == 0 || lRow < lFirstRow) && Win32Windows.IsWindowVisible(lWindow)) {
 					lFirstRow = lRow;
-					lHwnd = (IntPtr)Convert.ToInt64(WindowsLists.VisibleWindows[i, CurrentWindows.Hwnd]);
+					lHwnd = lWindow;
 				}
 			}
 			if (lHwnd != IntPtr.Zero) Win32Windows.SetForegroundWindow(lHwnd);
