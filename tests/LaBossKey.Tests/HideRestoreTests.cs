@@ -78,6 +78,14 @@ namespace LaBossKey.Tests
 			return Win32Windows.IsWindowVisible(hWnd);
 		}
 
+		/// <summary>
+		/// A shown X window is mapped by the stand-in's window manager a moment later.
+		/// </summary>
+		private static bool Shown(IntPtr hWnd)
+		{
+			return TestProgram.WaitFor(() => Visible(hWnd), 5);
+		}
+
 		[Fact]
 		public void BlackList_HidesItsWindows_AndRestoreShowsThem()
 		{
@@ -92,7 +100,7 @@ namespace LaBossKey.Tests
 
 			HideRestore.Restore();
 			Assert.Equal("show", AppGlobal.Run.HideMode);
-			Assert.True(Visible(lBlack));
+			Assert.True(Shown(lBlack));
 		}
 
 		[Fact]
@@ -109,7 +117,7 @@ namespace LaBossKey.Tests
 			Assert.True(Visible(lWhite));
 
 			HideRestore.Restore();
-			Assert.True(Visible(lOther));
+			Assert.True(Shown(lOther));
 		}
 
 		[Fact]
@@ -130,7 +138,7 @@ namespace LaBossKey.Tests
 			}, 10));
 
 			HideRestore.Restore();
-			Assert.True(Visible(lNew));
+			Assert.True(Shown(lNew));
 		}
 
 		[Fact]
@@ -196,6 +204,7 @@ namespace LaBossKey.Tests
 			Assert.False(Visible(lOther));
 			Assert.False(Visible(lWhite));
 			HideRestore.Restore();
+			Assert.True(Shown(lOther) && Shown(lWhite));
 
 			AppSettings.WhiteListEnabled = true;
 			HideRestore.Hide();
@@ -249,14 +258,15 @@ namespace LaBossKey.Tests
 				Assert.True(TestProgram.WaitFor(() => lLog().Contains("hook installed"), 30), lLog());
 
 				Process.Start("xdotool", "key alt+Down").WaitForExit();
-				Assert.True(TestProgram.WaitFor(() => !Visible(lBlack), 10), lLog());
+				// the volume is the last part that the hide changes
+				Assert.True(TestProgram.WaitFor(() => lLog().Contains("volume 65535 -> 16383"), 10), lLog());
+				Assert.False(Visible(lBlack));
 				Assert.Contains("ShowWindow Shell_TrayWnd hide", lLog());
-				Assert.Contains("volume 65535 -> 16383", lLog());
 				Assert.Contains("wallpaper set to \"\"", lLog());
 
 				Win32Windows.PostMessage(TestProgram.FindWindow("LaBossKeyMainForm", false), 0x0010, 0, 0);  // WM_CLOSE
 				Assert.True(lProgram.WaitForExit(20000), lLog());
-				Assert.True(Visible(lBlack));
+				Assert.True(Shown(lBlack));
 				Assert.Contains("ShowWindow Shell_TrayWnd show", lLog());
 				Assert.Contains("ShowWindow SysListView32 show", lLog());
 				Assert.Contains("volume 16383 -> 65535", lLog());
