@@ -9,18 +9,11 @@ using Xunit;
 
 namespace LaBossKey.Tests
 {
-	// The hide reaches every window on the display, so these tests run alone.
-	[CollectionDefinition("HideRestore", DisableParallelization = true)]
-	public class HideRestoreCollection
-	{
-	}
-
 	/// <summary>
 	/// The "hide" action: HideRestore.Hide and Restore in this process, as the action and the main
 	/// form call them, on xmessage and xclock windows of the test's own; and the program's exit
 	/// while hidden.
 	/// </summary>
-	[Collection("HideRestore")]
 	public class HideRestoreTests : IDisposable
 	{
 		private static bool m_trayIconSetUp = false;
@@ -257,7 +250,7 @@ namespace LaBossKey.Tests
 				m_processes.Add(lProgram);
 				Assert.True(TestProgram.WaitFor(() => lLog().Contains("hook installed"), 30), lLog());
 
-				Process.Start("xdotool", "key alt+Down").WaitForExit();
+				TestProgram.XDoTool("key alt+Down");
 				// the volume is the last part that the hide changes
 				Assert.True(TestProgram.WaitFor(() => lLog().Contains("volume 65535 -> 16383"), 10), lLog());
 				Assert.False(Visible(lBlack));
@@ -274,6 +267,8 @@ namespace LaBossKey.Tests
 			}
 			finally
 			{
+				// the next start's wait for "hook installed" must not find this one's
+				lock (TestProgram.StandInLog) TestProgram.StandInLog.Length = lLogStart;
 				using (Microsoft.Win32.RegistryKey lKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop"))
 					lKey.DeleteValue("Wallpaper", false);
 				Directory.Delete(lFolder, true);
