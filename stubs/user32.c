@@ -539,6 +539,9 @@ EXPORT int32_t ShowWindow(HWND h, int32_t cmd)
 	else
 		XMapWindow(d, WIN(h));
 	XSync(d, False);
+	/* A map goes through the window manager (activation.c): wait for it, as Windows shows at once. */
+	for (int i = 0; i < 100 && !hide && !minimize && !viewable(WIN(h)); i++)
+		usleep(10000);
 	if (was != viewable(WIN(h)))
 		host_log("ShowWindow %s %s", name_of(h, buf, sizeof buf), what);
 	return was;

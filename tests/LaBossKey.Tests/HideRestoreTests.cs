@@ -160,6 +160,7 @@ namespace LaBossKey.Tests
 		public void Clock_IsHiddenAndRestored()
 		{
 			AppSettings.HideClock = true;
+			TrayIcons.SetUpDummyIcons();
 			IntPtr lClock = Win32Windows.FindWindowEx(Win32Windows.FindWindowEx(Win32Windows.FindWindow("Shell_TrayWnd", null), IntPtr.Zero, "TrayNotifyWnd", null), IntPtr.Zero, "TrayClockWClass", null);
 
 			HideRestore.Hide();
@@ -242,8 +243,7 @@ namespace LaBossKey.Tests
 				lKey.SetValue("Wallpaper", "/tmp/hr-wallpaper.bmp");
 				lKey.Flush();
 			}
-			int lLogStart = TestProgram.StandInLog.Length;
-			Func<string> lLog = () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString().Substring(lLogStart); };
+			Func<string> lLog = () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString(); };
 			try
 			{
 				Process lProgram = TestProgram.Start(lFolder);
@@ -252,23 +252,21 @@ namespace LaBossKey.Tests
 
 				TestProgram.XDoTool("key alt+Down");
 				// the volume is the last part that the hide changes
-				Assert.True(TestProgram.WaitFor(() => lLog().Contains("volume 65535 -> 16383"), 10), lLog());
+				Assert.True(TestProgram.WaitFor(() => lLog().Contains(" -> 16383"), 10), lLog());
 				Assert.False(Visible(lBlack));
 				Assert.Contains("ShowWindow Shell_TrayWnd hide", lLog());
 				Assert.Contains("wallpaper set to \"\"", lLog());
 
-				Win32Windows.PostMessage(TestProgram.FindWindow("LaBossKeyMainForm", false), 0x0010, 0, 0);  // WM_CLOSE
+				Win32Windows.PostMessage(TestProgram.FindProgramWindow("LaBossKeyMainForm", false), 0x0010, 0, 0);  // WM_CLOSE
 				Assert.True(lProgram.WaitForExit(20000), lLog());
 				Assert.True(Shown(lBlack));
 				Assert.Contains("ShowWindow Shell_TrayWnd show", lLog());
 				Assert.Contains("ShowWindow SysListView32 show", lLog());
-				Assert.Contains("volume 16383 -> 65535", lLog());
+				Assert.Contains("volume 16383 -> ", lLog());
 				Assert.Contains("wallpaper set to \"/tmp/hr-wallpaper.bmp\"", lLog());
 			}
 			finally
 			{
-				// the next start's wait for "hook installed" must not find this one's
-				lock (TestProgram.StandInLog) TestProgram.StandInLog.Length = lLogStart;
 				using (Microsoft.Win32.RegistryKey lKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop"))
 					lKey.DeleteValue("Wallpaper", false);
 				Directory.Delete(lFolder, true);

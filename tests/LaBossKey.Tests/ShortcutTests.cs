@@ -71,18 +71,13 @@ namespace LaBossKey.Tests
 			}
 		}
 
-		private static void Xdotool(string args)
-		{
-			Process.Start("xdotool", args).WaitForExit();
-		}
-
 		[Fact]
 		public void HotKeyReachesOnlyEnabledShortcuts()
 		{
 			using (Recorder lRecorder = NewRecorder())
 			using (AppMainForm lMainForm = new AppMainForm())
 			{
-				Xdotool("keydown alt");
+				TestProgram.XDoTool("keydown alt");
 				try
 				{
 					Shortcuts.Enabled(false);
@@ -100,7 +95,7 @@ namespace LaBossKey.Tests
 				}
 				finally
 				{
-					Xdotool("keyup alt");
+					TestProgram.XDoTool("keyup alt");
 					AppGlobal.Run.SuspendShortcuts = false;
 				}
 			}
@@ -143,7 +138,7 @@ namespace LaBossKey.Tests
 				Clicks(lShortcut, "LeftDown", "RightDown", "RightUp", "LeftUp");
 				Assert.Equal(0, Fired(lRecorder, 300));
 
-				Xdotool("keydown ctrl");
+				TestProgram.XDoTool("keydown ctrl");
 				try
 				{
 					Clicks(lShortcut, "RightDown", "LeftDown", "LeftUp", "RightUp");
@@ -154,7 +149,7 @@ namespace LaBossKey.Tests
 				}
 				finally
 				{
-					Xdotool("keyup ctrl");
+					TestProgram.XDoTool("keyup ctrl");
 				}
 			}
 		}
@@ -239,29 +234,9 @@ namespace LaBossKey.Tests
 			return lFolder;
 		}
 
-		private static int HooksInstalled()
-		{
-			lock (TestProgram.StandInLog)
-			{
-				string lLog = TestProgram.StandInLog.ToString();
-				return (lLog.Length - lLog.Replace("hook installed", "").Length) / "hook installed".Length;
-			}
-		}
-
-		/// <summary>
-		/// Starts the program in folder and waits until its hook is installed, the end of its start.
-		/// </summary>
-		private static Process StartAndWait(string folder)
-		{
-			int lHooks = HooksInstalled();
-			Process lProcess = TestProgram.Start(folder);
-			Assert.True(TestProgram.WaitFor(() => HooksInstalled() > lHooks, 30));
-			return lProcess;
-		}
-
 		private static bool SettingsShown()
 		{
-			return TestProgram.FindWindow("La Boss Key", true) != IntPtr.Zero;
+			return TestProgram.FindProgramWindow("La Boss Key", true) != IntPtr.Zero;
 		}
 
 		private static Shortcut SettingsShortcut(string type)
@@ -285,17 +260,17 @@ namespace LaBossKey.Tests
 		[Fact]
 		public void AltUpHidesAndShowsTheSettings()
 		{
-			using (Process lProcess = StartAndWait(NewFolder(null)))
+			using (Process lProcess = TestProgram.StartAndWait(NewFolder(null)))
 			{
 				try
 				{
 					Assert.True(TestProgram.WaitFor(SettingsShown, 10));
-					Xdotool("key alt+Up");
+					TestProgram.XDoTool("key alt+Up");
 					Assert.True(TestProgram.WaitFor(() => !SettingsShown(), 10));
-					Xdotool("key alt+Up");
+					TestProgram.XDoTool("key alt+Up");
 					Assert.True(TestProgram.WaitFor(SettingsShown, 10));
 				}
-				finally { lProcess.Kill(); }
+				finally { lProcess.Kill(); lProcess.WaitForExit(); }
 			}
 		}
 
@@ -303,17 +278,17 @@ namespace LaBossKey.Tests
 		public void HotClickAndHotZoneShowTheSettings()
 		{
 			foreach (string lType in new string[] { "hotclick", "hotzone" })
-				using (Process lProcess = StartAndWait(NewFolder(SettingsShortcut(lType))))
+				using (Process lProcess = TestProgram.StartAndWait(NewFolder(SettingsShortcut(lType))))
 				{
 					try
 					{
-						Xdotool("mousemove 500 400");
+						TestProgram.XDoTool("mousemove 500 400");
 						Assert.False(SettingsShown());
-						if (lType == "hotclick") Xdotool("click 1 click 3");
-						else Xdotool("mousemove 0 0");
+						if (lType == "hotclick") TestProgram.XDoTool("click 1 click 3");
+						else TestProgram.XDoTool("mousemove 0 0");
 						Assert.True(TestProgram.WaitFor(SettingsShown, 10), lType);
 					}
-					finally { lProcess.Kill(); Xdotool("mousemove 500 400"); }
+					finally { lProcess.Kill(); lProcess.WaitForExit(); TestProgram.XDoTool("mousemove 500 400"); }
 				}
 		}
 
@@ -328,41 +303,41 @@ namespace LaBossKey.Tests
 			File.WriteAllText(Path.Combine(lFolder, "settings.xml"),
 				"<settings fileVersion=\"1.0\"><ProgramPath>" + lScript + "</ProgramPath></settings>");
 
-			using (Process lProcess = StartAndWait(lFolder))
+			using (Process lProcess = TestProgram.StartAndWait(lFolder))
 			{
 				try
 				{
-					Xdotool("key ctrl+shift+r");
+					TestProgram.XDoTool("key ctrl+shift+r");
 					Assert.True(TestProgram.WaitFor(() => File.Exists(lMarker), 10));
 					Assert.Equal(lFolder, File.ReadAllText(lMarker).Trim());
 				}
-				finally { lProcess.Kill(); }
+				finally { lProcess.Kill(); lProcess.WaitForExit(); }
 			}
 
 			File.WriteAllText(Path.Combine(lFolder, "settings.xml"),
 				"<settings fileVersion=\"1.0\"><ProgramPath>" + lScript + ".missing</ProgramPath></settings>");
-			using (Process lProcess = StartAndWait(lFolder))
+			using (Process lProcess = TestProgram.StartAndWait(lFolder))
 			{
 				try
 				{
-					Xdotool("key ctrl+shift+r");
+					TestProgram.XDoTool("key ctrl+shift+r");
 					Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("Run program", true) != IntPtr.Zero, 10));
 				}
-				finally { lProcess.Kill(); }
+				finally { lProcess.Kill(); lProcess.WaitForExit(); }
 			}
 		}
 
 		[Fact]
 		public void CtrlShiftLLogsOff()
 		{
-			using (Process lProcess = StartAndWait(NewFolder(null)))
+			using (Process lProcess = TestProgram.StartAndWait(NewFolder(null)))
 			{
 				try
 				{
-					Xdotool("key ctrl+shift+l");
+					TestProgram.XDoTool("key ctrl+shift+l");
 					Assert.True(TestProgram.WaitFor(() => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString().Contains("ExitWindowsEx"); }, 10));
 				}
-				finally { lProcess.Kill(); }
+				finally { lProcess.Kill(); lProcess.WaitForExit(); }
 			}
 		}
 	}

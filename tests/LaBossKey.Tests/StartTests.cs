@@ -13,9 +13,11 @@ namespace LaBossKey.Tests
 	{
 		private readonly string m_folder = TestProgram.CopyFolder();
 		private Process m_program;
+		private Process m_tray;
 
 		public void Dispose()
 		{
+			if (m_tray != null) m_tray.Kill();
 			if (m_program != null && !m_program.HasExited) m_program.Kill();
 			m_program?.WaitForExit();
 			Directory.Delete(m_folder, true);
@@ -23,18 +25,15 @@ namespace LaBossKey.Tests
 
 		private IntPtr StartAndFindMainForm()
 		{
-			m_program = TestProgram.Start(m_folder);
-			IntPtr lMainForm = IntPtr.Zero;
-			Assert.True(TestProgram.WaitFor(() => (lMainForm = TestProgram.FindWindow("LaBossKeyMainForm", false)) != IntPtr.Zero
-				&& TestProgram.StandInLog.ToString().Contains("hook installed"), 30));
-			return lMainForm;
+			m_program = TestProgram.StartAndWait(m_folder);
+			return TestProgram.FindProgramWindow("LaBossKeyMainForm", false);
 		}
 
 		[Fact]
 		public void FirstRunShowsTheSettingsWindow()
 		{
 			StartAndFindMainForm();
-			Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("La Boss Key", true) != IntPtr.Zero, 10));
+			Assert.True(TestProgram.WaitFor(() => TestProgram.FindProgramWindow("La Boss Key", true) != IntPtr.Zero, 10));
 		}
 
 		[Fact]
@@ -42,18 +41,18 @@ namespace LaBossKey.Tests
 		{
 			TestProgram.SaveDefaultSettings(m_folder);
 			IntPtr lMainForm = StartAndFindMainForm();
-			Assert.False(TestProgram.WaitFor(() => TestProgram.FindWindow("La Boss Key", true) != IntPtr.Zero, 2));
+			Assert.False(TestProgram.WaitFor(() => TestProgram.FindProgramWindow("La Boss Key", true) != IntPtr.Zero, 2));
 
 			Win32Windows.PostMessage(lMainForm, 7025, 0, 0);
 
-			Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("La Boss Key", true) != IntPtr.Zero, 10));
+			Assert.True(TestProgram.WaitFor(() => TestProgram.FindProgramWindow("La Boss Key", true) != IntPtr.Zero, 10));
 		}
 
 		[Fact]
 		public void TrayMenuExitEndsTheProgram()
 		{
 			if (TestProgram.FindWindow("panel", true) == IntPtr.Zero)
-				Process.Start(new ProcessStartInfo("trayer", "--edge top --align right --widthtype request --height 24") { UseShellExecute = false });
+				m_tray = Process.Start(new ProcessStartInfo("trayer", "--edge top --align right --widthtype request --height 24") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
 			Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("panel", true) != IntPtr.Zero, 10));
 			TestProgram.SaveDefaultSettings(m_folder);
 			StartAndFindMainForm();

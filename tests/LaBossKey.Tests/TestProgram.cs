@@ -17,6 +17,7 @@ namespace LaBossKey.Tests
 	public static class TestProgram
 	{
 		private static bool m_setUp = false;
+		private static Process m_program;
 
 		/// <summary>
 		/// The program's folder beside the tests.
@@ -70,7 +71,8 @@ namespace LaBossKey.Tests
 			lInfo.RedirectStandardError = true;
 			lInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
 			lInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = Folder;
-			Process lProcess = Process.Start(lInfo);
+			lock (StandInLog) StandInLog.Clear();
+			Process lProcess = m_program = Process.Start(lInfo);
 			lProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (StandInLog) StandInLog.AppendLine(e.Data); };
 			lProcess.BeginErrorReadLine();
 			return lProcess;
@@ -107,7 +109,18 @@ namespace LaBossKey.Tests
 		}
 
 		/// <summary>
-		/// What the started program and its stand-in printed on stderr.
+		/// Starts the program from folder and waits until its hook is installed, the end of its start.
+		/// </summary>
+		public static Process StartAndWait(string folder)
+		{
+			Process lProcess = Start(folder);
+			if (!WaitFor(() => { lock (StandInLog) return StandInLog.ToString().Contains("hook installed"); }, 30))
+				throw new TimeoutException("the program did not start: " + StandInLog);
+			return lProcess;
+		}
+
+		/// <summary>
+		/// What the program started last and its stand-in printed on stderr.
 		/// </summary>
 		public static readonly StringBuilder StandInLog = new StringBuilder();
 
@@ -116,12 +129,28 @@ namespace LaBossKey.Tests
 		/// </summary>
 		public static IntPtr FindWindow(string title, bool visible)
 		{
+			return FindWindow(title, visible, 0);
+		}
+
+		/// <summary>
+		/// The same among the windows of the program started last.
+		/// </summary>
+		public static IntPtr FindProgramWindow(string title, bool visible)
+		{
+			return FindWindow(title, visible, (uint)m_program.Id);
+		}
+
+		private static IntPtr FindWindow(string title, bool visible, uint processId)
+		{
 			IntPtr lFound = IntPtr.Zero;
 			Win32Windows.EnumWindows((hWnd, lParam) =>
 			{
 				StringBuilder lSb = new StringBuilder(256);
 				Win32Windows.GetWindowText(hWnd, lSb, 256);
-				if (lSb.ToString() == title && (!visible || Win32Windows.IsWindowVisible(hWnd)))
+				uint lProcessId;
+				Win32Windows.GetWindowThreadProcessId(hWnd, out lProcessId);
+				if (lSb.ToString() == title && (!visible || Win32Windows.IsWindowVisible(hWnd))
+					&& (processId == 0 || lProcessId == processId))
 				{
 					lFound = hWnd;
 					return false;
