@@ -69,11 +69,6 @@ namespace LaBossKey.Tests
 			return lFolder;
 		}
 
-		private static T Find<T>(Form form, string name) where T : Control
-		{
-			return (T)form.Controls.Find(name, true)[0];
-		}
-
 		private string MakeCookieStore()
 		{
 			string lProfile = Path.Combine(m_dir, "Mozilla", "Firefox", "Profiles", "test.default");
@@ -161,10 +156,10 @@ namespace LaBossKey.Tests
 			lForm.FormState = "default";
 			lForm.FormMode = "edit";
 			lForm.Show();
-			Assert.False(Find<CheckBox>(lForm, "chkRecursive").Enabled);
+			Assert.False(TestProgram.Find<CheckBox>(lForm, "chkRecursive").Enabled);
 			Assert.Equal("default", lForm.FormState);
 
-			Find<Button>(lForm, "btnOk").PerformClick();
+			TestProgram.Find<Button>(lForm, "btnOk").PerformClick();
 
 			Assert.Equal("submit", lForm.FormState);
 			Assert.Equal("value", lForm.ItemType);
@@ -177,12 +172,12 @@ namespace LaBossKey.Tests
 			MakeCookieStore();
 			SavedCookiesForm lForm = new SavedCookiesForm();
 			lForm.Show();
-			ListView lList = Find<ListView>(lForm, "lvwCookies");
+			ListView lList = TestProgram.Find<ListView>(lForm, "lvwCookies");
 			Assert.Equal(3, lList.Items.Count);
 			Assert.True(lList.Items[0].Checked);
 			lList.Items[2].Checked = true;
 
-			Find<Button>(lForm, "btnOk").PerformClick();
+			TestProgram.Find<Button>(lForm, "btnOk").PerformClick();
 
 			Assert.Equal(2, AppSettings.SavedCookiesListEnd);
 			Assert.Equal("other.org/a/", AppSettings.SavedCookiesList[2, SavedCookies.Url]);
@@ -193,8 +188,8 @@ namespace LaBossKey.Tests
 		{
 			CleanOptionsForm lForm = new CleanOptionsForm();
 			lForm.Show();
-			Find<CheckBox>(lForm, "chkAppendLog").Checked = true;
-			Find<Button>(lForm, "btnOk").PerformClick();
+			TestProgram.Find<CheckBox>(lForm, "chkAppendLog").Checked = true;
+			TestProgram.Find<Button>(lForm, "btnOk").PerformClick();
 			File.Delete(Path.Combine(AppGlobal.Run.AppFileRoot, "cleanlog.txt"));
 
 			DataClean.Clean();

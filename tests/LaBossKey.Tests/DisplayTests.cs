@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
@@ -65,45 +63,6 @@ namespace LaBossKey.Tests
 			return false;
 		}
 
-		private static Form Show(UserControl page)
-		{
-			Form lForm = new Form();
-			lForm.Controls.Add(page);
-			lForm.Show();
-			Application.DoEvents();
-			return lForm;
-		}
-
-		private static T Find<T>(Form form, string name) where T : Control
-		{
-			return (T)form.Controls.Find(name, true)[0];
-		}
-
-		/// <summary>
-		/// Clicks the button and closes the message box that it shows; returns the box's text.
-		/// </summary>
-		private static string ClickForMessage(Button button)
-		{
-			string lText = null;
-			Type lBox = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic);
-			Timer lTimer = new Timer();
-			lTimer.Interval = 100;
-			lTimer.Tick += (s, e) =>
-			{
-				foreach (Form lForm in new ArrayList(Application.OpenForms))
-					if (lForm.GetType() == lBox)
-					{
-						lText = (string)lBox.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lForm);
-						lTimer.Stop();
-						lForm.Close();
-					}
-			};
-			lTimer.Start();
-			button.PerformClick();
-			lTimer.Dispose();
-			return lText;
-		}
-
 		/// <summary>
 		/// The desktop icons as "name x y" joined by ", ", as DesktopIcons reads them.
 		/// </summary>
@@ -128,12 +87,12 @@ namespace LaBossKey.Tests
 			TestProgram.SetUp();
 			AppSettings.ScreenSize = "800 x 600";
 			AppSettings.VideoFreq = 60;
-			using (Form lForm = Show(new DesktopForm()))
+			using (Form lForm = TestProgram.ShowPage(new DesktopForm()))
 			{
-				Assert.Equal(new object[] { "1024 x 768", "1280 x 1024", "800 x 600" }, Find<ComboBox>(lForm, "cboScreenSize").Items.Cast<object>());
-				Assert.Equal(new object[] { 60, 75 }, Find<ComboBox>(lForm, "cboVideoFreq").Items.Cast<object>());
-				Assert.Equal(new object[] { 16, 24 }, Find<ComboBox>(lForm, "cboVideoDepth").Items.Cast<object>());
-				Assert.Equal("800 x 600", Find<ComboBox>(lForm, "cboScreenSize").Text);
+				Assert.Equal(new object[] { "1024 x 768", "1280 x 1024", "800 x 600" }, TestProgram.Find<ComboBox>(lForm, "cboScreenSize").Items.Cast<object>());
+				Assert.Equal(new object[] { 60, 75 }, TestProgram.Find<ComboBox>(lForm, "cboVideoFreq").Items.Cast<object>());
+				Assert.Equal(new object[] { 16, 24 }, TestProgram.Find<ComboBox>(lForm, "cboVideoDepth").Items.Cast<object>());
+				Assert.Equal("800 x 600", TestProgram.Find<ComboBox>(lForm, "cboScreenSize").Text);
 			}
 		}
 
@@ -166,8 +125,8 @@ namespace LaBossKey.Tests
 			// The user moves the recycle bin while the display is changed, and takes the snapshot.
 			IntPtr lView = Win32Windows.FindWindowEx(Win32Windows.FindWindowEx(Win32Windows.FindWindow("Progman", null), IntPtr.Zero, "SHELLDLL_DefView", null), IntPtr.Zero, "SysListView32", null);
 			Win32Windows.SendMessage(lView, Win32Const.LVM_SETITEMPOSITION, (IntPtr)1, (IntPtr)((200 << 16) | 300));
-			using (Form lForm = Show(new DesktopForm()))
-				Assert.Equal(AppLanguage.Translate("changeDisplay", "desktopLayoutSaved"), ClickForMessage(Find<Button>(lForm, "btnSaveDesktop")));
+			using (Form lForm = TestProgram.ShowPage(new DesktopForm()))
+				Assert.Equal(AppLanguage.Translate("changeDisplay", "desktopLayoutSaved"), TestProgram.MessageBoxText(() => TestProgram.Find<Button>(lForm, "btnSaveDesktop").PerformClick()));
 			VideoMode.ToggleDisplay();
 			Assert.Equal("My Computer 16 16, Recycle Bin 16 96", Icons());
 			AppSettings.SetToDefaults();
@@ -204,8 +163,8 @@ namespace LaBossKey.Tests
 			TestProgram.SetUp();
 			DesktopIcons.SetUpSharedMemory();
 			AppSettings.IncludeDesktopLayout = true;
-			using (Form lForm = Show(new DesktopForm()))
-				Assert.Equal(AppLanguage.Translate("changeDisplay", "captureOnlyWorks"), ClickForMessage(Find<Button>(lForm, "btnSaveDesktop")));
+			using (Form lForm = TestProgram.ShowPage(new DesktopForm()))
+				Assert.Equal(AppLanguage.Translate("changeDisplay", "captureOnlyWorks"), TestProgram.MessageBoxText(() => TestProgram.Find<Button>(lForm, "btnSaveDesktop").PerformClick()));
 			Assert.Equal(0, AppSettings.UserDesktopIconsEnd);
 			Assert.False(File.Exists(AppSettings.FilePath));
 		}

@@ -14,23 +14,6 @@ namespace LaBossKey.Tests
 	public class SettingsTests
 	{
 		/// <summary>
-		/// Shows the page in a form so that its Load runs and its handlers store what changes.
-		/// </summary>
-		private static Form Show(UserControl page)
-		{
-			Form lForm = new Form();
-			lForm.Controls.Add(page);
-			lForm.Show();
-			Application.DoEvents();
-			return lForm;
-		}
-
-		private static T Find<T>(Form form, string name) where T : Control
-		{
-			return (T)form.Controls.Find(name, true)[0];
-		}
-
-		/// <summary>
 		/// Exit and a new start: the settings are saved, put back to the defaults, and loaded.
 		/// </summary>
 		private static void Restart()
@@ -46,64 +29,64 @@ namespace LaBossKey.Tests
 		public void BlackListPage_HideAllSurvivesRestart()
 		{
 			TestProgram.SetUp();
-			using (Form lForm = Show(new BlackListForm()))
-				Find<CheckBox>(lForm, "chkHideAll").Checked = true;
+			using (Form lForm = TestProgram.ShowPage(new BlackListForm()))
+				TestProgram.Find<CheckBox>(lForm, "chkHideAll").Checked = true;
 			Restart();
-			using (Form lForm = Show(new BlackListForm()))
-				Assert.True(Find<CheckBox>(lForm, "chkHideAll").Checked);
+			using (Form lForm = TestProgram.ShowPage(new BlackListForm()))
+				Assert.True(TestProgram.Find<CheckBox>(lForm, "chkHideAll").Checked);
 		}
 
 		[Fact]
 		public void WhiteListPage_OnSurvivesRestart()
 		{
 			TestProgram.SetUp();
-			using (Form lForm = Show(new WhiteListForm()))
-				Find<CheckBox>(lForm, "chkWhiteListEnabled").Checked = true;
+			using (Form lForm = TestProgram.ShowPage(new WhiteListForm()))
+				TestProgram.Find<CheckBox>(lForm, "chkWhiteListEnabled").Checked = true;
 			Restart();
-			using (Form lForm = Show(new WhiteListForm()))
-				Assert.True(Find<CheckBox>(lForm, "chkWhiteListEnabled").Checked);
+			using (Form lForm = TestProgram.ShowPage(new WhiteListForm()))
+				Assert.True(TestProgram.Find<CheckBox>(lForm, "chkWhiteListEnabled").Checked);
 		}
 
 		[Fact]
 		public void TrayIconsPage_OnSurvivesRestart()
 		{
 			TestProgram.SetUp();
-			using (Form lForm = Show(new TrayIconsForm()))
-				Find<CheckBox>(lForm, "chkTrayIconsEnabled").Checked = true;
+			using (Form lForm = TestProgram.ShowPage(new TrayIconsForm()))
+				TestProgram.Find<CheckBox>(lForm, "chkTrayIconsEnabled").Checked = true;
 			Restart();
-			using (Form lForm = Show(new TrayIconsForm()))
-				Assert.True(Find<CheckBox>(lForm, "chkTrayIconsEnabled").Checked);
+			using (Form lForm = TestProgram.ShowPage(new TrayIconsForm()))
+				Assert.True(TestProgram.Find<CheckBox>(lForm, "chkTrayIconsEnabled").Checked);
 		}
 
 		[Fact]
 		public void DataCleanPage_PresetSurvivesRestart()
 		{
 			TestProgram.SetUp();
-			using (Form lForm = Show(new DataCleanForm()))
-				Find<TreeView>(lForm, "tvwPreset").Nodes[0].Nodes[1].Checked = true;
+			using (Form lForm = TestProgram.ShowPage(new DataCleanForm()))
+				TestProgram.Find<TreeView>(lForm, "tvwPreset").Nodes[0].Nodes[1].Checked = true;
 			Restart();
 			Assert.True(AppSettings.CleanRunHistory);
-			using (Form lForm = Show(new DataCleanForm()))
-				Assert.True(Find<TreeView>(lForm, "tvwPreset").Nodes[0].Nodes[1].Checked);
+			using (Form lForm = TestProgram.ShowPage(new DataCleanForm()))
+				Assert.True(TestProgram.Find<TreeView>(lForm, "tvwPreset").Nodes[0].Nodes[1].Checked);
 		}
 
 		[Fact]
 		public void DesktopPage_RestoreOrderAndProgramPathSurviveRestart()
 		{
 			TestProgram.SetUp();
-			using (Form lForm = Show(new DesktopForm()))
+			using (Form lForm = TestProgram.ShowPage(new DesktopForm()))
 			{
-				ListBox lOrder = Find<ListBox>(lForm, "lstRestoreOrder");
+				ListBox lOrder = TestProgram.Find<ListBox>(lForm, "lstRestoreOrder");
 				lOrder.SelectedIndex = 0;
-				Find<Button>(lForm, "btnMoveDown").PerformClick();
-				Find<TextBox>(lForm, "txtProgramPath").Text = "/usr/bin/xmessage & <co>";
+				TestProgram.Find<Button>(lForm, "btnMoveDown").PerformClick();
+				TestProgram.Find<TextBox>(lForm, "txtProgramPath").Text = "/usr/bin/xmessage & <co>";
 			}
 			Restart();
 			Assert.Equal("White List,Black List,Other Windows", AppSettings.WinRestoreOrder);
-			using (Form lForm = Show(new DesktopForm()))
+			using (Form lForm = TestProgram.ShowPage(new DesktopForm()))
 			{
-				Assert.Equal("White List", ((ListItem)Find<ListBox>(lForm, "lstRestoreOrder").Items[0]).ID);
-				Assert.Equal("/usr/bin/xmessage & <co>", Find<TextBox>(lForm, "txtProgramPath").Text);
+				Assert.Equal("White List", ((ListItem)TestProgram.Find<ListBox>(lForm, "lstRestoreOrder").Items[0]).ID);
+				Assert.Equal("/usr/bin/xmessage & <co>", TestProgram.Find<TextBox>(lForm, "txtProgramPath").Text);
 			}
 		}
 
@@ -111,10 +94,10 @@ namespace LaBossKey.Tests
 		public void ProgramPage_TraceAndShortcutOffSurviveRestart()
 		{
 			TestProgram.SetUp();
-			using (Form lForm = Show(new ProgramForm()))
+			using (Form lForm = TestProgram.ShowPage(new ProgramForm()))
 			{
-				Find<CheckBox>(lForm, "chkTraceToFile").Checked = true;
-				Find<ListView>(lForm, "lvwShortcuts").Items[2].Checked = false;
+				TestProgram.Find<CheckBox>(lForm, "chkTraceToFile").Checked = true;
+				TestProgram.Find<ListView>(lForm, "lvwShortcuts").Items[2].Checked = false;
 			}
 			Shortcuts.ShortcutList[2].HotKey = "Ctrl + Alt + K";
 			Shortcuts.ShortcutList[2].HotKeyVk = "17 + 18 + 75";
@@ -126,9 +109,9 @@ namespace LaBossKey.Tests
 			Shortcuts.Enabled(true);
 			Assert.False(Shortcuts.ShortcutList[2].Enabled);
 			Assert.True(Shortcuts.ShortcutList[1].Enabled);
-			using (Form lForm = Show(new ProgramForm()))
+			using (Form lForm = TestProgram.ShowPage(new ProgramForm()))
 			{
-				ListView lList = Find<ListView>(lForm, "lvwShortcuts");
+				ListView lList = TestProgram.Find<ListView>(lForm, "lvwShortcuts");
 				Assert.False(lList.Items[2].Checked);
 				Assert.Equal("Ctrl + Alt + K", lList.Items[2].SubItems[2].Text);
 			}

@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using Win32;
 
 // The tests share one display and the program's files: they run one at a time.
@@ -158,6 +160,49 @@ namespace LaBossKey.Tests
 				return true;
 			}, 0);
 			return lFound;
+		}
+
+		/// <summary>
+		/// Shows a settings page on a form of its own, so that its Load runs and its handlers work.
+		/// </summary>
+		public static Form ShowPage(UserControl page)
+		{
+			Form lForm = new Form();
+			lForm.Controls.Add(page);
+			lForm.Show();
+			Application.DoEvents();
+			return lForm;
+		}
+
+		public static T Find<T>(Control parent, string name) where T : Control
+		{
+			return (T)parent.Controls.Find(name, true)[0];
+		}
+
+		/// <summary>
+		/// Runs action and closes the message box that it shows; returns the box's text, or null.
+		/// </summary>
+		public static string MessageBoxText(System.Action action)
+		{
+			string lText = null;
+			System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
+			lTimer.Interval = 100;
+			lTimer.Tick += (s, e) =>
+			{
+				foreach (Form lForm in new ArrayList(Application.OpenForms))
+					if (lForm.GetType().Name == "MessageBoxForm")
+					{
+						// Mono's message box keeps its text in this field.
+						lText = (string)lForm.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic
+							| System.Reflection.BindingFlags.Instance).GetValue(lForm);
+						lTimer.Stop();
+						lForm.Close();
+					}
+			};
+			lTimer.Start();
+			action();
+			lTimer.Dispose();
+			return lText;
 		}
 
 		/// <summary>

@@ -51,32 +51,6 @@ namespace LaBossKey.Tests
 		}
 
 		/// <summary>
-		/// Runs action and closes the message box it opens; returns that box's title, or null.
-		/// </summary>
-		private static string CloseMessageBox(System.Action action)
-		{
-			string lTitle = null;
-			System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
-			lTimer.Interval = 200;
-			lTimer.Tick += (s, e) =>
-			{
-				foreach (Form lForm in Application.OpenForms)
-					if (lForm.GetType().Name == "MessageBoxForm")
-					{
-						lTitle = lForm.Text;
-						lTimer.Stop();
-						lForm.Close();
-						break;
-					}
-			};
-			lTimer.Start();
-			action();
-			lTimer.Stop();
-			lTimer.Dispose();
-			return lTitle;
-		}
-
-		/// <summary>
 		/// The black list page on a form of its own, away from the test windows.
 		/// </summary>
 		private static WindowListForm ShowBlackList()
@@ -190,7 +164,7 @@ namespace LaBossKey.Tests
 			WindowListForm lList = ShowBlackList();
 			((ListView)lList.Controls["lvwWindowList"]).Items[0].Selected = true;
 
-			Assert.Equal("Add window", CloseMessageBox(() => ((Button)lList.Controls["btnAdd"]).PerformClick()));
+			Assert.Equal(AppLanguage.Translate("windowlist", "windowAlreadyInList"), TestProgram.MessageBoxText(() => ((Button)lList.Controls["btnAdd"]).PerformClick()));
 			Assert.Equal(1, AppSettings.WinBlackListEnd);
 
 			((CustomControls.ImageTextbox)lList.Controls["txtWinTitle"]).TextString = "Alpha clock";
@@ -210,7 +184,7 @@ namespace LaBossKey.Tests
 			lTitle.TextString = "Zulu clock";
 			lTitle.MoveToStart();
 
-			Assert.Equal("Add window", CloseMessageBox(() => Xdotool("key Return")));
+			Assert.Equal(AppLanguage.Translate("windowlist", "windowMustBeChosen"), TestProgram.MessageBoxText(() => Xdotool("key Return")));
 			Assert.Equal(0, AppSettings.WinBlackListEnd);
 			lList.FindForm().Dispose();
 		}
