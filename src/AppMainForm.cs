@@ -324,13 +324,11 @@ namespace App {
 				Tracing.TraceAdd(m_traceArea, "CWM_RESTOREWINDOWS");
 				HideRestore.Restore();
 				break;
-			// Cleanup runs before Exit, so the hook is gone and hidden windows are back before the
-			// new instance starts. Application.Exit only asks the message loops to end and then
-			// returns, so Process.Start still runs, and the new process starts while this one is
-			// still closing.
+			// Application.Exit raises this form's Closing, whose cleanup removes the hook and brings
+			// hidden windows back before the new instance starts. Exit then returns, so
+			// Process.Start still runs, and the new process starts while this one is still closing.
 			case (uint)CustomMessages.CWM_RESTART: // settings changed, restart the program
 				Tracing.TraceAdd(m_traceArea, "CWM_RESTART");
-				AppCleanUp();
 				Application.Exit();
 				System.Diagnostics.Process.Start(Application.ExecutablePath);
 				break;

@@ -140,6 +140,9 @@ namespace App
 
             // Events
             tmrIconShow.Elapsed += new ElapsedEventHandler(tmrIconShow_Elapsed);
+            // Elapsed runs on the main form's thread: Mono's Windows Forms hangs when the tray
+            // icon is removed from another thread.
+            tmrIconShow.SynchronizingObject = AppGlobal.Run.AppMainForm;
 
             // End init.
             ((System.ComponentModel.ISupportInitialize)(tmrIconShow)).EndInit();

@@ -949,8 +949,24 @@ namespace App
 			else
 			{
 				string fileName = AppGlobal.Run.AppFileRoot + @"\cleanlog.txt";
-				// Opens the log with the program associated with .txt files.
-				Process.Start(fileName);
+				// Opens the log with the program associated with .txt files. Mono refuses to start a
+				// document (Win32Exception) instead of handing it to xdg-open: that is done here.
+				try
+				{
+					Process.Start(fileName);
+				}
+				catch (Win32Exception)
+				{
+					try
+					{
+						Process.Start("xdg-open", "\"" + fileName.Replace('\\', '/') + "\"");
+					}
+					catch
+					{
+						string msg = AppLanguage.Translate("dataClean", "couldNotOpenLog");
+						MessageBox.Show(msg, "La Boss Key");
+					}
+				}
 			}
 		}
 

@@ -295,18 +295,31 @@ namespace App
 			if (m_runState == "firsttime") return;
 			AppSettings.ShowTrayIcon = chkShowTrayIcon.Checked;
 			UpdateControlState();
+			Restart();
 		}
 
 		private void chkShowBriefly_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if (m_runState == "firsttime") return;
 			AppSettings.ShowBriefly = chkShowBriefly.Checked;
+			Restart();
 		}
 
 		private void chkTraceToFile_CheckedChanged(object sender, System.EventArgs e)
 		{
 			if (m_runState == "firsttime") return;
 			AppSettings.TraceToFile = chkTraceToFile.Checked;
+			Restart();
+		}
+
+		/// <summary>
+		/// The options are read only at the start: they are saved, and the main form restarts the
+		/// program.
+		/// </summary>
+		private void Restart()
+		{
+			AppSettings.Save();
+			Win32.Win32Windows.PostMessage(AppGlobal.Run.MainFormHwnd, CustomMessages.CWM_RESTART, 0, 0);
 		}
 	}
 }

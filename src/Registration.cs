@@ -88,6 +88,11 @@ namespace App
 			{
 				return false;
 			}
+			// Mono's VerifyData throws this for an empty code.
+			catch (IndexOutOfRangeException)
+			{
+				return false;
+			}
 		}
 	}
 }

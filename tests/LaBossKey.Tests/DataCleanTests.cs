@@ -198,5 +198,31 @@ namespace LaBossKey.Tests
 			Assert.Equal("submit", lForm.FormState);
 			Assert.Equal(2, Log.Split(new[] { "Data clean done" }, StringSplitOptions.None).Length - 1);
 		}
+
+		[Fact]
+		public void ViewLogOpensTheLogThroughXdgOpen()
+		{
+			// The desktop's viewer for text/plain, made here, writes down the file that it is given.
+			string lOpened = Path.Combine(m_dir, "opened");
+			File.WriteAllText(Path.Combine(m_dir, "viewer.sh"), "echo \"$1\" > " + lOpened);
+			Directory.CreateDirectory(Path.Combine(m_dir, "applications"));
+			File.WriteAllText(Path.Combine(m_dir, "applications", "viewer.desktop"),
+				"[Desktop Entry]\nType=Application\nName=Viewer\nExec=sh " + Path.Combine(m_dir, "viewer.sh") + " %f\n");
+			File.WriteAllText(Path.Combine(m_dir, "mimeapps.list"), "[Default Applications]\ntext/plain=viewer.desktop\n");
+			string lLog = Path.Combine(AppGlobal.Run.AppFileRoot, "cleanlog.txt");
+			File.WriteAllText(lLog, "Data clean done\n");
+			string lDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", m_dir);
+			try
+			{
+				using (Form lForm = TestProgram.ShowPage(new DataCleanForm()))
+					TestProgram.Find<Button>(lForm, "btnViewLog").PerformClick();
+				Assert.True(TestProgram.WaitFor(() => File.Exists(lOpened) && File.ReadAllText(lOpened) == lLog + "\n", 10));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("XDG_DATA_HOME", lDataHome);
+			}
+		}
 	}
 }

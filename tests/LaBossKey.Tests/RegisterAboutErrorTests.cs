@@ -88,6 +88,27 @@ namespace LaBossKey.Tests
 		}
 
 		[Fact]
+		public void StoredRegistrationWithoutCodeShowsInvalidCode()
+		{
+			TestProgram.SetUp();
+			File.WriteAllText(Registration.FilePath, "Test User\n");
+			Registration.LoadRegistration();
+			bool lValid = true;
+			string lMessage;
+			try
+			{
+				lMessage = TestProgram.MessageBoxText(() => lValid = Registration.CheckRegistration());
+			}
+			finally
+			{
+				// A file left beside the exe would end every later start.
+				File.Delete(Registration.FilePath);
+			}
+			Assert.False(lValid);
+			Assert.Equal(AppLanguage.Translate("registration", "invalidCode"), lMessage);
+		}
+
+		[Fact]
 		public void AboutShowsVersionAndAddresses()
 		{
 			TestProgram.SetUp();
