@@ -292,19 +292,19 @@ namespace App {
 #endregion
 #region "Message handlers / dispatchers:"
 		/// <summary>
-		/// Mouse move and left button up are always eaten here; they do work only while a drag is
-		/// under way.
+		/// Mouse move and left button up are eaten here only while a drag is under way; else the
+		/// page handles them as usual.
 		/// </summary>
 		protected override void WndProc(ref Message m) {
 			bool boolMsgHandled = false;
 			switch (m.Msg) {
 				case (int)Win32.Win32Windows.WM.MOUSEMOVE:
+					boolMsgHandled = m_findStarted;
 					if (m_findStarted) DoMouseMove();
-					boolMsgHandled = true;
 					break;
 				case (int)Win32.Win32Windows.WM.LBUTTONUP:
+					boolMsgHandled = m_findStarted;
 					if (m_findStarted) DoMouseUp();
-					boolMsgHandled = true;
 					break;
 			}
 			if (boolMsgHandled) {

@@ -175,6 +175,40 @@ namespace LaBossKey.Tests
 			lList.FindForm().Dispose();
 		}
 
+		/// <summary>
+		/// A click that the window finder does not take (here on the greyed Add button) leaves the
+		/// mouse to the other controls: the list button then opens its dialog.
+		/// </summary>
+		[Fact]
+		public void ClickOffTheFinderLeavesTheListButtonWorking()
+		{
+			TestProgram.SetUp();
+			Windows.SetUpSharedMemory();
+			WindowListForm lList = ShowBlackList();
+			Control lAdd = lList.Controls["btnAdd"];
+			Assert.False(lAdd.Enabled);
+			bool lOpened = false;
+			System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
+			lTimer.Interval = 200;
+			lTimer.Tick += (s, e) =>
+			{
+				WinSelectForm lDialog = Application.OpenForms.OfType<WinSelectForm>().FirstOrDefault();
+				if (lDialog == null) return;
+				lTimer.Stop();
+				lOpened = true;
+				lDialog.Close();
+			};
+			lTimer.Start();
+			foreach (Control lButton in new[] { lAdd, lList.Controls["btnWindowsList"] })
+			{
+				Point lAt = lButton.PointToScreen(new Point(lButton.Width / 2, lButton.Height / 2));
+				Xdotool("mousemove " + lAt.X + " " + lAt.Y + " mousedown 1 sleep 0.1 mouseup 1");
+			}
+			lTimer.Dispose();
+			Assert.True(lOpened);
+			lList.FindForm().Dispose();
+		}
+
 		[Fact]
 		public void TitleWithoutClassIsRefused()
 		{
