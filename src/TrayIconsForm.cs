@@ -882,9 +882,11 @@ namespace App
 					break;
 				case 49: // 1
 					SetShowCheckBox();
+					SaveTrayIconsList();
 					break;
 				case 50: // 2
 					SetSpecialCheckBox();
+					SaveTrayIconsList();
 					break;
 				case 46: // delete
 					DeleteIconFromList();

@@ -4,7 +4,8 @@
    on 64-bit Windows, whose dwData points at the icon's TRAYDATA), TB_GETBUTTONTEXTW (the tooltip) and
    TB_HIDEBUTTON (printed on stderr) in this process's memory, which is the shell's here. Each icon's owner
    is an in-memory window of the data's class whose process has the data's exe (see psapi.c). Its hIcon is
-   what an HICON is under Mono: a GDI+ bitmap (libgdiplus), read from the data's image file. */
+   what an HICON is under Mono: a GDI+ bitmap (libgdiplus), a 32-bit ARGB copy of the data's image file
+   whatever the file's format (an indexed one too), as a Windows icon handle is always drawable. */
 #include "host.h"
 
 #include <dlfcn.h>
@@ -21,6 +22,7 @@
 #define TBSTATE_ENABLED 0x04
 #define TBSTATE_HIDDEN 0x08
 #define MAX_ICONS 32
+#define PIXELFORMAT_32BPP_ARGB 0x0026200A
 
 typedef struct {
 	HWND hwnd;
@@ -106,14 +108,16 @@ static size_t utf16(const char *s, uint16_t *w, size_t max)
 	return n;
 }
 
-/* The icon as a GDI+ bitmap, made on first use. The shell starts GDI+ for itself, as any user of it. */
+/* The icon as a GDI+ bitmap, made on first use: the image file drawn on a new 32-bit ARGB bitmap. The shell
+   starts GDI+ for itself, as any user of it. */
 static void *icon_image(tray_icon *t)
 {
 	static int (*from_file)(const uint16_t *, void **);
+	static void *lib;
 	if (t->data.hIcon)
 		return t->data.hIcon;
 	if (!from_file) {
-		void *lib = dlopen("libgdiplus.so.0", RTLD_NOW);
+		lib = dlopen("libgdiplus.so.0", RTLD_NOW);
 		int (*startup)(uintptr_t *, const void *, void *) = lib ? dlsym(lib, "GdiplusStartup") : NULL;
 		struct { uint32_t version; void *debug; BOOL no_thread, no_codecs; } input = { 1, NULL, 0, 0 };
 		struct { void *hook, *unhook; } output;
@@ -123,12 +127,30 @@ static void *icon_image(tray_icon *t)
 		if (!from_file)
 			return NULL;
 	}
+	int (*width)(void *, uint32_t *) = dlsym(lib, "GdipGetImageWidth");
+	int (*height)(void *, uint32_t *) = dlsym(lib, "GdipGetImageHeight");
+	int (*from_scan0)(int, int, int, int, void *, void **) = dlsym(lib, "GdipCreateBitmapFromScan0");
+	int (*graphics_of)(void *, void **) = dlsym(lib, "GdipGetImageGraphicsContext");
+	int (*draw)(void *, void *, int, int, int, int) = dlsym(lib, "GdipDrawImageRectI");
+	int (*delete_graphics)(void *) = dlsym(lib, "GdipDeleteGraphics");
+	int (*dispose)(void *) = dlsym(lib, "GdipDisposeImage");
 	uint16_t path[1024];
+	void *image, *graphics;
+	uint32_t w = 0, h = 0;
 	utf16(t->image, path, 1024);
-	if (from_file(path, &t->data.hIcon) != 0) {
+	if (from_file(path, &image) != 0) {
 		host_log("tray: cannot read the image %s", t->image);
-		t->data.hIcon = NULL;
+		return NULL;
 	}
+	width(image, &w);
+	height(image, &h);
+	if (from_scan0((int)w, (int)h, 0, PIXELFORMAT_32BPP_ARGB, NULL, &t->data.hIcon) != 0)
+		t->data.hIcon = NULL;
+	else if (graphics_of(t->data.hIcon, &graphics) == 0) {
+		draw(graphics, image, 0, 0, (int)w, (int)h);
+		delete_graphics(graphics);
+	}
+	dispose(image);
 	return t->data.hIcon;
 }
 

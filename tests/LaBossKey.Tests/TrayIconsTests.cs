@@ -1,4 +1,7 @@
 using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 using App;
@@ -92,6 +95,68 @@ namespace LaBossKey.Tests
 			AppSettings.Load();
 			ListView lPageList = (ListView)new TrayIconsForm().Controls["lvwTrayIcons"];
 			Assert.Equal("Mail: 3 unread", lPageList.Items[0].Text);
+		}
+
+		[Fact]
+		public void KeyOneOnARow_IsSaved_SoTheHideFollowsIt()
+		{
+			SetUpTray();
+			AppSettings.TrayIconsEnabled = true;
+			Directory.CreateDirectory(AppGlobal.Run.TrayIconsFolder);
+			AddListRow("Local Area Connection", TrayIconCheckState.Indeterminate, false, "ConnectionsTray", @"C:\Windows\System32\netshell.exe");
+			using (Form lForm = TestProgram.ShowPage(new TrayIconsForm()))
+			{
+				CustomControls.ListViewEx lList = TestProgram.Find<CustomControls.ListViewEx>(lForm, "lvwTrayIcons");
+				CheckBox lShow = (CheckBox)lList.GetEmbeddedControl(1, 0);
+				lList.Items[0].Selected = true;
+				lList.Focus();
+				// "1" turns the show box from off (indeterminate) to hide (unchecked).
+				TestProgram.XDoTool("key 1");
+				Assert.True(TestProgram.WaitFor(() => { Application.DoEvents(); return lShow.CheckState == CheckState.Unchecked; }, 5));
+			}
+
+			TrayIcons.HideIcons();
+			Assert.Equal("False True False True", HiddenStates());
+			TrayIcons.RestoreIcons();
+		}
+
+		/// <summary>
+		/// An icon whose image file is an indexed-colour PNG: the started program hides and shows
+		/// it, and goes on running.
+		/// </summary>
+		[Fact]
+		public void PaletteImage_IsHiddenAndShownByTheRunningProgram()
+		{
+			string lFolder = TestProgram.CopyFolder();
+			string lImage = Path.Combine(lFolder, "palette.png");
+			using (Bitmap lBitmap = new Bitmap(16, 16, PixelFormat.Format8bppIndexed))
+				lBitmap.Save(lImage, ImageFormat.Png);
+			using (Bitmap lSaved = new Bitmap(lImage))
+				Assert.Equal(PixelFormat.Format8bppIndexed, lSaved.PixelFormat);
+			File.WriteAllText(Path.Combine(lFolder, "host.txt"), "[tray]\nPaletteTray | C:\\palette.exe | Palette | palette.png\n");
+			File.WriteAllText(Path.Combine(lFolder, "settings.xml"), "<settings fileVersion=\"1.0\"><TrayIconsEnabled>True</TrayIconsEnabled>"
+				+ "<TrayIconsListEnd>1</TrayIconsListEnd><TrayIconsList><Row><C>Palette</C><C>0</C><C>False</C><C>PaletteTray</C>"
+				+ "<C>C:\\palette.exe</C><C>1</C></Row></TrayIconsList></settings>");
+			string lData = Environment.GetEnvironmentVariable("WINHOST_DATA");
+			Environment.SetEnvironmentVariable("WINHOST_DATA", Path.Combine(lFolder, "host.txt"));
+			Func<string> lLog = () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString(); };
+			Process lProgram = null;
+			try
+			{
+				lProgram = TestProgram.StartAndWait(lFolder);
+				TestProgram.XDoTool("key alt+Down");
+				Assert.True(TestProgram.WaitFor(() => lLog().Contains("tray icon \"Palette\" (PaletteTray) hidden"), 10), lLog());
+				TestProgram.XDoTool("key alt+Down");
+				Assert.True(TestProgram.WaitFor(() => lLog().Contains("tray icon \"Palette\" (PaletteTray) shown"), 10), lLog());
+				Assert.False(lProgram.HasExited, lLog());
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("WINHOST_DATA", lData);
+				if (lProgram != null && !lProgram.HasExited) lProgram.Kill();
+				lProgram?.WaitForExit();
+				Directory.Delete(lFolder, true);
+			}
 		}
 
 		private static string HiddenStates()
