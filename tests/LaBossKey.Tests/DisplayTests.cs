@@ -157,6 +157,26 @@ namespace LaBossKey.Tests
 		}
 
 		[Fact]
+		public void RefusedMode_LeavesTheLayoutAndDisplayModeAsTheyWere()
+		{
+			if (!InOwnProcess(m_modes + m_icons)) return;
+			TestProgram.SetUp();
+			DesktopIcons.SetUpSharedMemory();
+			// The frequency saved for another size: the host has no 1280 x 1024 at 75 Hz.
+			AppSettings.ScreenSize = "1280 x 1024";
+			AppSettings.VideoFreq = 75;
+			AppSettings.IncludeDesktopLayout = true;
+			AppSettings.UserDesktopIcons[1, 0] = "Recycle Bin";
+			AppSettings.UserDesktopIcons[1, 1] = "500";
+			AppSettings.UserDesktopIcons[1, 2] = "400";
+			AppSettings.UserDesktopIconsEnd = 1;
+			VideoMode.ToggleDisplay();
+			Assert.Equal("off", AppGlobal.Run.DisplayMode);
+			Assert.Equal("1024 x 768, 24, 60", CurrentMode());
+			Assert.Equal("My Computer 16 16, Recycle Bin 16 96", Icons());
+		}
+
+		[Fact]
 		public void Snapshot_WhileOff_ShowsItsMessageAndSavesNothing()
 		{
 			if (!InOwnProcess(m_icons)) return;

@@ -102,7 +102,8 @@ namespace App.Modules.ChangeDisplay
 				}
 				if (AppSettings.VideoFreq > 0) lMode.dmDisplayFrequency = AppSettings.VideoFreq;
 				if (AppSettings.VideoDepth > 0) lMode.dmBitsPerPel = AppSettings.VideoDepth;
-				ChangeMode(lMode);
+				// A refused mode changes nothing else: the layout and DisplayMode stay as they are.
+				if (ChangeMode(lMode) != 0) return;
 				if (AppSettings.IncludeDesktopLayout)
 					DesktopIcons.UseSavedLayout();
 				AppGlobal.Run.DisplayMode = "on";
@@ -115,11 +116,12 @@ namespace App.Modules.ChangeDisplay
 			}
 		}
 
-		private static void ChangeMode(Win32Struct.DEVMODE mode)
+		private static int ChangeMode(Win32Struct.DEVMODE mode)
 		{
 			mode.dmFields = Win32System.DM_PELSWIDTH | Win32System.DM_PELSHEIGHT | Win32System.DM_BITSPERPEL | Win32System.DM_DISPLAYFREQUENCY;
 			int lResult = Win32System.ChangeDisplaySettings(ref mode, 0);
 			Tracing.TraceAdd(m_traceArea, "ChangeDisplaySettings " + mode.dmPelsWidth + " x " + mode.dmPelsHeight + ", " + mode.dmBitsPerPel + " bits, " + mode.dmDisplayFrequency + " Hz: " + lResult);
+			return lResult;
 		}
 
 		private static string ScreenSize(int mode)
