@@ -250,9 +250,8 @@ namespace LaBossKey.Tests
 				m_processes.Add(lProgram);
 				Assert.True(TestProgram.WaitFor(() => lLog().Contains("hook installed"), 30), lLog());
 
-				TestProgram.XDoTool("key alt+Down");
 				// the volume is the last part that the hide changes
-				Assert.True(TestProgram.WaitFor(() => lLog().Contains(" -> 16383"), 10), lLog());
+				Assert.True(TestProgram.HotKey("alt", "Down", () => lLog().Contains(" -> 16383"), 10), lLog());
 				Assert.False(Visible(lBlack));
 				Assert.Contains("ShowWindow Shell_TrayWnd hide", lLog());
 				Assert.Contains("wallpaper set to \"\"", lLog());

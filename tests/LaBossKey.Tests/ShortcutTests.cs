@@ -265,10 +265,8 @@ namespace LaBossKey.Tests
 				try
 				{
 					Assert.True(TestProgram.WaitFor(SettingsShown, 10));
-					TestProgram.XDoTool("key alt+Up");
-					Assert.True(TestProgram.WaitFor(() => !SettingsShown(), 10));
-					TestProgram.XDoTool("key alt+Up");
-					Assert.True(TestProgram.WaitFor(SettingsShown, 10));
+					Assert.True(TestProgram.HotKey("alt", "Up", () => !SettingsShown(), 10));
+					Assert.True(TestProgram.HotKey("alt", "Up", SettingsShown, 10));
 				}
 				finally { lProcess.Kill(); lProcess.WaitForExit(); }
 			}
@@ -307,8 +305,7 @@ namespace LaBossKey.Tests
 			{
 				try
 				{
-					TestProgram.XDoTool("key ctrl+shift+r");
-					Assert.True(TestProgram.WaitFor(() => File.Exists(lMarker), 10));
+					Assert.True(TestProgram.HotKey("ctrl+shift", "r", () => File.Exists(lMarker), 10));
 					Assert.Equal(lFolder, File.ReadAllText(lMarker).Trim());
 				}
 				finally { lProcess.Kill(); lProcess.WaitForExit(); }
@@ -320,8 +317,7 @@ namespace LaBossKey.Tests
 			{
 				try
 				{
-					TestProgram.XDoTool("key ctrl+shift+r");
-					Assert.True(TestProgram.WaitFor(() => TestProgram.FindWindow("Run program", true) != IntPtr.Zero, 10));
+					Assert.True(TestProgram.HotKey("ctrl+shift", "r", () => TestProgram.FindWindow("Run program", true) != IntPtr.Zero, 10));
 				}
 				finally { lProcess.Kill(); lProcess.WaitForExit(); }
 			}
@@ -334,8 +330,7 @@ namespace LaBossKey.Tests
 			{
 				try
 				{
-					TestProgram.XDoTool("key ctrl+shift+l");
-					Assert.True(TestProgram.WaitFor(() => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString().Contains("ExitWindowsEx"); }, 10));
+					Assert.True(TestProgram.HotKey("ctrl+shift", "l", () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString().Contains("ExitWindowsEx"); }, 10));
 				}
 				finally { lProcess.Kill(); lProcess.WaitForExit(); }
 			}

@@ -218,5 +218,17 @@ namespace LaBossKey.Tests
 			}
 			return condition();
 		}
+
+		/// <summary>
+		/// Presses key with the modifiers held until condition holds or seconds pass, and returns
+		/// whether it held: the program reads the modifiers (GetKeyState) when it handles the key,
+		/// which a busy program does after a plain xdotool chord has let them go.
+		/// </summary>
+		public static bool HotKey(string modifiers, string key, Func<bool> condition, int seconds)
+		{
+			XDoTool("keydown " + modifiers + " key " + key);
+			try { return WaitFor(condition, seconds); }
+			finally { XDoTool("keyup " + modifiers); }
+		}
 	}
 }

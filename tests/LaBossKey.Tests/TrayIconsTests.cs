@@ -144,10 +144,8 @@ namespace LaBossKey.Tests
 			try
 			{
 				lProgram = TestProgram.StartAndWait(lFolder);
-				TestProgram.XDoTool("key alt+Down");
-				Assert.True(TestProgram.WaitFor(() => lLog().Contains("tray icon \"Palette\" (PaletteTray) hidden"), 10), lLog());
-				TestProgram.XDoTool("key alt+Down");
-				Assert.True(TestProgram.WaitFor(() => lLog().Contains("tray icon \"Palette\" (PaletteTray) shown"), 10), lLog());
+				Assert.True(TestProgram.HotKey("alt", "Down", () => lLog().Contains("tray icon \"Palette\" (PaletteTray) hidden"), 10), lLog());
+				Assert.True(TestProgram.HotKey("alt", "Down", () => lLog().Contains("tray icon \"Palette\" (PaletteTray) shown"), 10), lLog());
 				Assert.False(lProgram.HasExited, lLog());
 			}
 			finally
