@@ -31,16 +31,9 @@ namespace LaBossKey.Tests
 		private static bool InOwnProcess(string hostData, [CallerMemberName] string test = null)
 		{
 			if (Environment.GetEnvironmentVariable("LABOSSKEY_DISPLAYTEST") == test) return true;
-			// The runner's own folder (the tests' dll may run from a shadow copy), copied but for
-			// the stand-in: copies of its links would be libraries of their own, with a state each.
-			string lFrom = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
-			string lFolder = Path.Combine(Path.GetTempPath(), "labosskey-" + Guid.NewGuid().ToString("N"));
-			foreach (string lFile in Directory.GetFiles(lFrom, "*", SearchOption.AllDirectories))
-			{
-				if (lFile.EndsWith(".so")) continue;
-				Directory.CreateDirectory(Path.GetDirectoryName(lFolder + lFile.Substring(lFrom.Length)));
-				File.Copy(lFile, lFolder + lFile.Substring(lFrom.Length));
-			}
+			// A copy of the folder, but for the stand-in: copies of its links would be libraries of
+			// their own, with a state each.
+			string lFolder = TestProgram.CopyFolder();
 			File.WriteAllText(Path.Combine(lFolder, "display-host.txt"), hostData);
 			ProcessStartInfo lInfo = new ProcessStartInfo("mono", "xunit.console.exe LaBossKey.Tests.dll -noappdomain -method LaBossKey.Tests.DisplayTests." + test);
 			lInfo.WorkingDirectory = lFolder;
@@ -49,7 +42,7 @@ namespace LaBossKey.Tests
 			lInfo.RedirectStandardError = true;
 			lInfo.EnvironmentVariables["LABOSSKEY_DISPLAYTEST"] = test;
 			lInfo.EnvironmentVariables["WINHOST_DATA"] = Path.Combine(lFolder, "display-host.txt");
-			lInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = lFrom;
+			lInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = TestProgram.Folder;
 			using (Process lProcess = Process.Start(lInfo))
 			{
 				StringBuilder lLog = new StringBuilder();
@@ -71,6 +64,18 @@ namespace LaBossKey.Tests
 			DesktopIcons.GetIconPositions();
 			return string.Join(", ", Enumerable.Range(1, DesktopIcons.CurrentIconsEnd).Select(i =>
 				DesktopIcons.CurrentIcons[i, 0] + " " + DesktopIcons.CurrentIcons[i, 1] + " " + DesktopIcons.CurrentIcons[i, 2]));
+		}
+
+		/// <summary>
+		/// A saved layout, used by the switch, that puts the recycle bin at 500, 400.
+		/// </summary>
+		private static void SaveRecycleBinLayout()
+		{
+			AppSettings.IncludeDesktopLayout = true;
+			AppSettings.UserDesktopIcons[1, 0] = "Recycle Bin";
+			AppSettings.UserDesktopIcons[1, 1] = "500";
+			AppSettings.UserDesktopIcons[1, 2] = "400";
+			AppSettings.UserDesktopIconsEnd = 1;
 		}
 
 		private static string CurrentMode()
@@ -143,11 +148,7 @@ namespace LaBossKey.Tests
 			if (!InOwnProcess(m_modes + m_icons + "autoarrange=1\n")) return;
 			TestProgram.SetUp();
 			DesktopIcons.SetUpSharedMemory();
-			AppSettings.IncludeDesktopLayout = true;
-			AppSettings.UserDesktopIcons[1, 0] = "Recycle Bin";
-			AppSettings.UserDesktopIcons[1, 1] = "500";
-			AppSettings.UserDesktopIcons[1, 2] = "400";
-			AppSettings.UserDesktopIconsEnd = 1;
+			SaveRecycleBinLayout();
 			VideoMode.ToggleDisplay();
 			Assert.False(DesktopIcons.IsAutoArrange());
 			Assert.Equal("My Computer 16 16, Recycle Bin 500 400", Icons());
@@ -165,11 +166,7 @@ namespace LaBossKey.Tests
 			// The frequency saved for another size: the host has no 1280 x 1024 at 75 Hz.
 			AppSettings.ScreenSize = "1280 x 1024";
 			AppSettings.VideoFreq = 75;
-			AppSettings.IncludeDesktopLayout = true;
-			AppSettings.UserDesktopIcons[1, 0] = "Recycle Bin";
-			AppSettings.UserDesktopIcons[1, 1] = "500";
-			AppSettings.UserDesktopIcons[1, 2] = "400";
-			AppSettings.UserDesktopIconsEnd = 1;
+			SaveRecycleBinLayout();
 			VideoMode.ToggleDisplay();
 			Assert.Equal("off", AppGlobal.Run.DisplayMode);
 			Assert.Equal("1024 x 768, 24, 60", CurrentMode());

@@ -51,6 +51,25 @@ namespace LaBossKey.Tests
 		}
 
 		/// <summary>
+		/// Runs action, and answer on the window dialog once action has opened it.
+		/// </summary>
+		private static void WithDialog(System.Action action, System.Action<WinSelectForm> answer)
+		{
+			System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
+			lTimer.Interval = 200;
+			lTimer.Tick += (s, e) =>
+			{
+				WinSelectForm lDialog = Application.OpenForms.OfType<WinSelectForm>().FirstOrDefault();
+				if (lDialog == null) return;
+				lTimer.Stop();
+				answer(lDialog);
+			};
+			lTimer.Start();
+			action();
+			lTimer.Dispose();
+		}
+
+		/// <summary>
 		/// The black list page on a form of its own, away from the test windows.
 		/// </summary>
 		private static WindowListForm ShowBlackList()
@@ -107,20 +126,12 @@ namespace LaBossKey.Tests
 			Windows.SetUpSharedMemory();
 			WindowListForm lList = ShowBlackList();
 
-			System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
-			lTimer.Interval = 200;
-			lTimer.Tick += (s, e) =>
+			WithDialog(() => ((Button)lList.Controls["btnWindowsList"]).PerformClick(), lDialog =>
 			{
-				WinSelectForm lDialog = Application.OpenForms.OfType<WinSelectForm>().FirstOrDefault();
-				if (lDialog == null) return;
-				lTimer.Stop();
 				ListView lWindows = (ListView)lDialog.Controls["lvwWindowList"];
 				lWindows.Items.Cast<ListViewItem>().First(i => i.Text == "Zulu clock").Selected = true;
 				((Button)lDialog.Controls["btnSelect"]).PerformClick();
-			};
-			lTimer.Start();
-			((Button)lList.Controls["btnWindowsList"]).PerformClick();
-			lTimer.Dispose();
+			});
 			Assert.Equal("XClock", lList.Controls["txtWinClass"].Text);
 			((Button)lList.Controls["btnAdd"]).PerformClick();
 
@@ -188,23 +199,18 @@ namespace LaBossKey.Tests
 			Control lAdd = lList.Controls["btnAdd"];
 			Assert.False(lAdd.Enabled);
 			bool lOpened = false;
-			System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
-			lTimer.Interval = 200;
-			lTimer.Tick += (s, e) =>
+			WithDialog(() =>
 			{
-				WinSelectForm lDialog = Application.OpenForms.OfType<WinSelectForm>().FirstOrDefault();
-				if (lDialog == null) return;
-				lTimer.Stop();
+				foreach (Control lButton in new[] { lAdd, lList.Controls["btnWindowsList"] })
+				{
+					Point lAt = lButton.PointToScreen(new Point(lButton.Width / 2, lButton.Height / 2));
+					Xdotool("mousemove " + lAt.X + " " + lAt.Y + " mousedown 1 sleep 0.1 mouseup 1");
+				}
+			}, lDialog =>
+			{
 				lOpened = true;
 				lDialog.Close();
-			};
-			lTimer.Start();
-			foreach (Control lButton in new[] { lAdd, lList.Controls["btnWindowsList"] })
-			{
-				Point lAt = lButton.PointToScreen(new Point(lButton.Width / 2, lButton.Height / 2));
-				Xdotool("mousemove " + lAt.X + " " + lAt.Y + " mousedown 1 sleep 0.1 mouseup 1");
-			}
-			lTimer.Dispose();
+			});
 			Assert.True(lOpened);
 			lList.FindForm().Dispose();
 		}
