@@ -334,13 +334,12 @@ namespace App {
 				break;
 			case (uint)CustomMessages.CWM_REFRESH:
 				break;
-			// ExitApp is set before cleanup so that the focus form's Close disposes it instead of
-			// hiding it. Result 1 agrees to the session end. Handled stays false, so the base form
-			// also sees the message.
+			// ExitApp is set before Application.Exit, whose Closing runs the cleanup, so that the
+			// focus form's Close disposes it instead of hiding it. Result 1 agrees to the session
+			// end. Handled stays false, so the base form also sees the message.
 			case WM_QUERYENDSESSION: // shutting down. Windows gives this message to app first.
 				Tracing.TraceAdd(m_traceArea, "WM_QUERYENDSESSION");
 				AppGlobal.Run.ExitApp = true;
-				AppCleanUp();
 				Application.Exit();
 				m.Result = (IntPtr)1; 
 				break;

@@ -12,7 +12,7 @@ namespace LaBossKey.Tests
 	/// <summary>
 	/// The "hide" action: HideRestore.Hide and Restore in this process, as the action and the main
 	/// form call them, on xmessage and xclock windows of the test's own; and the program's exit
-	/// while hidden.
+	/// and session end while hidden.
 	/// </summary>
 	public class HideRestoreTests : IDisposable
 	{
@@ -268,6 +268,33 @@ namespace LaBossKey.Tests
 			{
 				using (Microsoft.Win32.RegistryKey lKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Control Panel\Desktop"))
 					lKey.DeleteValue("Wallpaper", false);
+				Directory.Delete(lFolder, true);
+			}
+		}
+
+		[Fact]
+		public void SessionEnd_WhileHidden_RestoresAndEndsTheProgram()
+		{
+			IntPtr lBlack = Open("xmessage", "black");
+			string lFolder = TestProgram.CopyFolder();
+			File.WriteAllText(Path.Combine(lFolder, "settings.xml"), "<settings fileVersion=\"1.0\"><WinBlackListEnd>1</WinBlackListEnd>"
+				+ "<WinBlackList><Row><C>hr-black-" + m_id + "</C><C>Xmessage</C><C></C></Row></WinBlackList></settings>");
+			Func<string> lLog = () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString(); };
+			try
+			{
+				Process lProgram = TestProgram.StartAndWait(lFolder);
+				m_processes.Add(lProgram);
+				Assert.True(TestProgram.HotKey("alt", "Down", () => !Visible(lBlack), 10), lLog());
+
+				Win32Windows.PostMessage(TestProgram.FindProgramWindow("LaBossKeyMainForm", false), 0x0011, 0, 0);  // WM_QUERYENDSESSION
+				Assert.True(lProgram.WaitForExit(20000), lLog());
+				lProgram.WaitForExit();
+				Assert.True(Shown(lBlack));
+				Assert.Equal(0, lProgram.ExitCode);
+				Assert.DoesNotContain("Exception", lLog());
+			}
+			finally
+			{
 				Directory.Delete(lFolder, true);
 			}
 		}

@@ -71,12 +71,15 @@ namespace LaBossKey.Tests
 			lInfo.WorkingDirectory = folder;
 			lInfo.UseShellExecute = false;
 			lInfo.RedirectStandardError = true;
+			lInfo.RedirectStandardOutput = true;
 			lInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
 			lInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = Folder;
 			lock (StandInLog) StandInLog.Clear();
 			Process lProcess = m_program = Process.Start(lInfo);
 			lProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (StandInLog) StandInLog.AppendLine(e.Data); };
+			lProcess.OutputDataReceived += (s, e) => { if (e.Data != null) lock (StandInLog) StandInLog.AppendLine(e.Data); };
 			lProcess.BeginErrorReadLine();
+			lProcess.BeginOutputReadLine();
 			return lProcess;
 		}
 
@@ -122,7 +125,7 @@ namespace LaBossKey.Tests
 		}
 
 		/// <summary>
-		/// What the program started last and its stand-in printed on stderr.
+		/// What the program started last and its stand-in printed on stdout and stderr.
 		/// </summary>
 		public static readonly StringBuilder StandInLog = new StringBuilder();
 
