@@ -69,8 +69,10 @@ namespace LaBossKey.Tests
 				foreach (Form lOpen in Application.OpenForms)
 				{
 					if (!(lOpen is IconSelectForm) || !lOpen.Visible) continue;
-					lTimer.Stop();
+					// its first activation selects the first row, so the pick waits for it
 					ListView lList = (ListView)lOpen.Controls["lvwTrayIcons"];
+					if (lList.SelectedIndices.Count == 0) return;
+					lTimer.Stop();
 					foreach (ListViewItem lItem in lList.Items)
 						lListed += lItem.Text + "|" + lItem.SubItems[1].Text + "|" + lItem.SubItems[2].Text + "|" + lItem.ImageIndex + ";";
 					lList.Items[2].Selected = true;
