@@ -72,6 +72,14 @@ namespace LaBossKey.Tests
 		}
 
 		/// <summary>
+		/// What the started program and its stand-in have printed so far.
+		/// </summary>
+		private static string Log()
+		{
+			lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString();
+		}
+
+		/// <summary>
 		/// A shown X window is mapped by the stand-in's window manager a moment later.
 		/// </summary>
 		private static bool Shown(IntPtr hWnd)
@@ -243,26 +251,25 @@ namespace LaBossKey.Tests
 				lKey.SetValue("Wallpaper", "/tmp/hr-wallpaper.bmp");
 				lKey.Flush();
 			}
-			Func<string> lLog = () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString(); };
 			try
 			{
 				Process lProgram = TestProgram.Start(lFolder);
 				m_processes.Add(lProgram);
-				Assert.True(TestProgram.WaitFor(() => lLog().Contains("hook installed"), 30), lLog());
+				Assert.True(TestProgram.WaitFor(() => Log().Contains("hook installed"), 30), Log());
 
 				// the volume is the last part that the hide changes
-				Assert.True(TestProgram.HotKey("alt", "Down", () => lLog().Contains(" -> 16383"), 10), lLog());
+				Assert.True(TestProgram.HotKey("alt", "Down", () => Log().Contains(" -> 16383"), 10), Log());
 				Assert.False(Visible(lBlack));
-				Assert.Contains("ShowWindow Shell_TrayWnd hide", lLog());
-				Assert.Contains("wallpaper set to \"\"", lLog());
+				Assert.Contains("ShowWindow Shell_TrayWnd hide", Log());
+				Assert.Contains("wallpaper set to \"\"", Log());
 
 				Win32Windows.PostMessage(TestProgram.FindProgramWindow("LaBossKeyMainForm", false), 0x0010, 0, 0);  // WM_CLOSE
-				Assert.True(lProgram.WaitForExit(20000), lLog());
+				Assert.True(lProgram.WaitForExit(20000), Log());
 				Assert.True(Shown(lBlack));
-				Assert.Contains("ShowWindow Shell_TrayWnd show", lLog());
-				Assert.Contains("ShowWindow SysListView32 show", lLog());
-				Assert.Contains("volume 16383 -> ", lLog());
-				Assert.Contains("wallpaper set to \"/tmp/hr-wallpaper.bmp\"", lLog());
+				Assert.Contains("ShowWindow Shell_TrayWnd show", Log());
+				Assert.Contains("ShowWindow SysListView32 show", Log());
+				Assert.Contains("volume 16383 -> ", Log());
+				Assert.Contains("wallpaper set to \"/tmp/hr-wallpaper.bmp\"", Log());
 			}
 			finally
 			{
@@ -279,19 +286,18 @@ namespace LaBossKey.Tests
 			string lFolder = TestProgram.CopyFolder();
 			File.WriteAllText(Path.Combine(lFolder, "settings.xml"), "<settings fileVersion=\"1.0\"><WinBlackListEnd>1</WinBlackListEnd>"
 				+ "<WinBlackList><Row><C>hr-black-" + m_id + "</C><C>Xmessage</C><C></C></Row></WinBlackList></settings>");
-			Func<string> lLog = () => { lock (TestProgram.StandInLog) return TestProgram.StandInLog.ToString(); };
 			try
 			{
 				Process lProgram = TestProgram.StartAndWait(lFolder);
 				m_processes.Add(lProgram);
-				Assert.True(TestProgram.HotKey("alt", "Down", () => !Visible(lBlack), 10), lLog());
+				Assert.True(TestProgram.HotKey("alt", "Down", () => !Visible(lBlack), 10), Log());
 
 				Win32Windows.PostMessage(TestProgram.FindProgramWindow("LaBossKeyMainForm", false), 0x0011, 0, 0);  // WM_QUERYENDSESSION
-				Assert.True(lProgram.WaitForExit(20000), lLog());
-				lProgram.WaitForExit();
+				Assert.True(lProgram.WaitForExit(20000), Log());
+				lProgram.WaitForExit();  // the rest of its output
 				Assert.True(Shown(lBlack));
 				Assert.Equal(0, lProgram.ExitCode);
-				Assert.DoesNotContain("Exception", lLog());
+				Assert.DoesNotContain("Exception", Log());
 			}
 			finally
 			{

@@ -93,7 +93,7 @@ namespace LaBossKey.Tests
 			// The restore shows the tray icon, and its timer hides it a second later.
 			TestProgram.XDoTool("key alt+Down sleep 1 key alt+Down sleep 3");
 
-			Assert.True(TestProgram.HotKey("alt", "Up", () => TestProgram.FindProgramWindow("La Boss Key", true) != IntPtr.Zero, 10), TestProgram.StandInLog.ToString());
+			Assert.True(TestProgram.HotKey("alt", "Up", () => TestProgram.FindProgramWindow("La Boss Key", true) != IntPtr.Zero, 10));
 		}
 
 		[Fact]
