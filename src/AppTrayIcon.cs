@@ -113,9 +113,9 @@ namespace App
             TrayIcon.ContextMenu = TrayMenu;
             TrayIcon.Text = "La Boss Key";
             TrayIcon.Icon = m_trayIconIdle;
-            // The ShowTrayIcon setting overrides the earlier Visible = true. With it off, the icon
-            // shows only briefly on activation, if ShowBriefly is on.
-            if (AppSettings.ShowTrayIcon)
+            // The ShowTrayIcon setting overrides the earlier Visible = true. With ShowBriefly on as
+            // well, the icon stays hidden until an activation shows it briefly.
+            if (AppSettings.ShowTrayIcon && !AppSettings.ShowBriefly)
                 TrayIcon.Visible = true;
             else
                 TrayIcon.Visible = false;

@@ -216,10 +216,13 @@ namespace App
 
 		public void HotClickProcess()
 		{
-			if (this.m_simultaneousClicks)
-				this.HotClickMultiPress();
-			else
-				this.HotClickSerialPress();
+			lock (this)
+			{
+				if (this.m_simultaneousClicks)
+					this.HotClickMultiPress();
+				else
+					this.HotClickSerialPress();
+			}
 		}
 
 		/// <summary>
@@ -387,7 +390,9 @@ namespace App
 			{
 				string sButton = m_clickSequence[i,m_cButton];
 				string sPosition = m_clickSequence[i,m_cPosition];
-				if (sButton == button)
+				// A button listed twice, as in "Right - Right", goes down on its first entry not yet
+				// pressed and up on the entry that is down.
+				if (sButton == button && (position == "down" ? sPosition != "pressed" : sPosition == "down"))
 				{
 					System.Diagnostics.Debug.WriteLine("found button in sequence");
 					switch(position)
@@ -497,9 +502,9 @@ namespace App
 		}
 
 		/// <summary>
-		/// System.Timers raises this on a thread-pool thread, so it can run alongside the click
-		/// handlers that write the same array. The timer restarts itself by default, so it is
-		/// disabled here first to make it one-shot.
+		/// System.Timers raises this on a thread-pool thread, so it takes the lock that the click
+		/// handlers hold while they write the same array. The timer restarts itself by default, so
+		/// it is disabled here first to make it one-shot.
 		/// </summary>
 		private void tmrHotClick_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
 		{
@@ -509,8 +514,9 @@ namespace App
 			//
 			// re-initialise the button sequence
 			//
-			for (Int32 j=0; j<m_clickSequence.GetUpperBound(0)+1; j++)
-				m_clickSequence[j,m_cPosition] = "";
+			lock (this)
+				for (Int32 j=0; j<m_clickSequence.GetUpperBound(0)+1; j++)
+					m_clickSequence[j,m_cPosition] = "";
 
 		}
 
@@ -547,11 +553,12 @@ namespace App
 
 			tmrHotZone.Enabled = false; 
 			// Only a point still inside when the delay expires counts. A leave followed by a
-			// re-entry restarts the timer instead.
-			if (m_lastPosition == "inside")
+			// re-entry restarts the timer instead. The state moves to "trigger" only if it is still
+			// "inside" (it holds the literal strings alone), so a leave that the main form records
+			// at the same moment is not overwritten.
+			if (System.Threading.Interlocked.CompareExchange(ref m_lastPosition, "trigger", "inside") == "inside")
 			{
 				Tracing.TraceAdd(m_traceArea, "shortcut activated");
-				m_lastPosition = "trigger";
 
 				for (Int32 i=0; i<this.m_actions.GetUpperBound(0)+1; i++)
 				{

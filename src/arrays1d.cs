@@ -70,7 +70,7 @@ namespace App
 				    {
 					    A_compare = String.Compare(v, A[w0[j - 1]]);
 					    // Strictly less only, so equal strings keep their input order.
-					    if (A_compare == -1)
+					    if (A_compare < 0)
 						    w0[j] = w0[j - 1];
 					    else
 						    break;
@@ -106,7 +106,7 @@ namespace App
 					    {
                             A_compare = String.Compare(A[w0[j]], A[w0[s]]);
                             // Taking from the first run on ties keeps the sort stable.
-                            if (A_compare == -1 | A_compare == 0)
+                            if (A_compare <= 0)
 						    {
 							    w1[k] = w0[j];
 							    k += 1;
@@ -157,7 +157,7 @@ namespace App
 					    while (true)
 					    {
                             A_compare = String.Compare(A[w1[j]], A[w1[s]]);
-                            if (A_compare == -1 | A_compare == 0)
+                            if (A_compare <= 0)
 						    {
 							    w0[k] = w1[j];
 							    k += 1;

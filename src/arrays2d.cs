@@ -93,7 +93,7 @@ namespace App
                                 break;
                         }
 
-                        if (A_compare == -1)
+                        if (A_compare < 0)
 							    w0[j] = w0[j - 1];
 						    else
 							    break;
@@ -149,7 +149,7 @@ namespace App
 
                             // Ties take from the first run, so rows with equal keys keep their
                             // input order in the ascending pass.
-                            if (A_compare == -1 | A_compare == 0)
+                            if (A_compare <= 0)
 						    {
 							    w1[k] = w0[j];
 							    k += 1;
@@ -221,7 +221,7 @@ namespace App
                                     break;
                             }
 
-                            if (A_compare == -1 | A_compare == 0)
+                            if (A_compare <= 0)
 						    {
 							    w0[k] = w1[j];
 							    k += 1;
@@ -542,7 +542,7 @@ namespace App
             int i = 0;
             int sortMatrixEnd = 0;
 
-            while (j < origEnd + 1)
+            while (j < origEnd)
             {
                 j++;
                 thisID = orig[j, referenceColumn];
@@ -627,7 +627,8 @@ namespace App
             }
 
             // The last group never meets a change of reference value inside the loop, so it is
-            // appended here without being sorted.
+            // sorted and appended here.
+            SortString(1, tempArrEnd, ref tempArr, sortColumn, sortType, sortDirection);
             i = 1;
             for (; i < tempArrEnd + 1; i++)
             {
@@ -643,8 +644,7 @@ namespace App
 
 
         /// <summary>
-        /// Integer version. Each group is sorted ascending only. The last row is treated as a group
-        /// boundary through the j != origEnd test.
+        /// Integer version. Each group is sorted ascending only.
         /// </summary>
         public static void SortNumber2Columns(
             ref int[,] orig,
@@ -671,7 +671,7 @@ namespace App
                 thisID = orig[j, referenceColumn];
                 if (tempArrEnd > 0)     // at least a second row should be in the array
                 {
-                    if (thisID == lastID & j != origEnd)
+                    if (thisID == lastID)
                     {
                         tempArrEnd += 1;
                         sortMatrixEnd = 0;
@@ -735,11 +735,16 @@ namespace App
                 j += 1;
             }
 
-            // Appends only the final row held in tempArr after the loop.
-            outputArrEnd++;
-            sortMatrixEnd = 0;
-            for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                outputArr[outputArrEnd, sortMatrixEnd] = tempArr[tempArrEnd, sortMatrixEnd];
+            // The last group never meets a change of reference value inside the loop, so it is
+            // sorted and appended here.
+            SortNumber(1, tempArrEnd, ref tempArr, sortColumn, "asc");
+            for (i = 1; i < tempArrEnd + 1; i++)
+            {
+                outputArrEnd++;
+                sortMatrixEnd = 0;
+                for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
+                    outputArr[outputArrEnd, sortMatrixEnd] = tempArr[i, sortMatrixEnd];
+            }
 
             orig = outputArr;
         }

@@ -123,6 +123,14 @@ namespace LaBossKey.Tests
 
 				Clicks(lShortcut, "LeftDown", "LeftUp", "RightDown");
 				Assert.Equal(1, Fired(lRecorder, 300));
+
+				// A button listed twice is a double click of it, and the release after it starts
+				// no new sequence: a single click then does nothing.
+				lShortcut.HotClickType = "Right - Right";
+				Clicks(lShortcut, "RightDown", "RightUp", "RightDown");
+				Assert.Equal(2, Fired(lRecorder, 300));
+				Clicks(lShortcut, "RightUp", "RightDown", "RightUp");
+				Assert.Equal(2, Fired(lRecorder, 300));
 			}
 		}
 

@@ -119,6 +119,15 @@ namespace LaBossKey.Tests
 		}
 
 		[Fact]
+		public void GroupSortSortsEveryGroupOfAListFilledToItsEnd()
+		{
+			// Rows 1 to 4 with no spare row after them; the group "b" ends the list.
+			string[,] lRows = { { "", "" }, { "a", "2" }, { "a", "1" }, { "b", "9" }, { "b", "3" } };
+			Arrays2D.SortString2Columns(ref lRows, 4, 0, 1, "text", "asc");
+			Assert.Equal(new[] { "1", "2", "3", "9" }, Enumerable.Range(1, 4).Select(i => lRows[i, 1]));
+		}
+
+		[Fact]
 		public void SelectInDialogAddsWindowToBlackList()
 		{
 			TestProgram.SetUp();
