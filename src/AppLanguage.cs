@@ -122,12 +122,12 @@ namespace App
 			XmlTextReader lXmlReader = new XmlTextReader(m_languagePathname);
 			lXmlReader.WhitespaceHandling = System.Xml.WhitespaceHandling.None;
 			System.Xml.XmlDocument lXmlDoc = new System.Xml.XmlDocument();
-			// Load runs outside the try, so malformed XML throws out of this method instead of
-			// reaching the catch below.
-			lXmlDoc.Load(lXmlReader);
 
 			try
 			{
+				// Malformed XML throws here; the catch below reports it as a load error, and the
+				// finally closes the reader.
+				lXmlDoc.Load(lXmlReader);
 				System.Xml.XmlNode lXmlNodeRoot = lXmlDoc.SelectSingleNode("/root");
 				// A missing root or fileVersion attribute throws here; the catch below reports it
 				// as a load error.

@@ -119,10 +119,11 @@ namespace App {
 			this.Location = new System.Drawing.Point(0, 0);
 			// The window region is one pixel, (30,30)-(31,31), in window coordinates. With the
 			// form at (0,0), only screen pixel (30,30) belongs to it, so the form has a real
-			// handle while staying practically invisible.
+			// handle while staying practically invisible. Once set, the region belongs to the
+			// window; it is deleted here only if it could not be set.
 			IntPtr rgn = Win32.Win32Drawing.CreateRectRgn(30,30,31,31);
-			Win32.Win32Drawing.SetWindowRgn(Handle, rgn, true);
-			Win32.Win32Drawing.DeleteObject(rgn);
+			if (Win32.Win32Drawing.SetWindowRgn(Handle, rgn, true) == 0)
+				Win32.Win32Drawing.DeleteObject(rgn);
 		}
 
 		private void Form_Activated(object sender, EventArgs e) {
@@ -174,6 +175,8 @@ namespace App {
 						M_dummytrayIcon.Icon                              = M_dummyIcon;
 						M_dummytrayIcon.Visible                           = true;
 						M_dummytrayIcon.Visible                           = false;
+						M_dummytrayIcon.Dispose();
+						M_dummyIcon.Dispose();
 					}
 				} else {
 					System.Drawing.Icon M_dummyIcon = new System.Drawing.Icon(
@@ -184,6 +187,8 @@ namespace App {
 					M_dummytrayIcon.Icon                            = M_dummyIcon;
 					M_dummytrayIcon.Visible                         = true;
 					M_dummytrayIcon.Visible                         = false;
+					M_dummytrayIcon.Dispose();
+					M_dummyIcon.Dispose();
 				}
 				AppTrayIcon.SetUp();
 			}
@@ -305,7 +310,7 @@ namespace App {
 			// is tested before the switch and still reaches default handling. Shared memory is set
 			// up again because the taskbar was recreated.
 			if (m.Msg == (int)AppGlobal.Run.WM_TASKBARCREATED) {
-				MessageBox.Show("WM_TASKBARCREATED");
+				Tracing.TraceAdd(m_traceArea, "WM_TASKBARCREATED");
 				Tracing.TraceAdd(m_traceArea, "reset up icon manager shared memory");
 				TrayIcons.SetUpSharedMemory();
 				Modules.ChangeDisplay.DesktopIcons.SetUpSharedMemory();

@@ -187,10 +187,12 @@ namespace App
                 if (MMRESULT == (int)Win32Enum.MMSYSERR.MMSYSERR_NOERROR)
                 {
                     mixerCtrl = (Win32Struct.MIXERCONTROL)Marshal.PtrToStructure(mxlc.pamxctrl, typeof(Win32Struct.MIXERCONTROL));
+                    Marshal.FreeCoTaskMem(mxlc.pamxctrl);
                     Success = true;
                 }
                 else
                 {
+                    Marshal.FreeCoTaskMem(mxlc.pamxctrl);
                     Success = false;
                     return Success;
                 }
@@ -210,6 +212,7 @@ namespace App
                 // whether or not the query succeeded.
                 MMRESULT = Win32Audio.mixerGetControlDetails(hMixer, ref mxcd, (int)Win32Enum.ControlDetailsFlags.MIXER_GETCONTROLDETAILSF_VALUE);
                 mxcdU = (Win32Struct.MIXERCONTROLDETAILS_UNSIGNED)Marshal.PtrToStructure(mxcd.paDetails, typeof(Win32Struct.MIXERCONTROLDETAILS_UNSIGNED));
+                Marshal.FreeCoTaskMem(mxcd.paDetails);
                 currentVol = mxcdU.dwValue;
                 return Success;
 
@@ -255,17 +258,17 @@ namespace App
             // Double check by reading back volume value
             GetVolumeControl(hMixer, (int)Win32Enum.ComponentTypes.MIXERLINE_COMPONENTTYPE_DST_SPEAKERS,
                              MIXERCONTROL_CONTROLTYPE_VOLUME, out volCtrl, out currentVol);
-            // The value read back is compared with the clamped value, not the requested one, so an
-            // out-of-range request does not throw by itself. The throw happens before mixerClose,
-            // which leaves the mixer open on that path.
-            if (newVol != currentVol)
-                throw new Exception("Cannot Set Volume");
 
             //
             // Release the mixer.
             //
             Win32Audio.mixerClose(hMixer);
 
+            // The value read back is compared with the clamped value, not the requested one, so an
+            // out-of-range request does not throw by itself. The mixer is already closed when it
+            // throws.
+            if (newVol != currentVol)
+                throw new Exception("Cannot Set Volume");
         }
 
         /// <summary>
@@ -295,6 +298,7 @@ namespace App
             Marshal.StructureToPtr(mxcdU, mxcd.paDetails, false);
 
             int MMRESULT = Win32Audio.mixerSetControlDetails(hMixer, ref mxcd, (int)Win32Enum.ControlDetailsFlags.MIXER_SETCONTROLDETAILSF_VALUE);
+            Marshal.FreeCoTaskMem(mxcd.paDetails);
             if (MMRESULT == (int)Win32Enum.MMSYSERR.MMSYSERR_NOERROR)
                 return true;
             else

@@ -29,6 +29,7 @@ namespace App
         process.StartInfo.WorkingDirectory = progPath;
         process.StartInfo.UseShellExecute = true;
         process.Start();
+        process.Dispose();
       }
       else
       {

@@ -121,6 +121,7 @@ namespace App
                     // can put the same file back; m_wallpaperPath is set only on this hiding
                     // branch.
                     m_wallpaperPath = Convert.ToString(key.GetValue("Wallpaper"));
+                    key.Close();
                     // The Internet Explorer desktop key is tried first; a blank value there falls
                     // back to the Control Panel setting.
                     if(m_wallpaperPath.Trim() == "")
@@ -129,6 +130,7 @@ namespace App
                         if( key != null )
                         {
                             m_wallpaperPath = Convert.ToString(key.GetValue("Wallpaper"));
+                            key.Close();
                             // With no wallpaper recorded in either place there is nothing to
                             // restore, so the current wallpaper is left untouched.
                             if(m_wallpaperPath.Trim() == "")
@@ -142,6 +144,7 @@ namespace App
                     if( key != null )
                     {
                         m_wallpaperPath = Convert.ToString(key.GetValue("Wallpaper"));
+                        key.Close();
                         if(m_wallpaperPath == "")
                             return;
                     } else

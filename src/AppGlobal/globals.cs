@@ -18,7 +18,7 @@ namespace AppGlobal
         // About box content
         public const string HomepageUrl = "http://www.valrotro.com/bosskey/";
         public const string SupportEmail = "support@valrotro.com";
-        public const string SupportEmailCmd = "mailto:support@valrotro.com&subject=Support - La Boss Key";
+        public const string SupportEmailCmd = "mailto:support@valrotro.com?subject=Support - La Boss Key";
         public const string HelpUrl = "http://www.valrotro.com/bosskey/manual.htm";
     }
 
