@@ -61,6 +61,7 @@ namespace App
 			{
 				if(components != null)
 					components.Dispose();
+				imlActiveIcons.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -208,12 +209,13 @@ namespace App
 		{
 			if (m_firstTimeRunning && lvwTrayIcons.Items.Count > 0)
 			{
-				// This runs only on the first activation that finds rows, so later activations
-				// keep the user's selection.
+				// This runs only on the first activation, so later activations keep the user's
+				// selection.
 				lvwTrayIcons.Items[0].Selected = true;
 				lvwTrayIcons.Focus();
-				m_firstTimeRunning = false;
 			}
+			// The setup ends here with or without rows, so the show-hidden box works from now on.
+			m_firstTimeRunning = false;
 		}
 
 		private void Form_Closing(object sender, System.ComponentModel.CancelEventArgs e)

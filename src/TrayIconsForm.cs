@@ -451,6 +451,7 @@ namespace App
 				ControlPaint.DrawImageDisabled(graphics,bitmap,0,0,Color.Empty);
 
 				graphics.Dispose();
+				bitmap.Dispose();
 				m_disabledImages.Images.Add(grayBitmap);
 			}
 		}
@@ -484,9 +485,9 @@ namespace App
 					{
 						// An image that is missing or unreadable falls back to the question-mark
 						// icon. If that fallback fails too, the exception is not caught.
-						FileStream fs = new FileStream( AppGlobal.Run.TrayIconsFolder+"\\"+imageName+".png", FileMode.Open );
-						img = Image.FromStream(fs);
-						fs.Close();
+						// The stream is closed also when the file is no image.
+						using ( FileStream fs = new FileStream( AppGlobal.Run.TrayIconsFolder+"\\"+imageName+".png", FileMode.Open ) )
+							img = Image.FromStream(fs);
 					}
 					catch
 					{
@@ -576,9 +577,8 @@ namespace App
 					list[listEnd,5] = imageName;
 
 					// Write icons to folder
-					FileStream fs = new FileStream(AppGlobal.Run.TrayIconsFolder+"\\"+imageName+".png" ,FileMode.Create);
-					img.Save(fs, ImageFormat.Png);
-					fs.Close();
+					using ( FileStream fs = new FileStream(AppGlobal.Run.TrayIconsFolder+"\\"+imageName+".png" ,FileMode.Create) )
+						img.Save(fs, ImageFormat.Png);
 				}
 			}
 
@@ -679,6 +679,8 @@ namespace App
 			m_enabledImages.Images.Add(m_iconImage);
 			newLvwItem.ImageIndex = m_enabledImages.Images.Count - 1;
 			lvwTrayIcons.Items.Add(newLvwItem);
+			// The gray list gets the new icon too, for when the list is disabled.
+			UpdateListviewImages();
 
 			CheckBox chkShow = new CheckBox();
 			chkShow.Width = 12;

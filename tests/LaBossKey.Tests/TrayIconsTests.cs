@@ -99,6 +99,39 @@ namespace LaBossKey.Tests
 			Assert.Equal("Mail: 3 unread", lPageList.Items[0].Text);
 		}
 
+		/// <summary>
+		/// With every icon hidden the dialog opens empty; its show-hidden box then lists them and
+		/// keeps the choice.
+		/// </summary>
+		[Fact]
+		public void IconSelectForm_ShowHiddenListsTheIconsWhenNoneIsVisible()
+		{
+			SetUpTray();
+			AppSettings.HideAllIcons = true;
+			TrayIcons.HideIcons();
+			try
+			{
+				using (IconSelectForm lForm = new IconSelectForm())
+				{
+					bool lActivated = false;
+					lForm.Activated += (s, e) => lActivated = true;
+					lForm.Show();
+					Assert.True(TestProgram.WaitFor(() => { Application.DoEvents(); return lActivated; }, 10));
+					ListView lList = TestProgram.Find<ListView>(lForm, "lvwTrayIcons");
+					Assert.Equal(0, lList.Items.Count);
+
+					TestProgram.Find<CheckBox>(lForm, "chkShowHidden").Checked = true;
+
+					Assert.True(AppSettings.IconsShowHidden);
+					Assert.Equal(4, lList.Items.Count);
+				}
+			}
+			finally
+			{
+				TrayIcons.RestoreIcons();
+			}
+		}
+
 		[Fact]
 		public void KeyOneOnARow_IsSaved_SoTheHideFollowsIt()
 		{
