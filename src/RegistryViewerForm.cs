@@ -109,6 +109,7 @@ namespace App
 			{
 				components.Dispose();
 			}
+			if(disposing) m_imlKeyTreeView.Dispose();
 			base.Dispose(disposing);
 		}
 
@@ -368,11 +369,9 @@ namespace App
 			{
 				lvwValues.Items[i].Selected = true;
 				lvwValues.Items[i].EnsureVisible();
-				for (int j = 0; j < i; j++)
-				{
-					lvwValues.Focus();
-					SendKeys.Send("{DOWN}");
-				}
+				// The focus mark goes to the item itself: keys sent to the list would come after
+				// the focus has moved to the tree below, and move the tree's selection instead.
+				lvwValues.Items[i].Focused = true;
 			}
 			else lvwValues.Items[0].Selected = true;
 			if (m_valueSelected) lvwValues.Focus(); else tvwKeys.Focus();
@@ -561,7 +560,9 @@ namespace App
 			}
 			catch
 			{
-				// A key that cannot be opened leaves the previous key's values in the list.
+				// A key that cannot be opened shows no values, so none of the previous key's is
+				// taken for it.
+				lvwValues.Items.Clear();
 				return;
 			}
 
@@ -583,6 +584,8 @@ namespace App
 					lvwValues.Items.Add(item);
 				}
 			}
+			// A subkey was opened here; a root is the hive itself and stays open.
+			if (node.Parent != null) registryKey.Close();
 		}
 
 		/// <summary>
@@ -627,6 +630,7 @@ namespace App
 				TreeNode currNode = new TreeNode(keyName, 0, 1);
 				node.Nodes.Add(currNode);
 			}
+			if (node.Parent != null) registryKey.Close();
 		}
 
 		/// <summary>

@@ -166,6 +166,47 @@ namespace LaBossKey.Tests
 			Assert.False(lForm.Recursive);
 		}
 
+		/// <summary>
+		/// The registry viewer opened at a value that is not the key's first: that value is
+		/// selected, and the tree stays on its key.
+		/// </summary>
+		[Fact]
+		public void RegistryViewerOpensAtTheValueOfThePath()
+		{
+			TestProgram.SetUp();
+			RegistryKey lKey = Registry.CurrentUser.CreateSubKey(m_key);
+			foreach (string lName in new[] { "alpha", "bravo", "charlie", "delta" })
+				lKey.SetValue(lName, "x");
+			lKey.Close();
+			// Mono's registry gives the key names in lower case.
+			string lKeyPath = @"HKEY_CURRENT_USER\" + m_key.ToLower();
+			string lShown = null;
+			using (RegistryViewerForm lForm = new RegistryViewerForm())
+			{
+				lForm.FormMode = "value";
+				lForm.RegistryPath = lKeyPath + @"\delta";
+				ListView lValues = TestProgram.Find<ListView>(lForm, "lvwValues");
+				bool lActivated = false;
+				int lTicks = 0;
+				// The activation selects the value; what it leaves is read on the next tick.
+				lForm.Activated += (s, e) => lActivated = true;
+				Timer lTimer = new Timer();
+				lTimer.Interval = 200;
+				lTimer.Tick += (s, e) =>
+				{
+					if (!lActivated && ++lTicks < 50) return;
+					lTimer.Stop();
+					lShown = TestProgram.Find<TreeView>(lForm, "tvwKeys").SelectedNode.FullPath + "|"
+						+ (lValues.SelectedItems.Count > 0 ? lValues.SelectedItems[0].Text : "");
+					lForm.Close();
+				};
+				lTimer.Start();
+				lForm.ShowDialog();
+				lTimer.Dispose();
+			}
+			Assert.Equal(lKeyPath + "|delta", lShown);
+		}
+
 		[Fact]
 		public void SavedCookiesFormListsStoreAndKeepsTickedCookies()
 		{
