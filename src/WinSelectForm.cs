@@ -718,8 +718,12 @@ namespace App
 
 				// Get window device context.
 				IntPtr hDC = Win32.Win32Drawing.GetWindowDC(hWnd);
-				// With no device context nothing is drawn.
-				if (hDC == IntPtr.Zero) return;
+				// With no device context nothing is drawn, and the pen is deleted unused.
+				if (hDC == IntPtr.Zero)
+				{
+					Win32.Win32Drawing.DeleteObject(hPen);
+					return;
+				}
 
 				// Select pen and brush into device context.
 				Win32.Win32Drawing.SelectObject(hDC, hPen);
@@ -729,12 +733,15 @@ namespace App
 				Win32.Win32Drawing.Rectangle(hDC, 0, 0, 
 					rect.Right - rect.Left, rect.Bottom - rect.Top);
 
-				// Clear the pen and brush handles.
-				hPen = IntPtr.Zero;
+				// Clear the brush handle; the null brush is a stock object and is not deleted.
 				hBrush = IntPtr.Zero;
 
 				// Release window device context.
 				Win32.Win32Drawing.ReleaseDC(hWnd, hDC);
+
+				// The pen, no longer in a device context, is deleted.
+				Win32.Win32Drawing.DeleteObject(hPen);
+				hPen = IntPtr.Zero;
 			}
 			catch (Exception e)
 			{

@@ -539,12 +539,10 @@ namespace App {
 			// do not update ImageLists if cursor icon is selected in listview,
 			// ie don't store any cursor icons in ImageLists (scalability to 32x32 pixels might change in the future)!
 			if (lvwWindowList.Items.Count == 0) return;
-			// The field is pointed at whichever list the view is using right now, so later Adds go
-			// to the list on show.
-			m_enabledImages = lvwWindowList.SmallImageList;
+			// The greyed copies are made from the enabled list, whichever list the view shows now.
 			m_disabledImages = new System.Windows.Forms.ImageList();
-			for (int i = 0; i < lvwWindowList.SmallImageList.Images.Count; i++) {
-				Image imgWinIconOld = lvwWindowList.SmallImageList.Images[i] as Image;
+			for (int i = 0; i < m_enabledImages.Images.Count; i++) {
+				Image imgWinIconOld = m_enabledImages.Images[i] as Image;
 				Bitmap bmpOrig = new Bitmap(imgWinIconOld);
 				Bitmap bmpDisabled = new Bitmap(bmpOrig.Width, bmpOrig.Height);  // always 16x16 16bpp
 				Graphics g = Graphics.FromImage(bmpDisabled);
@@ -553,6 +551,8 @@ namespace App {
 				g.Dispose();
 				m_disabledImages.Images.Add(bmpDisabled);
 			}
+			// a greyed view shows the new copies
+			if (lvwWindowList.SmallImageList != m_enabledImages) lvwWindowList.SmallImageList = m_disabledImages;
 		}  // UpdateListviewImages
 
 		/// <summary>
@@ -882,7 +882,7 @@ namespace App {
 			// no operation if black list not activated or windows finder not available
 			switch (m_formMode) {
 				case "black":
-					if (AppSettings.HideAllActiveWins) return;
+					if (!AppSettings.BlackListEnabled | AppSettings.HideAllActiveWins) return;
 					break;
 				case "white":
 					if (!AppSettings.WhiteListEnabled) return;
@@ -994,15 +994,17 @@ namespace App {
 				// outline.
 				IntPtr iPrev = Win32.Win32Drawing.GetStockObject(Convert.ToInt32(Win32.Win32Drawing.StockObjects.NULL_BRUSH));  // nullbrush
 				IntPtr hDC = Win32.Win32Drawing.GetWindowDC(hWnd);
-				if (hDC == IntPtr.Zero) return;
+				if (hDC == IntPtr.Zero) { Win32.Win32Drawing.DeleteObject(hPen); return; }
 				Win32.Win32Drawing.SelectObject(hDC, hPen);
 				Win32.Win32Drawing.SelectObject(hDC, iPrev);
 				// A window DC has its origin at the top-left of the window, so the rectangle is
 				// drawn at 0,0 with the window's width and height.
 				Win32.Win32Drawing.Rectangle(hDC, 0, 0, rect.Right - rect.Left, rect.Bottom - rect.Top);
-				hPen = IntPtr.Zero;
 				iPrev = IntPtr.Zero;
 				Win32.Win32Drawing.ReleaseDC(hWnd, hDC);
+				// the pen is ours (the brush is a stock object): once the DC is released it is deleted
+				Win32.Win32Drawing.DeleteObject(hPen);
+				hPen = IntPtr.Zero;
 			} catch (Exception e) {
 				MessageBox.Show("Exception occurred in DrawRect(): " + e.ToString());
 			}
