@@ -976,6 +976,7 @@ namespace App
             Shortcuts.Enabled(false);
             SavedCookiesForm dlg = new SavedCookiesForm();
             dlg.ShowDialog();
+            dlg.Dispose();
             Shortcuts.Enabled(true);		
 		}
 
@@ -985,6 +986,7 @@ namespace App
             CleanOptionsForm dlg = new CleanOptionsForm();
             dlg.FormState = "default";
             dlg.ShowDialog();
+            dlg.Dispose();
             Shortcuts.Enabled(true);
 		}
 		#endregion
@@ -1087,6 +1089,7 @@ namespace App
             switch (dlg.FormState)
             {
                 case "default":
+                    dlg.Dispose();
                     return;
                 case "submit":
                     m_itemName = dlg.ItemName;
@@ -1097,6 +1100,7 @@ namespace App
                     AddItemToList();
                     break;
             }
+            dlg.Dispose();
             UpdateControlState();
 		}
 		private void btnDeleteItem_Click(object sender, System.EventArgs e)
@@ -1133,6 +1137,7 @@ namespace App
 			switch(dlg.FormState)
 			{
 				case "default":
+					dlg.Dispose();
 					return;				
 				case "submit":
 					m_itemName = dlg.ItemName;
@@ -1143,6 +1148,7 @@ namespace App
 					UpdateItemInList();
 					break;
 			}
+			dlg.Dispose();
 		}
 		#endregion
 	

@@ -593,12 +593,12 @@ namespace App
 			this.tbarVolume.Enabled = false;
 			AppSettings.SetSoundVolume = false;
 			}
-		// This block runs last, so whenever audio exists its result decides whether the trackbar
-		// is enabled, whatever the checkbox block above set.
+		// This block runs last: with audio the trackbar follows the checkbox, and without audio
+		// both are disabled.
 		if (AppGlobal.Run.AudioExists == true)
 			{
 			this.chkSetVolume.Enabled = true;
-			this.tbarVolume.Enabled = true;
+			this.tbarVolume.Enabled = chkSetVolume.Checked;
 			}
 		else
 			{
@@ -820,6 +820,7 @@ namespace App
 			AppSettings.ProgramPath = theDialog.FileName;
 			txtProgramPath.Text = AppSettings.ProgramPath;
 			}
+		theDialog.Dispose();
 		}
 		private void txtProgramPath_TextChanged(object sender, System.EventArgs e)
 		{

@@ -65,8 +65,9 @@ namespace App {
 			// screen (0,20).
 			this.Location = new System.Drawing.Point(-30, -30);
 			IntPtr rgn = Win32.Win32Drawing.CreateRectRgn(30,50,31,51);
-			Win32.Win32Drawing.SetWindowRgn(Handle, rgn, true);
-			Win32.Win32Drawing.DeleteObject(rgn);
+			// Once set, the region belongs to the window; only one that was refused is deleted here.
+			if (Win32.Win32Drawing.SetWindowRgn(Handle, rgn, true) == 0)
+				Win32.Win32Drawing.DeleteObject(rgn);
 		}
 
 		private void Form_Activated(object sender, EventArgs e) {

@@ -316,8 +316,9 @@ namespace App {
 			// shown. Form_Activated hides it and then restores the full region, so the window
 			// never flashes on screen at startup.
 			hRegion = Win32.Win32Drawing.CreateRectRgn(30,30,31,31);
-			Win32.Win32Drawing.SetWindowRgn(this.Handle,hRegion,true);
-			Win32.Win32Drawing.DeleteObject(hRegion);
+			// Once set, the region belongs to the window; only one that was refused is deleted here.
+			if (Win32.Win32Drawing.SetWindowRgn(this.Handle,hRegion,true) == 0)
+				Win32.Win32Drawing.DeleteObject(hRegion);
 		}
 		
 		private void Form_Activated(object sender, System.EventArgs e) {
@@ -338,8 +339,8 @@ namespace App {
 				// Clear window region
 				IntPtr hRegion;
 				hRegion = Win32.Win32Drawing.CreateRectRgn(0, 0, Width, Height);
-				Win32.Win32Drawing.SetWindowRgn(this.Handle,hRegion,true);
-				Win32.Win32Drawing.DeleteObject(hRegion);
+				if (Win32.Win32Drawing.SetWindowRgn(this.Handle,hRegion,true) == 0)
+					Win32.Win32Drawing.DeleteObject(hRegion);
 			}
 		}
 		

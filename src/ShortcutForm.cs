@@ -518,6 +518,8 @@ namespace App
 			// file is missing, which stops Form_Load.
 			Image picIcon = new Bitmap(AppGlobal.Run.ImagesFolder + "/lightningbolt_16_256.ico");
 			this.Icon = Icon.FromHandle(((Bitmap)picIcon).GetHicon());
+			// The icon is made from a copy of the bitmap, which is no longer needed.
+			picIcon.Dispose();
 
 			
 			// Set up controls
@@ -888,6 +890,8 @@ namespace App
 			int bmpHeight = bitmap.Height;
 			Graphics objGraphic = Graphics.FromImage(bitmap);
 
+			// The previous preview was made here for this box alone, so it is freed.
+			if (picMouseBackground.Image != null) picMouseBackground.Image.Dispose();
 			picMouseBackground.Image = null;
 
 			Pen pn = new Pen(Color.Red);
@@ -963,6 +967,7 @@ namespace App
 			// picture intact.
 			picMouseBackground.Image = bitmap;
 			objGraphic.Dispose();
+			pn.Dispose();
 		}
 
 
