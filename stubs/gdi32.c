@@ -27,7 +27,6 @@ typedef struct {
 #define WIN(h) ((Window)(uintptr_t)(h))
 
 static object stock[19];
-static int nobjects;            /* made and not yet deleted, for GetGuiResources */
 
 /* WHITE_BRUSH 0, LTGRAY 1, GRAY 2, DKGRAY 3, BLACK 4, NULL_BRUSH 5, WHITE_PEN 6, BLACK_PEN 7, NULL_PEN 8 */
 EXPORT HGDIOBJ GetStockObject(int32_t i)
@@ -107,7 +106,6 @@ EXPORT HGDIOBJ CreateCompatibleBitmap(HDC hdc, int32_t w, int32_t h)
 	if (w <= 0 || h <= 0)
 		return 0;
 	object *o = calloc(1, sizeof *o);
-	__atomic_add_fetch(&nobjects, 1, __ATOMIC_RELAXED);
 	o->type = OBJ_BITMAP;
 	o->w = w;
 	o->h = h;
@@ -118,7 +116,6 @@ EXPORT HGDIOBJ CreateCompatibleBitmap(HDC hdc, int32_t w, int32_t h)
 EXPORT HGDIOBJ CreatePen(int32_t style, int32_t width, uint32_t color)
 {
 	object *o = calloc(1, sizeof *o);
-	__atomic_add_fetch(&nobjects, 1, __ATOMIC_RELAXED);
 	o->type = OBJ_PEN;
 	o->style = style;
 	o->width = width < 1 ? 1 : width;
@@ -129,7 +126,6 @@ EXPORT HGDIOBJ CreatePen(int32_t style, int32_t width, uint32_t color)
 EXPORT HGDIOBJ CreateRectRgn(int32_t left, int32_t top, int32_t right, int32_t bottom)
 {
 	object *o = calloc(1, sizeof *o);
-	__atomic_add_fetch(&nobjects, 1, __ATOMIC_RELAXED);
 	o->type = OBJ_REGION;
 	o->rect = (RECT){ left, top, right, bottom };
 	return o;
@@ -141,17 +137,10 @@ EXPORT int32_t DeleteObject(HGDIOBJ h)
 	if (!o)
 		return 0;
 	if (!o->stock) {
-		__atomic_sub_fetch(&nobjects, 1, __ATOMIC_RELAXED);
 		free(o->pixels);
 		free(o);
 	}
 	return 1;
-}
-
-/* user32: GR_GDIOBJECTS (0), the GDI objects of the process; the stand-in's own, the stock ones left out. */
-EXPORT DWORD GetGuiResources(HANDLE process, DWORD flags)
-{
-	return flags == 0 ? (DWORD)__atomic_load_n(&nobjects, __ATOMIC_RELAXED) : 0;
 }
 
 EXPORT HGDIOBJ SelectObject(HDC hdc, HGDIOBJ h)

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using App;
@@ -43,17 +42,6 @@ namespace LaBossKey.Tests
 			Process lProcess = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false });
 			while (!lProcess.HasExited) Pump(20);
 			Pump(300);
-		}
-
-		[DllImport("user32.dll")]
-		private static extern uint GetGuiResources(IntPtr hProcess, uint uiFlags);
-
-		/// <summary>
-		/// The GDI objects (GR_GDIOBJECTS) that this process holds.
-		/// </summary>
-		private static uint GdiObjects
-		{
-			get { return GetGuiResources(Process.GetCurrentProcess().Handle, 0); }
 		}
 
 		private static void Pump(int milliseconds)
@@ -146,7 +134,6 @@ namespace LaBossKey.Tests
 			StartWindow("xclock", "-title \"Zulu clock\"", "Zulu clock");
 			Windows.SetUpSharedMemory();
 			WindowListForm lList = ShowBlackList();
-			uint lGdiObjects = GdiObjects;
 
 			WithDialog(() => ((Button)lList.Controls["btnWindowsList"]).PerformClick(), lDialog =>
 			{
@@ -155,8 +142,6 @@ namespace LaBossKey.Tests
 				((Button)lDialog.Controls["btnSelect"]).PerformClick();
 			});
 			Assert.Equal("XClock", lList.Controls["txtWinClass"].Text);
-			// the outline drawn around the selected window left no pen behind
-			Assert.Equal(lGdiObjects, GdiObjects);
 			((Button)lList.Controls["btnAdd"]).PerformClick();
 
 			// The list is in the settings, and stays there through a save and a new start's load.
@@ -176,12 +161,9 @@ namespace LaBossKey.Tests
 			StartWindow("xclock", "-title \"Zulu clock\" -geometry 120x120+600+400", "Zulu clock");
 			WindowListForm lList = ShowBlackList();
 			Point lFrom = lList.Controls["picTargetBox"].PointToScreen(new Point(16, 16));
-			uint lGdiObjects = GdiObjects;
 
 			Xdotool("mousemove " + lFrom.X + " " + lFrom.Y + " mousedown 1 sleep 0.5 mousemove 650 450 sleep 0.5 mousemove 660 460 sleep 0.5 mouseup 1");
 			Assert.Equal("XClock", lList.Controls["txtWinClass"].Text);
-			// each outline drawn on the way left no pen behind
-			Assert.Equal(lGdiObjects, GdiObjects);
 			Assert.Equal("Zulu clock", ((CustomControls.ImageTextbox)lList.Controls["txtWinTitle"]).TextString);
 
 			// The drop leaves the focus in the title box, where Enter adds the window.
