@@ -68,7 +68,7 @@ namespace App
 				// The message is posted only if the callback found the other copy's window. This
 				// copy then exits without running setup.
 				if (m_appMainHwnd != System.IntPtr.Zero)
-					Win32Windows.PostMessage(m_appMainHwnd, 7025, 0, 0);
+					Win32Windows.PostMessage(m_appMainHwnd, CustomMessages.CWM_SHOWSETTINGS, 0, 0);
 				return;
 			}
 

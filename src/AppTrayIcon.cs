@@ -230,13 +230,13 @@ namespace App
         /// </summary>
         private static void ShowForm()
         {
-            // Asks the main form to restore itself by posting message 7025 to its window handle.
+            // Asks the main form to restore itself by posting CWM_SHOWSETTINGS to its window handle.
             // PostMessage queues it and returns at once, so the tray handler never waits on the
             // form's own code.
             Tracing.TraceAdd(m_traceArea, "ShowForm");
 
             // Post message
-            Win32.Win32Windows.PostMessage(AppGlobal.Run.MainFormHwnd, 7025, 0, 0); 
+            Win32.Win32Windows.PostMessage(AppGlobal.Run.MainFormHwnd, CustomMessages.CWM_SHOWSETTINGS, 0, 0); 
         }
 
 
