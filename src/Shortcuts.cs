@@ -13,7 +13,7 @@ namespace App
         /// The array starts with six null slots. Until SetToDefaults runs or ShortcutList is
         /// replaced, every element is null.
         /// </summary>
-        private static Shortcut[] m_shortcutList = new Shortcut[6];
+        private static Shortcut[] m_shortcutList = new Shortcut[AppGlobal.Run.NumShortcuts];
 
         /// <summary>
         /// Sets Enabled on every shortcut to the same value, except that a shortcut the user has
@@ -22,9 +22,9 @@ namespace App
         /// </summary>
         public static void Enabled(bool state)
         {
-            // The bound is a fixed 6, not the array length. A replacement list shorter than six
+            // The bound is NumShortcuts, not the array length. A replacement list shorter than six
             // throws IndexOutOfRangeException, and entries past the sixth are never touched.
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++)
                 ShortcutList[i].Enabled = state && ShortcutList[i].Active;
         }
 
@@ -46,7 +46,7 @@ namespace App
                 // step.
                 newSC.HotKeyVk = "18 + 38";
                 // Every default is a hotkey only. The click and hot-zone fields get "None" or
-                // fixed numbers so no field is left null, but the shown code never reads them.
+                // fixed numbers so no field is left null; they matter only if the type is changed.
                 newSC.HotClickType = "None";
                 newSC.HotClickKeyDown = "None";
                 newSC.HotClickDelay = 1000;
