@@ -360,13 +360,13 @@ namespace App {
 			case (uint)CustomMessages.GH_KEYBOARD:
 			case (uint)CustomMessages.GH_KEYBOARDSTATE:
 				// WParam carries the virtual-key code.
-				uint vk_code = (uint)(int)m.WParam;
+				uint vk_code = (uint)m.WParam;
 				if (!AppGlobal.Run.SuspendShortcuts) {
 					// Exactly the first six shortcuts are scanned, so ShortcutList must hold at
 					// least six. Every enabled hotkey shortcut gets the key, not just the first
 					// match.
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotkey") {
 							shortcut.HotKeyProcVk = vk_code;
 							shortcut.HotKeyProcess();
@@ -379,7 +379,7 @@ namespace App {
 			case (uint)CustomMessages.GH_CBT:
 				break;
 			case (uint)CustomMessages.GH_KEYBOARDOTHER:
-						Tracing.TraceAdd(m_traceArea, "GH_KEYBOARDOTHER: " + (uint)CustomMessages.GH_KEYBOARDOTHER);
+						Tracing.TraceAdd(m_traceArea, "GH_KEYBOARDOTHER: " + CustomMessages.GH_KEYBOARDOTHER);
 						// The counter numbers successive trace lines.
 						counter++;
 						Tracing.TraceAdd(
@@ -393,8 +393,8 @@ namespace App {
 			// hotclick shortcut, the same way keys go to hotkeys.
 			case (uint)CustomMessages.HCM_LEFTDOWN:
 				if (!AppGlobal.Run.SuspendShortcuts) {
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotclick") {
 							shortcut.HotClickMouseClick = "LeftDown";
 							shortcut.HotClickProcess();
@@ -405,8 +405,8 @@ namespace App {
 				break;
 			case (uint)CustomMessages.HCM_LEFTUP:
 				if (!AppGlobal.Run.SuspendShortcuts) {
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotclick") {
 							shortcut.HotClickMouseClick = "LeftUp";
 							shortcut.HotClickProcess();
@@ -417,8 +417,8 @@ namespace App {
 				break;
 			case (uint)CustomMessages.HCM_MIDDLEDOWN:
 				if (!AppGlobal.Run.SuspendShortcuts) {
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotclick") {
 							shortcut.HotClickMouseClick = "MiddleDown";
 							shortcut.HotClickProcess();
@@ -429,8 +429,8 @@ namespace App {
 				break;
 			case (uint)CustomMessages.HCM_MIDDLEUP:
 				if (!AppGlobal.Run.SuspendShortcuts) {
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotclick") {
 							shortcut.HotClickMouseClick = "MiddleUp";
 							shortcut.HotClickProcess();
@@ -441,8 +441,8 @@ namespace App {
 				break;
 			case (uint)CustomMessages.HCM_RIGHTDOWN:
 				if (!AppGlobal.Run.SuspendShortcuts) {
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotclick") {
 							shortcut.HotClickMouseClick = "RightDown";
 							shortcut.HotClickProcess();
@@ -453,8 +453,8 @@ namespace App {
 				break;
 			case (uint)CustomMessages.HCM_RIGHTUP:
 				if (!AppGlobal.Run.SuspendShortcuts) {
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotclick") {
 							shortcut.HotClickMouseClick = "RightUp";
 							shortcut.HotClickProcess();
@@ -468,8 +468,8 @@ namespace App {
 				int x = (int)m.WParam;
 				int y = (int)m.LParam;
 				if (!AppGlobal.Run.SuspendShortcuts) {
-					for (int i = 0; i < 6; i++) {
-						Shortcut shortcut = (Shortcut)Shortcuts.ShortcutList[i];
+					for (int i = 0; i < AppGlobal.Run.NumShortcuts; i++) {
+						Shortcut shortcut = Shortcuts.ShortcutList[i];
 						if(shortcut.Enabled && shortcut.Type == "hotzone") {
 							shortcut.HotZoneX = x;
 							shortcut.HotZoneY = y;
