@@ -167,28 +167,28 @@ namespace App {
 					if (AppSettings.ShowBriefly) {
 						// On XP and 2003 a throwaway tray icon is shown and hidden at once, unless
 						// the tray icon is on without ShowBriefly. On 2000 this step is skipped.
-						System.Drawing.Icon M_dummyIcon = new System.Drawing.Icon(
+						System.Drawing.Icon dummyIcon = new System.Drawing.Icon(
 							AppGlobal.Run.ImagesFolder + "\\" + "dummy_16_256.ico"
 						);
-						System.Windows.Forms.NotifyIcon M_dummytrayIcon   = new System.Windows.Forms.NotifyIcon();
-						M_dummytrayIcon.Text                              = "";
-						M_dummytrayIcon.Icon                              = M_dummyIcon;
-						M_dummytrayIcon.Visible                           = true;
-						M_dummytrayIcon.Visible                           = false;
-						M_dummytrayIcon.Dispose();
-						M_dummyIcon.Dispose();
+						System.Windows.Forms.NotifyIcon dummyTrayIcon   = new System.Windows.Forms.NotifyIcon();
+						dummyTrayIcon.Text                              = "";
+						dummyTrayIcon.Icon                              = dummyIcon;
+						dummyTrayIcon.Visible                           = true;
+						dummyTrayIcon.Visible                           = false;
+						dummyTrayIcon.Dispose();
+						dummyIcon.Dispose();
 					}
 				} else {
-					System.Drawing.Icon M_dummyIcon = new System.Drawing.Icon(
+					System.Drawing.Icon dummyIcon = new System.Drawing.Icon(
 						AppGlobal.Run.ImagesFolder + "\\" + "dummy_16_256.ico"
 					);
-					System.Windows.Forms.NotifyIcon M_dummytrayIcon = new System.Windows.Forms.NotifyIcon();
-					M_dummytrayIcon.Text                            = "";
-					M_dummytrayIcon.Icon                            = M_dummyIcon;
-					M_dummytrayIcon.Visible                         = true;
-					M_dummytrayIcon.Visible                         = false;
-					M_dummytrayIcon.Dispose();
-					M_dummyIcon.Dispose();
+					System.Windows.Forms.NotifyIcon dummyTrayIcon = new System.Windows.Forms.NotifyIcon();
+					dummyTrayIcon.Text                            = "";
+					dummyTrayIcon.Icon                            = dummyIcon;
+					dummyTrayIcon.Visible                         = true;
+					dummyTrayIcon.Visible                         = false;
+					dummyTrayIcon.Dispose();
+					dummyIcon.Dispose();
 				}
 				AppTrayIcon.SetUp();
 			}
@@ -273,8 +273,8 @@ namespace App {
 		/// True shows the settings window and tries to bring it forward, while false only hides it.
 		/// ProgMode records the choice as "show" or "hide".
 		/// </summary>
-		void SettingsDisplay(bool mode) {
-			if (mode) {
+		void SettingsDisplay(bool show) {
+			if (show) {
 				AppGlobal.Run.ProgMode = "show";
 
 				m_settingsForm.Show();
