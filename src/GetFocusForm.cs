@@ -53,7 +53,7 @@ namespace App {
 			this.Name = m_traceArea;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Text = m_traceArea;
-			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.SendFocus_MouseDown);
+			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Form_MouseDown);
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.Form_Closing);
 			this.Activated += new System.EventHandler(this.Form_Activated);
 		}
@@ -82,7 +82,7 @@ namespace App {
 			switch ((uint)m.Msg) {
 			// Result 1 agrees to the session end. Handled stays false, so the base form also
 			// processes it. ExitApp makes a later Close dispose.
-			case (uint)WM_QUERYENDSESSION: // shutting down. Windows gives this message to app first.
+			case WM_QUERYENDSESSION: // shutting down. Windows gives this message to app first.
 				Tracing.TraceAdd(m_traceArea, "WM_QUERYENDSESSION");
 				AppGlobal.Run.ExitApp = true;
 				m.Result = (IntPtr)1;
@@ -123,15 +123,15 @@ namespace App {
 			Application.DoEvents();
 		}
 
-		private void SendFocus_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
+		private void Form_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
 			Tracing.TraceAdd(m_traceArea, "MOUSE CLICKED");
 			Clicked = true;
 		}
 
 		public void CheckForegroundWindow() {
-			IntPtr m_hwnd     = AppGlobal.Run.GetFocusHwnd;
-			IntPtr m_foregroundHwnd = Win32.Win32Windows.GetForegroundWindow();
-			if (m_foregroundHwnd == m_hwnd) Tracing.TraceAdd(m_traceArea, "GetFocusForm Foreground: YES");
+			IntPtr focusHwnd = AppGlobal.Run.GetFocusHwnd;
+			IntPtr foregroundHwnd = Win32.Win32Windows.GetForegroundWindow();
+			if (foregroundHwnd == focusHwnd) Tracing.TraceAdd(m_traceArea, "GetFocusForm Foreground: YES");
 			else Tracing.TraceAdd(m_traceArea, "GetFocusForm Foreground: NO");			
 			this.Refresh();
 

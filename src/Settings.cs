@@ -345,7 +345,7 @@ namespace App {
 		}
 		
     	protected override void WndProc(ref Message m) {
-    		bool bFlag = false;
+    		bool handled = false;
       
      		switch (m.Msg) {
         		case Win32.Win32Const.WM_QUERYENDSESSION:	// Window is asked to close - Win9x
@@ -362,12 +362,12 @@ namespace App {
         		case Win32.Win32Const.WM_ENDSESSION:	// Window is closing - NT and Win9x
           			Tracing.TraceAdd(m_traceArea, "WM_ENDSESSION");
           			
-					bFlag = true;
+					handled = true;
           			break;
       		}
 
       		// WM_ENDSESSION is answered with zero here and is never passed to the base handler.
-      		if (bFlag) m.Result = IntPtr.Zero; 
+      		if (handled) m.Result = IntPtr.Zero; 
       		else base.WndProc(ref m);
     	}
     	
