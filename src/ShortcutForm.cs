@@ -459,45 +459,45 @@ namespace App
 		
 		private void SetUpForm()
 		{
-			// Set up arrays for click type, delay, position, size
+			// Set up the name tables for zone position and click type
 			//-------------------------------------------------------
 			if (AppGlobal.Run.ZoneNames == null)
 			{
 				// Keys are the untranslated names used as ComboItem IDs, and each value is that
 				// name's position in its combo list. The tables are built once and kept on
 				// AppGlobal.Run for later openings.
-				Hashtable ht1 = new Hashtable(20, 0.5f);
-				ht1.Add("None", 0);
-				ht1.Add("Top Left", 1);
-				ht1.Add("Top Right", 2);
-				ht1.Add("Bottom Right", 3);
-				ht1.Add("Bottom Left", 4);
-				ht1.Add("Left", 5);
-				ht1.Add("Top", 6);
-				ht1.Add("Right", 7);
-				ht1.Add("Bottom", 8);
-				ht1.Add("Frame", 9);
-				AppGlobal.Run.ZoneNames = ht1;
+				Hashtable zoneNames = new Hashtable(20, 0.5f);
+				zoneNames.Add("None", 0);
+				zoneNames.Add("Top Left", 1);
+				zoneNames.Add("Top Right", 2);
+				zoneNames.Add("Bottom Right", 3);
+				zoneNames.Add("Bottom Left", 4);
+				zoneNames.Add("Left", 5);
+				zoneNames.Add("Top", 6);
+				zoneNames.Add("Right", 7);
+				zoneNames.Add("Bottom", 8);
+				zoneNames.Add("Frame", 9);
+				AppGlobal.Run.ZoneNames = zoneNames;
 				if (AppGlobal.Run.ClickNames == null)
 				{
-					Hashtable ht2 = new Hashtable(32, 0.5f);
-					ht2.Add("None", 0);
-					ht2.Add("Middle", 1);
-					ht2.Add("Left - Middle", 2);
-					ht2.Add("Left - Right", 3);
-					ht2.Add("Middle - Left", 4);
-					ht2.Add("Middle - Middle", 5);
-					ht2.Add("Middle - Right", 6);
-					ht2.Add("Right - Left", 7);
-					ht2.Add("Right - Middle", 8);
-					ht2.Add("Right - Right", 9);
-					ht2.Add("Left + Middle", 10);
-					ht2.Add("Left + Right", 11);
-					ht2.Add("Middle + Left", 12);
-					ht2.Add("Middle + Right", 13);
-					ht2.Add("Right + Left", 14);
-					ht2.Add("Right + Middle", 15);
-					AppGlobal.Run.ClickNames = ht2;
+					Hashtable clickNames = new Hashtable(32, 0.5f);
+					clickNames.Add("None", 0);
+					clickNames.Add("Middle", 1);
+					clickNames.Add("Left - Middle", 2);
+					clickNames.Add("Left - Right", 3);
+					clickNames.Add("Middle - Left", 4);
+					clickNames.Add("Middle - Middle", 5);
+					clickNames.Add("Middle - Right", 6);
+					clickNames.Add("Right - Left", 7);
+					clickNames.Add("Right - Middle", 8);
+					clickNames.Add("Right - Right", 9);
+					clickNames.Add("Left + Middle", 10);
+					clickNames.Add("Left + Right", 11);
+					clickNames.Add("Middle + Left", 12);
+					clickNames.Add("Middle + Right", 13);
+					clickNames.Add("Right + Left", 14);
+					clickNames.Add("Right + Middle", 15);
+					AppGlobal.Run.ClickNames = clickNames;
 				}
 			}
 
@@ -516,10 +516,10 @@ namespace App
 			this.Text = AppLanguage.Translate("shortcut", "shortcut");
 			// Images are loaded from ImagesFolder at load time. Bitmap's constructor throws if a
 			// file is missing, which stops Form_Load.
-			Image picIcon = new Bitmap(AppGlobal.Run.ImagesFolder + "/lightningbolt_16_256.ico");
-			this.Icon = Icon.FromHandle(((Bitmap)picIcon).GetHicon());
+			Bitmap bmpIcon = new Bitmap(AppGlobal.Run.ImagesFolder + "/lightningbolt_16_256.ico");
+			this.Icon = Icon.FromHandle(bmpIcon.GetHicon());
 			// The icon is made from a copy of the bitmap, which is no longer needed.
-			picIcon.Dispose();
+			bmpIcon.Dispose();
 
 			
 			// Set up controls
