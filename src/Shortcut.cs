@@ -706,14 +706,13 @@ namespace App
 
 		/// <summary>
 		/// Tests the stored HotZoneX/HotZoneY point, not a live cursor query; the caller must
-		/// update those first. The parameter hides the field of the same name. An unrecognised zone
-		/// name returns false.
+		/// update those first. An unrecognised zone name returns false.
 		/// </summary>
-		public bool IsInHotZone(string m_hotZonePos)
+		public bool IsInHotZone(string hotZonePos)
 		{
-			// GetSystemMetrics 0 and 1 return the primary screen width and height in pixels.
-			Int32 intOsWidth  = Win32.Win32System.GetSystemMetrics(0);
-			Int32 intOsHeight = Win32.Win32System.GetSystemMetrics(1);
+			// The primary screen's width and height in pixels.
+			Int32 intOsWidth  = Win32.Win32System.GetSystemMetrics((int)Win32.Win32Class.SystemMetric.SM_CXSCREEN);
+			Int32 intOsHeight = Win32.Win32System.GetSystemMetrics((int)Win32.Win32Class.SystemMetric.SM_CYSCREEN);
 
 			Int32 x = m_hotZoneX;
 			Int32 y = m_hotZoneY;
@@ -733,7 +732,7 @@ namespace App
 			Rectangle r;
 			bool inHotZone = false;
 
-			switch (m_hotZonePos)
+			switch (hotZonePos)
 			{
 				// Corner zones are two strips along the two edges meeting at the corner, each
 				// running half the screen's length. On a 1920x1080 screen with size 5, these are a
