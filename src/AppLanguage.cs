@@ -34,12 +34,12 @@ namespace App
 		{
 			// The first line of language.txt names the language. If the file is missing or cannot
 			// be read, the current value is kept.
-			if (!File.Exists(m_languagePath))
+			if (!File.Exists(m_localLanguagePath))
 				return;
 
 			try
 			{
-				TextReader lTextReader = new StreamReader(m_languagePath);
+				TextReader lTextReader = new StreamReader(m_localLanguagePath);
 				m_localLanguage = lTextReader.ReadLine();
 				lTextReader.Close();
 			}
@@ -287,7 +287,7 @@ namespace App
 		private const int m_firstEntry = 1;
 
 		private static string m_languagePathname = null;
-		private static string m_languagePath = AppGlobal.Run.AppFileRoot
+		private static string m_localLanguagePath = AppGlobal.Run.AppFileRoot
 			+ "\\language.txt";
 		private static string m_localLanguage;
 		/// <summary>
