@@ -14,7 +14,7 @@ namespace App
         /// Holds the speaker volume read just before it was lowered, so a later MasterVolume(true)
         /// can put it back.
         /// </summary>
-        static int m_currentVol;
+        static int m_savedVol;
         #endregion
 
         #region Method Declarations
@@ -33,7 +33,7 @@ namespace App
             // Release the mixer.
             Win32Audio.mixerClose(hMixer);
 
-            if (result == 0)
+            if (result == (int)Win32Enum.MMSYSERR.MMSYSERR_NOERROR)
                 return true;
             else
                 return false;
@@ -48,12 +48,12 @@ namespace App
             // Restoring writes back whatever the last lowering saved; if lowering never ran, the
             // field still holds its default of 0.
             if (enabled)
-                SetVolume(m_currentVol);
+                SetVolume(m_savedVol);
             else
             {
                 // The current level must be saved before lowering it, because this field is the
                 // only record used later to restore it.
-                m_currentVol = Audio.GetVolume();
+                m_savedVol = Audio.GetVolume();
                 // Scales the 0..20 setting onto the 0..65535 range, so each step is 65535/20 =
                 // 3276.75; a VolumeLevel of 5 gives (int)16383.75 = 16383. SetVolume then clamps
                 // to the control's own limits.
@@ -77,8 +77,8 @@ namespace App
             // unsigned units bits, so it matches the control type the mixer API reports for a
             // master volume slider.
             int MIXERCONTROL_CONTROLTYPE_VOLUME = ((int)Win32Enum.MixerControlType.MIXERCONTROL_CONTROLTYPE_VOLUME |
-                                                  (int)Win32Enum.CommonControlInterfaceTypes.MIXERCONTROL_CT_CLASS_FADER |
-                                                  (int)Win32Enum.CommonControlInterfaceTypes.MIXERCONTROL_CT_UNITS_UNSIGNED);
+                                                  (int)Win32Enum.MixerControlTypeFlags.MIXERCONTROL_CT_CLASS_FADER |
+                                                  (int)Win32Enum.MixerControlTypeFlags.MIXERCONTROL_CT_UNITS_UNSIGNED);
             int currentVol;
 
             GetVolumeControl(hMixer, (int)Win32Enum.ComponentTypes.MIXERLINE_COMPONENTTYPE_DST_SPEAKERS,
@@ -102,8 +102,8 @@ namespace App
 
             Win32Struct.MIXERCONTROL volCtrl = new Win32Struct.MIXERCONTROL();
             int MIXERCONTROL_CONTROLTYPE_VOLUME = ((int)Win32Enum.MixerControlType.MIXERCONTROL_CONTROLTYPE_VOLUME |
-                                                  (int)Win32Enum.CommonControlInterfaceTypes.MIXERCONTROL_CT_CLASS_FADER |
-                                                  (int)Win32Enum.CommonControlInterfaceTypes.MIXERCONTROL_CT_UNITS_UNSIGNED);
+                                                  (int)Win32Enum.MixerControlTypeFlags.MIXERCONTROL_CT_CLASS_FADER |
+                                                  (int)Win32Enum.MixerControlTypeFlags.MIXERCONTROL_CT_UNITS_UNSIGNED);
             int currentVol;
 
             bool success = GetVolumeControl(hMixer, (int)Win32Enum.ComponentTypes.MIXERLINE_COMPONENTTYPE_DST_SPEAKERS,
@@ -166,21 +166,21 @@ namespace App
             if (MMRESULT == (int)Win32Enum.MMSYSERR.MMSYSERR_NOERROR)
             {
                 // Prepare the mixer control details
-                int attachInfo = 152;
+                int mixerControlSize = 152;
                 int sizeOfMIXERCONTROL = Marshal.SizeOf(typeof(Win32Struct.MIXERCONTROL));
                 // The buffer receives the single control found by type; PtrToStructure below reads
                 // it back into a managed struct.
-                mxlc.pamxctrl = Marshal.AllocCoTaskMem(attachInfo);
+                mxlc.pamxctrl = Marshal.AllocCoTaskMem(mixerControlSize);
                 mxlc.cbStruct = Marshal.SizeOf(mxlc);
                 mxlc.dwLineID = mxl.dwLineID;
                 mxlc.dwControl = ctrlType;
                 // Only one control is requested because the ONEBYTYPE lookup returns a single
                 // control matching dwControl.
                 mxlc.cControls = 1;
-                mxlc.cbmxctrl = attachInfo;
+                mxlc.cbmxctrl = mixerControlSize;
                 // The control size given to mixerGetLineControls and the size stored in the struct
                 // both use this same fixed byte count, not the measured sizeOfMIXERCONTROL.
-                mixerCtrl.cbStruct = attachInfo;
+                mixerCtrl.cbStruct = mixerControlSize;
 
                 // Get the control
                 MMRESULT = Win32Audio.mixerGetLineControls(hMixer, ref mxlc, (int)Win32Enum.GetLineControlsFlags.MIXER_GETLINECONTROLSF_ONEBYTYPE);
@@ -239,8 +239,8 @@ namespace App
             Win32Struct.MIXERCONTROL volCtrl = new Win32Struct.MIXERCONTROL();
             int MIXERCONTROL_CONTROLTYPE_VOLUME =
                 ((int)Win32Enum.MixerControlType.MIXERCONTROL_CONTROLTYPE_VOLUME |
-                 (int)Win32Enum.CommonControlInterfaceTypes.MIXERCONTROL_CT_CLASS_FADER |
-                 (int)Win32Enum.CommonControlInterfaceTypes.MIXERCONTROL_CT_UNITS_UNSIGNED);
+                 (int)Win32Enum.MixerControlTypeFlags.MIXERCONTROL_CT_CLASS_FADER |
+                 (int)Win32Enum.MixerControlTypeFlags.MIXERCONTROL_CT_UNITS_UNSIGNED);
             int currentVol;
             GetVolumeControl(hMixer, (int)Win32Enum.ComponentTypes.MIXERLINE_COMPONENTTYPE_DST_SPEAKERS,
                              MIXERCONTROL_CONTROLTYPE_VOLUME, out volCtrl, out currentVol);

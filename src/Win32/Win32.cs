@@ -404,7 +404,7 @@ namespace Win32
 			MIXERCONTROL_CONTROLTYPE_VOLUME = 0x00000001
 		}
 
-		public enum CommonControlInterfaceTypes
+		public enum MixerControlTypeFlags
 		{
 			MIXERCONTROL_CT_CLASS_FADER = 0x50000000,
 			MIXERCONTROL_CT_UNITS_UNSIGNED = 0x00030000
