@@ -25,26 +25,26 @@ namespace App
              'Windows 2000	           5	                0 
             //*/
 
-            OperatingSystem c = System.Environment.OSVersion;  // get windows version numbers
-            string pid_output = "unknown";   // the output message
-            switch (c.Platform)
+            OperatingSystem os = System.Environment.OSVersion;  // get windows version numbers
+            string platformName = "unknown";   // the output message
+            switch (os.Platform)
             {
                 case PlatformID.WinCE:
                     // "Windows CE";
-                    return pid_output;
+                    return platformName;
                 case PlatformID.Win32NT:
-                    // Major versions other than 5 break out of the switch with pid_output still
+                    // Major versions other than 5 break out of the switch with platformName still
                     // "unknown".
-                    switch (c.Version.Major)
+                    switch (os.Version.Major)
                     {
                         case 5:
-                            if (c.Version.Minor == 0)
-                                pid_output = "2000";
-                            else if (c.Version.Minor == 1)
-                                pid_output = "XP";
-                            else if (c.Version.Minor == 2)
-                                pid_output = "2003";
-                            return pid_output;
+                            if (os.Version.Minor == 0)
+                                platformName = "2000";
+                            else if (os.Version.Minor == 1)
+                                platformName = "XP";
+                            else if (os.Version.Minor == 2)
+                                platformName = "2003";
+                            return platformName;
                     }
                     break;
                 case PlatformID.Unix:
@@ -56,7 +56,7 @@ namespace App
                     }
                     break;
             }
-            return pid_output;
+            return platformName;
         }
     }
 }
