@@ -14,9 +14,9 @@ namespace App
         /// </summary>
         public static string ResolveWndProcMsg(uint msg)
         {
-            // The cast is a no-op because msg is already uint. The case labels are decimal, so
-            // compare them with hex tables by converting, for example 786 is 0x312.
-            switch ((uint)msg)
+            // The case labels are decimal, so compare them with hex tables by converting, for
+            // example 786 is 0x312.
+            switch (msg)
             {
                 case 0: return "WM_NULL";
                 case 1: return "WM_CREATE";

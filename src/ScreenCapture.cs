@@ -11,7 +11,7 @@ namespace App
 		}
 
 		//////////////////////
-		/// Creates an Image object containing a screen RECT_
+		/// Creates an Image object containing a screen rectangle
 		public static System.Drawing.Bitmap CaptureRect(Win32.Win32Struct.RECT iconRect)
 		{
 			// Right and Bottom are exclusive, e.g. Left 10, Right 26 gives a width of 16.
