@@ -6,7 +6,7 @@ namespace App
     {
 
 	    /// <summary>
-	    /// Sorts A[LO..HI] ascending with an ordinal-culture String.Compare. It orders an index
+	    /// Sorts A[LO..HI] ascending with String.Compare in the current culture. It orders an index
 	    /// array first and moves the strings only at the end. The copy-back covers indexes 1..HI,
 	    /// so callers pass one-based arrays with LO = 1.
 	    /// </summary>
@@ -141,7 +141,7 @@ namespace App
 							    }
 						    }
 					    }		// Row segment merge while	
-					    w[System.Convert.ToInt32(i / 2)] = t;
+					    w[i / 2] = t;
 				    }			// Row merge for
 			    }
 			    else 
@@ -192,12 +192,12 @@ namespace App
 							    }
 						    }
 					    }		// Row segment merge while	
-					    w[System.Convert.ToInt32(i / 2)] = t;
+					    w[i / 2] = t;
 				    }			// Row merge for
 		    	}
 
 		        // Halves the run count: 16, 8, 4, 2, 1 for the 100-item example.
-		        m = System.Convert.ToInt32(m / 2);
+		        m = m / 2;
 		        flag = !flag;
 		    }
 
@@ -205,8 +205,7 @@ namespace App
             string[] B = new string[HI + 1];
 		    for (i = 1; i < HI + 1; i++)
 		    {
-			    long I = w0[i];
-			    B[i] = A[I];
+			    B[i] = A[w0[i]];
 		    }
 		    for (i = 1; i < HI + 1; i++) A[i] = B[i];
 		    B = new string[0];
@@ -343,7 +342,7 @@ namespace App
 							    }
 						    }
 					    }		// Row segment merge while	
-					    w[System.Convert.ToInt32(i / 2)] = t;
+					    w[i / 2] = t;
 				    }			// Row merge for
 			    }
 			    else 
@@ -393,11 +392,11 @@ namespace App
 							    }
 						    }
 					    }		// Row segment merge while	
-					    w[System.Convert.ToInt32(i / 2)] = t;
+					    w[i / 2] = t;
 				    }			// Row merge for
 		    	}
 
-                m = System.Convert.ToInt32(m / 2);
+                m = m / 2;
                 flag = !flag;
 		    }
 
@@ -405,8 +404,7 @@ namespace App
             int[] B = new int[HI + 1];
 		    for (i = 1; i < HI + 1; i++)
 		    {
-			    long I = w0[i];
-			    B[i] = A[I];
+			    B[i] = A[w0[i]];
 		    }
 
 		    for (i = 1; i < HI + 1; i++) A[i] = B[i];

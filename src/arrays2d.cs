@@ -62,8 +62,7 @@ namespace App
 
 			    for (; k < t + 1; k++)
 			    {
-				    long w0k = w0[k];
-				    v = A[w0k, sortColumn];
+				    v = A[w0[k], sortColumn];
 					
 				    j = k;
 						
@@ -184,7 +183,7 @@ namespace App
 							    }
 						    }
 					    }		// Row segment merge while	
-					    w[System.Convert.ToInt32(i / 2)] = t;
+					    w[i / 2] = t;
 				    }			// Row merge for
 			    }
 			    else
@@ -256,11 +255,11 @@ namespace App
 							    }
 						    }
 					    }		// Row segment merge while	
-					    w[System.Convert.ToInt32(i / 2)] = t;
+					    w[i / 2] = t;
 				    }			// Row merge for
 			    }
 
-		        m = System.Convert.ToInt32(m / 2);
+		        m = m / 2;
 		        flag = !flag;
 
 		    }
@@ -363,8 +362,7 @@ namespace App
 
 			    for (; k < t + 1; k++)
 			    {
-				    long w0k = w0[k];
-				    v = A[w0k, sortColumn];
+				    v = A[w0[k], sortColumn];
 					
 				    j = k;
 						
@@ -437,7 +435,7 @@ namespace App
                                 }
                             }
                         }		// Row segment merge while	
-                        w[System.Convert.ToInt32(i / 2)] = t;
+                        w[i / 2] = t;
                     }			// Row merge for
                 }
                 else
@@ -487,11 +485,11 @@ namespace App
                                 }
                             }
                         }		// Row segment merge while	
-                        w[System.Convert.ToInt32(i / 2)] = t;
+                        w[i / 2] = t;
                     }			// Row merge for
                 }
 
-		        m = System.Convert.ToInt32(m / 2);
+		        m = m / 2;
 		        flag = !flag;
 		    }
 
@@ -540,7 +538,7 @@ namespace App
             string thisID = "";
             string lastID = "";
             int i = 0;
-            int sortMatrixEnd = 0;
+            int col = 0;
 
             while (j < origEnd)
             {
@@ -553,9 +551,9 @@ namespace App
                     if (thisID == lastID)
                     {
                         tempArrEnd += 1;
-                        sortMatrixEnd = 0;
-                        for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                            tempArr[tempArrEnd, sortMatrixEnd] = orig[j, sortMatrixEnd];
+                        col = 0;
+                        for (; col < orig.GetUpperBound(1) + 1; col++)
+                            tempArr[tempArrEnd, col] = orig[j, col];
                     }
                     else
                     {
@@ -598,18 +596,18 @@ namespace App
                         for (; i < tempArrEnd + 1; i++)
                         {
                             outputArrEnd += 1;
-                            sortMatrixEnd = 0;
-                            for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                                outputArr[outputArrEnd, sortMatrixEnd] = tempArr[i, sortMatrixEnd];
+                            col = 0;
+                            for (; col < orig.GetUpperBound(1) + 1; col++)
+                                outputArr[outputArrEnd, col] = tempArr[i, col];
                         }
 
                         // start a new temporary sort array
                         tempArrEnd = 0;
 
                         tempArrEnd += 1;
-                        sortMatrixEnd = 0;
-                        for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                            tempArr[tempArrEnd, sortMatrixEnd] = orig[j, sortMatrixEnd];
+                        col = 0;
+                        for (; col < orig.GetUpperBound(1) + 1; col++)
+                            tempArr[tempArrEnd, col] = orig[j, col];
 
                         lastID = thisID;
                     }
@@ -618,9 +616,9 @@ namespace App
                 {
                     // first row
                     tempArrEnd += 1;
-                    sortMatrixEnd = 0;
-                    for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                        tempArr[tempArrEnd, sortMatrixEnd] = orig[j, sortMatrixEnd];
+                    col = 0;
+                    for (; col < orig.GetUpperBound(1) + 1; col++)
+                        tempArr[tempArrEnd, col] = orig[j, col];
 
                     lastID = thisID;
                 }
@@ -633,9 +631,9 @@ namespace App
             for (; i < tempArrEnd + 1; i++)
             {
                 outputArrEnd += 1;
-                sortMatrixEnd = 0;
-                for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                    outputArr[outputArrEnd, sortMatrixEnd] = tempArr[i, sortMatrixEnd];
+                col = 0;
+                for (; col < orig.GetUpperBound(1) + 1; col++)
+                    outputArr[outputArrEnd, col] = tempArr[i, col];
             }
 
             orig = outputArr;
@@ -664,7 +662,7 @@ namespace App
             int thisID = 0;
             int lastID = 0;
             int i = 0;
-            int sortMatrixEnd = 0;
+            int col = 0;
 
             while (j < origEnd + 1)
             {
@@ -674,9 +672,9 @@ namespace App
                     if (thisID == lastID)
                     {
                         tempArrEnd += 1;
-                        sortMatrixEnd = 0;
-                        for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                            tempArr[tempArrEnd, sortMatrixEnd] = orig[j, sortMatrixEnd];
+                        col = 0;
+                        for (; col < orig.GetUpperBound(1) + 1; col++)
+                            tempArr[tempArrEnd, col] = orig[j, col];
                     }
                     else
                     {
@@ -704,18 +702,18 @@ namespace App
                         for (; i < tempArrEnd + 1; i++)
                         {
                             outputArrEnd += 1;
-                            sortMatrixEnd = 0;
-                            for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                                outputArr[outputArrEnd, sortMatrixEnd] = tempArr[i, sortMatrixEnd];
+                            col = 0;
+                            for (; col < orig.GetUpperBound(1) + 1; col++)
+                                outputArr[outputArrEnd, col] = tempArr[i, col];
                         }
 
                         // start a new temporary sort array
                         tempArrEnd = 0;
 
                         tempArrEnd += 1;
-                        sortMatrixEnd = 0;
-                        for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                            tempArr[tempArrEnd, sortMatrixEnd] = orig[j, sortMatrixEnd];
+                        col = 0;
+                        for (; col < orig.GetUpperBound(1) + 1; col++)
+                            tempArr[tempArrEnd, col] = orig[j, col];
 
                         lastID = thisID;
                     }
@@ -724,9 +722,9 @@ namespace App
                 {
                     // first row
                     tempArrEnd += 1;
-                    sortMatrixEnd = 0;
-                    for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                        tempArr[tempArrEnd, sortMatrixEnd] = orig[j, sortMatrixEnd];
+                    col = 0;
+                    for (; col < orig.GetUpperBound(1) + 1; col++)
+                        tempArr[tempArrEnd, col] = orig[j, col];
 
                     lastID = thisID;
                 }
@@ -741,9 +739,9 @@ namespace App
             for (i = 1; i < tempArrEnd + 1; i++)
             {
                 outputArrEnd++;
-                sortMatrixEnd = 0;
-                for (; sortMatrixEnd < orig.GetUpperBound(1) + 1; sortMatrixEnd++)
-                    outputArr[outputArrEnd, sortMatrixEnd] = tempArr[i, sortMatrixEnd];
+                col = 0;
+                for (; col < orig.GetUpperBound(1) + 1; col++)
+                    outputArr[outputArrEnd, col] = tempArr[i, col];
             }
 
             orig = outputArr;
