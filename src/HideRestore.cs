@@ -87,7 +87,6 @@ namespace App
 			m_hideOther = false;
 
 			if (m_taskbarHidden) SpecialWindows.Taskbar(true);
-			// Clock(true) shows the clock
 			if (m_clockHidden) SpecialWindows.Clock(true);
 			if (m_desktopIconsHidden) SpecialWindows.Desktop(true);
 			if (m_wallpaperHidden) SpecialWindows.Wallpaper(true);
@@ -130,7 +129,6 @@ namespace App
 			if (m_taskbarHidden) SpecialWindows.Taskbar(false);
 			// The clock goes with the taskbar; the settings grey its option out then.
 			m_clockHidden = AppSettings.HideClock && !AppSettings.HideTaskbar;
-			// Clock(false) hides the clock
 			if (m_clockHidden) SpecialWindows.Clock(false);
 			m_desktopIconsHidden = AppSettings.HideDesktopIcons;
 			if (m_desktopIconsHidden) SpecialWindows.Desktop(false);

@@ -44,7 +44,7 @@ namespace App
             Win32.Win32Windows.UpdateWindow(hwindow);
         }
 
-        public static void Clock( bool hide )
+        public static void Clock( bool enabled )
         {
             IntPtr hwindow = System.IntPtr.Zero;
             switch(AppGlobal.Run.Platform)
@@ -75,7 +75,7 @@ namespace App
             }
 
             // A false argument hides the clock and a true argument shows it.
-            if(!hide)
+            if(!enabled)
                 Win32.Win32Windows.ShowWindow(hwindow, Win32.Win32Windows.ShowWindowCommands.SW_HIDE);
             else
             {
@@ -93,8 +93,8 @@ namespace App
             // Two child steps go from Program Manager down to the window that holds the desktop
             // icons. If Program Manager is not found, the zero handle is passed along and the show
             // or hide has no visible target.
-            hwindow = Win32.Win32Windows.GetWindow(hwindow, 5);
-            hwindow = Win32.Win32Windows.GetWindow(hwindow, 5);
+            hwindow = Win32.Win32Windows.GetWindow(hwindow, (uint)Win32.Win32Windows.WindowRelationship.Child);
+            hwindow = Win32.Win32Windows.GetWindow(hwindow, (uint)Win32.Win32Windows.WindowRelationship.Child);
 
             if( enabled )
                 Win32.Win32Windows.ShowWindow(hwindow, Win32.Win32Windows.ShowWindowCommands.SW_SHOW);
@@ -110,7 +110,7 @@ namespace App
             if( enabled )
             {
                 if( !String.IsNullOrEmpty(m_wallpaperPath) )
-                    Win32.Win32System.SystemParametersInfo(20, 0, m_wallpaperPath, 3);
+                    Win32.Win32System.SystemParametersInfo(20, 0, m_wallpaperPath, Win32.Win32System.SPIF_UPDATEINIFILE | Win32.Win32System.SPIF_SENDWININICHANGE);
             }
             else
             {
@@ -151,9 +151,9 @@ namespace App
                         return;
                 }
                 
-                // Passing an empty path with flags 3 removes the wallpaper, writes the change to
+                // Passing an empty path with these flags removes the wallpaper, writes the change to
                 // the user profile and broadcasts it to running windows.
-                Win32.Win32System.SystemParametersInfo(20, 0, "", 3);
+                Win32.Win32System.SystemParametersInfo(20, 0, "", Win32.Win32System.SPIF_UPDATEINIFILE | Win32.Win32System.SPIF_SENDWININICHANGE);
             }
         }
 
