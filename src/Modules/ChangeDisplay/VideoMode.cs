@@ -103,7 +103,7 @@ namespace App.Modules.ChangeDisplay
 				if (AppSettings.VideoFreq > 0) lMode.dmDisplayFrequency = AppSettings.VideoFreq;
 				if (AppSettings.VideoDepth > 0) lMode.dmBitsPerPel = AppSettings.VideoDepth;
 				// A refused mode changes nothing else: the layout and DisplayMode stay as they are.
-				if (ChangeMode(lMode) != 0) return;
+				if (ChangeMode(lMode) != Win32System.DISP_CHANGE_SUCCESSFUL) return;
 				if (AppSettings.IncludeDesktopLayout)
 					DesktopIcons.UseSavedLayout();
 				AppGlobal.Run.DisplayMode = "on";
