@@ -204,10 +204,10 @@ namespace App
 				int show = -1;
 				for (int j = 1; j <= AppSettings.TrayIconsListEnd; j++)
 				{
-					string type = Convert.ToBoolean(AppSettings.TrayIconsList[j, 2]) ? "special" : "full";
-					if (GetIconIdentifier(AppSettings.TrayIconsList[j, 0], AppSettings.TrayIconsList[j, 3], AppSettings.TrayIconsList[j, 4], type) == GetIconIdentifier(trayIcon.Caption, trayIcon.ClassName, trayIcon.AppExe, type))
+					string type = Convert.ToBoolean(AppSettings.TrayIconsList[j, IconList.Special]) ? "special" : "full";
+					if (GetIconIdentifier(AppSettings.TrayIconsList[j, IconList.Caption], AppSettings.TrayIconsList[j, IconList.ClassName], AppSettings.TrayIconsList[j, IconList.AppExe], type) == GetIconIdentifier(trayIcon.Caption, trayIcon.ClassName, trayIcon.AppExe, type))
 					{
-						show = Convert.ToInt32(AppSettings.TrayIconsList[j, 1]);
+						show = Convert.ToInt32(AppSettings.TrayIconsList[j, IconList.Show]);
 						break;
 					}
 				}
