@@ -472,14 +472,14 @@ namespace App
 				// never read, so with an end of 3 this reads rows 1, 2 and 3.
 				for ( int i = 1; i < listEnd+1; i++ ) 
 				{
-					string caption = list[i,0];
+					string caption = list[i,IconList.Caption];
 					// show is the CheckState number: 0 unchecked, 1 checked, 2 indeterminate.
 					// Convert throws if the stored text is not a number.
-					int show = System.Convert.ToInt32(list[i,1]);
-					bool special = System.Convert.ToBoolean(list[i,2]);
-					string className = list[i,3];
-					string appExe = list[i,4];
-					string imageName = list[i,5];
+					int show = System.Convert.ToInt32(list[i,IconList.Show]);
+					bool special = System.Convert.ToBoolean(list[i,IconList.Special]);
+					string className = list[i,IconList.ClassName];
+					string appExe = list[i,IconList.AppExe];
+					string imageName = list[i,IconList.ImageName];
 					Image img;
 					try
 					{
@@ -568,13 +568,13 @@ namespace App
 					// loader. Rows past the new end are left as they were but are never read
 					// because TrayIconsListEnd bounds them.
 					listEnd++;
-					list[listEnd,0] = caption;
-					list[listEnd,1] = show.ToString() ;
+					list[listEnd,IconList.Caption] = caption;
+					list[listEnd,IconList.Show] = show.ToString() ;
 					// Saved as "True" or "False", which Convert.ToBoolean reads back on load.
-					list[listEnd,2] = special.ToString();
-					list[listEnd,3] = className;
-					list[listEnd,4] = appExe;
-					list[listEnd,5] = imageName;
+					list[listEnd,IconList.Special] = special.ToString();
+					list[listEnd,IconList.ClassName] = className;
+					list[listEnd,IconList.AppExe] = appExe;
+					list[listEnd,IconList.ImageName] = imageName;
 
 					// Write icons to folder
 					using ( FileStream fs = new FileStream(AppGlobal.Run.TrayIconsFolder+"\\"+imageName+".png" ,FileMode.Create) )
