@@ -361,9 +361,9 @@ namespace App {
 			if (intEnd > 0) {
 				for (int i = 1; i < intEnd + 1; i++) {
 					Debug.WriteLine("LoadWinList: " + i);
-					string strTitle = s[i, 0];
-					string strClass = s[i, 1];
-					string strExePath = s[i, 2];
+					string strTitle = s[i, ListedWindows.Title];
+					string strClass = s[i, ListedWindows.ClassName];
+					string strExePath = s[i, ListedWindows.ExePath];
 					// A blank stored title is shown as the translated "any" text; SaveWinList
 					// turns that text back into an empty title.
 					if (strTitle.Trim() == "") strTitle = AppLanguage.Translate("windowlist", "any");
@@ -449,9 +449,9 @@ namespace App {
 					intEnd++;
 					// The array is written in place, so it must already have at least Items.Count
 					// + 1 rows; the list view itself puts no limit on the count.
-					s[intEnd, 0] = strTitle;
-					s[intEnd, 1] = strClass;
-					s[intEnd, 2] = strExePath;
+					s[intEnd, ListedWindows.Title] = strTitle;
+					s[intEnd, ListedWindows.ClassName] = strClass;
+					s[intEnd, ListedWindows.ExePath] = strExePath;
 				}
 			}
 			switch (m_formMode) {
@@ -542,7 +542,7 @@ namespace App {
 			// The greyed copies are made from the enabled list, whichever list the view shows now.
 			m_disabledImages = new System.Windows.Forms.ImageList();
 			for (int i = 0; i < m_enabledImages.Images.Count; i++) {
-				Image imgWinIconOld = m_enabledImages.Images[i] as Image;
+				Image imgWinIconOld = m_enabledImages.Images[i];
 				Bitmap bmpOrig = new Bitmap(imgWinIconOld);
 				Bitmap bmpDisabled = new Bitmap(bmpOrig.Width, bmpOrig.Height);  // always 16x16 16bpp
 				Graphics g = Graphics.FromImage(bmpDisabled);
@@ -617,14 +617,14 @@ namespace App {
 			else {
 				// window class MUST be chosen, title optional
 				string strCheckTitle = "";
-				string strCheckExePath = "";
+				string strCheckClass = "";
 				// compare against present listbox strings
 				int intEnd = lvwWindowList.Items.Count;
 				if (intEnd > 0) {
 					for (int i = 0; i < intEnd; i++) {
 						strCheckTitle = lvwWindowList.Items[i].Text;
-						strCheckExePath = lvwWindowList.Items[i].SubItems[1].Text;
-						if (strCheckExePath == m_winClass & strCheckTitle == m_winTitle) {
+						strCheckClass = lvwWindowList.Items[i].SubItems[1].Text;
+						if (strCheckClass == m_winClass & strCheckTitle == m_winTitle) {
 							MessageBox.Show(AppLanguage.Translate("windowlist", "windowAlreadyInList"), AppLanguage.Translate("windowlist", "addWindow"));
 							return;  // duplicate entry found, cancel
 						}
@@ -638,8 +638,8 @@ namespace App {
 				if (intEnd > 0) {
 					for (int i = 0; i < intEnd; i++) {
 						strCheckTitle = lvwWindowList.Items[i].Text;
-						strCheckExePath = lvwWindowList.Items[i].SubItems[1].Text;
-						if (strCheckExePath == m_winClass) {
+						strCheckClass = lvwWindowList.Items[i].SubItems[1].Text;
+						if (strCheckClass == m_winClass) {
 							boolAdded = false;
 							if (strCheckTitle == "") boolGeneric = true;
 						}
@@ -686,14 +686,14 @@ namespace App {
 		// assume we verified duplicates and added class for icon support on incoming item
 		private void AddWinItemsDirect() {
 			string strCheckTitle = "";
-			string strCheckExePath = "";
+			string strCheckClass = "";
 			// compare against present listbox strings
 			int intEnd = lvwWindowList.Items.Count;
 			if (intEnd > 0) {
 				for (int i = 0; i < intEnd; i++) {
 					strCheckTitle = lvwWindowList.Items[i].Text;
-					strCheckExePath = lvwWindowList.Items[i].SubItems[1].Text;
-					if (strCheckExePath == m_winClass & strCheckTitle == m_winTitle) {
+					strCheckClass = lvwWindowList.Items[i].SubItems[1].Text;
+					if (strCheckClass == m_winClass & strCheckTitle == m_winTitle) {
 						MessageBox.Show("Window already added to list.");
 						return;  // duplicate entry found, cancel
 					}
@@ -832,16 +832,16 @@ namespace App {
 						IntPtr hwndOrigin = windowsList.Hwnd;
 						// Association starts from the owner window when there is one, otherwise
 						// from the chosen window itself.
-						IntPtr hwndNextCheckVis = Win32.Win32Windows.GetWindow(hwndOrigin, (uint)Win32.Win32Windows.WindowRelationship.Owner);
-						if (hwndNextCheckVis == IntPtr.Zero) hwndNextCheckVis = hwndOrigin;
-						Windows.GetAssociatedWindows(hwndOrigin, hwndNextCheckVis);
+						IntPtr hwndOwner = Win32.Win32Windows.GetWindow(hwndOrigin, (uint)Win32.Win32Windows.WindowRelationship.Owner);
+						if (hwndOwner == IntPtr.Zero) hwndOwner = hwndOrigin;
+						Windows.GetAssociatedWindows(hwndOrigin, hwndOwner);
 						// add exe icons from associated windows
 						for (int i = 1; i < WindowsLists.AssociatedWindowsEnd + 1; i++) {
 							// The handle goes through a 32-bit int, so it only round-trips when
 							// the value fits in 32 bits.
-							IntPtr hwndWin = (IntPtr)Convert.ToInt32(WindowsLists.AssociatedWindows[i, 0]);
-							m_winTitle = WindowsLists.AssociatedWindows[i, 2];
-							m_winClass = WindowsLists.AssociatedWindows[i, 3];
+							IntPtr hwndWin = (IntPtr)Convert.ToInt32(WindowsLists.AssociatedWindows[i, TaskbarWindows.Hwnd]);
+							m_winTitle = WindowsLists.AssociatedWindows[i, TaskbarWindows.Title];
+							m_winClass = WindowsLists.AssociatedWindows[i, TaskbarWindows.ClassName];
 							m_winExePath = Windows.GetWinExePath(hwndWin);
 							m_winIcon = Windows.GetWinExeIcon(m_winClass, m_winExePath);
 							AddWinItemsDirect();
@@ -992,15 +992,15 @@ namespace App {
 				IntPtr hPen = Win32.Win32Drawing.CreatePen(Convert.ToInt32(Win32.Win32Drawing.PenStyle.PS_SOLID), penSize, penRGB);
 				// The null brush keeps Rectangle from filling the window and leaves just the
 				// outline.
-				IntPtr iPrev = Win32.Win32Drawing.GetStockObject(Convert.ToInt32(Win32.Win32Drawing.StockObjects.NULL_BRUSH));  // nullbrush
+				IntPtr hBrush = Win32.Win32Drawing.GetStockObject(Convert.ToInt32(Win32.Win32Drawing.StockObjects.NULL_BRUSH));  // nullbrush
 				IntPtr hDC = Win32.Win32Drawing.GetWindowDC(hWnd);
 				if (hDC == IntPtr.Zero) { Win32.Win32Drawing.DeleteObject(hPen); return; }
 				Win32.Win32Drawing.SelectObject(hDC, hPen);
-				Win32.Win32Drawing.SelectObject(hDC, iPrev);
+				Win32.Win32Drawing.SelectObject(hDC, hBrush);
 				// A window DC has its origin at the top-left of the window, so the rectangle is
 				// drawn at 0,0 with the window's width and height.
 				Win32.Win32Drawing.Rectangle(hDC, 0, 0, rect.Right - rect.Left, rect.Bottom - rect.Top);
-				iPrev = IntPtr.Zero;
+				hBrush = IntPtr.Zero;
 				Win32.Win32Drawing.ReleaseDC(hWnd, hDC);
 				// the pen is ours (the brush is a stock object): once the DC is released it is deleted
 				Win32.Win32Drawing.DeleteObject(hPen);
