@@ -278,7 +278,7 @@ namespace App
 				// The loop bound is inclusive because the array is 1-based.
 				for (i=1; i <= m_trayIconsEnd; i++)
 				{
-					trayIcon = (TrayIcon)m_trayIcons[i];
+					trayIcon = m_trayIcons[i];
 					Debug.WriteLine(i + ":");
 					Debug.WriteLine("Caption: " + trayIcon.Caption);
 					Debug.WriteLine("ClassName: " + trayIcon.ClassName);
@@ -327,8 +327,8 @@ namespace App
 			if (lvwTrayIcons.SelectedIndices.Count == 0)
 				return;
 			
-			int selectedItem = lvwTrayIcons.SelectedIndices[0];
-			System.Windows.Forms.ListViewItem listViewItem = lvwTrayIcons.Items[selectedItem];
+			int selectedIndex = lvwTrayIcons.SelectedIndices[0];
+			System.Windows.Forms.ListViewItem listViewItem = lvwTrayIcons.Items[selectedIndex];
 			m_iconCaption = listViewItem.Text;
 			m_iconClassName = listViewItem.SubItems[1].Text;
 			m_iconAppExe = listViewItem.SubItems[2].Text;
