@@ -500,35 +500,35 @@ namespace App
 		this.lblBits.Text = AppLanguage.Translate("desktop","bits");
 		this.lblBits.BackColor = Color.FromKnownColor(KnownColor.Control);
 		VideoMode.GetVideoModes();
-		string[] strData = new string[512];
-		int temp = 0;
-		VideoMode.GetScreenSizes(ref strData, ref temp);
+		string[] sizes = new string[512];
+		int sizesEnd = 0;
+		VideoMode.GetScreenSizes(ref sizes, ref sizesEnd);
 		cboScreenSize.Items.Clear();
 		// VideoMode fills the arrays from index 1, so the loop runs from 1 to the returned count
-		// inclusive. For example, a count of 3 reads strData[1] to strData[3].
-		for( int i = 1; i <= (temp); i++)
+		// inclusive. For example, a count of 3 reads sizes[1] to sizes[3].
+		for( int i = 1; i <= sizesEnd; i++)
 			{
-			cboScreenSize.Items.Add(strData[i]);
+			cboScreenSize.Items.Add(sizes[i]);
 			}
 		cboScreenSize.Text = AppSettings.ScreenSize;
-		int[] iData = new int[100];
-		int iTemp2 = 0;
+		int[] freqs = new int[100];
+		int freqsEnd = 0;
 		// The frequency and depth lists are built from the saved size and frequency, not from the
 		// current selection. They are filled only here.
-		VideoMode.GetVideoFreqs(AppSettings.ScreenSize,ref iData, ref iTemp2);
+		VideoMode.GetVideoFreqs(AppSettings.ScreenSize,ref freqs, ref freqsEnd);
 		cboVideoFreq.Items.Clear();
-		for( int i = 1; i <= (iTemp2); i++)
+		for( int i = 1; i <= freqsEnd; i++)
 			{
-			cboVideoFreq.Items.Add(iData[i]);
+			cboVideoFreq.Items.Add(freqs[i]);
 			}
 		cboVideoFreq.Text = AppSettings.VideoFreq.ToString();
-		int[] iData2 = new int[100];
-		int iTemp3 = 0;
-		VideoMode.GetVideoDepths(AppSettings.ScreenSize, AppSettings.VideoFreq, ref iData2, ref iTemp3);
+		int[] depths = new int[100];
+		int depthsEnd = 0;
+		VideoMode.GetVideoDepths(AppSettings.ScreenSize, AppSettings.VideoFreq, ref depths, ref depthsEnd);
 		cboVideoDepth.Items.Clear();
-		for( int i = 1; i <= (iTemp3); i++)
+		for( int i = 1; i <= depthsEnd; i++)
 			{
-			cboVideoDepth.Items.Add(iData2[i]);
+			cboVideoDepth.Items.Add(depths[i]);
 			}
 		cboVideoDepth.Text = AppSettings.VideoDepth.ToString();
 		this.chkIncludeDesktopLayout.Text = AppLanguage.Translate("desktop","includeDesktopLayout");
