@@ -309,7 +309,7 @@ namespace App
 			// Get strings
 			string coltitle = AppLanguage.Translate("windowselect", "title");
 			string colclass = AppLanguage.Translate("windowselect", "class");
-			string colfilter = AppLanguage.Translate("windowselect", "windows");
+			string colwindows = AppLanguage.Translate("windowselect", "windows");
 		
 			// Set up the columns.
 			this.lvwWindowList.Columns.Add(coltitle,   0, HorizontalAlignment.Left);
@@ -319,7 +319,7 @@ namespace App
 			this.lvwWindowList.Columns.Add("ExePath",  0, HorizontalAlignment.Left);
 			this.lvwWindowList.Columns.Add("WinHWnd",  0, HorizontalAlignment.Left);
 			this.lvwWindowList.Columns.Add("OwnerWnd", 0, HorizontalAlignment.Left);
-			this.lvwWindowList.Columns.Add(colfilter,  0, HorizontalAlignment.Center);
+			this.lvwWindowList.Columns.Add(colwindows, 0, HorizontalAlignment.Center);
 
 			// Empty the window list.
 			this.lvwWindowList.Items.Clear();
@@ -446,7 +446,7 @@ namespace App
 			// ListView's COL* constants (title is 2 here but 0 in the list). SubItems must be
 			// added in COL* order so that the COLHWND, COLCLASS and similar reads in the selection
 			// handler find the right text.
-			const int WINHWND=0, OWNERWND=1, TITLE=2, CLASS=3, EXEPATH=4, CHILDREN=5;
+			const int WINHWND=0, OWNERWND=1, TITLE=2, CLASS=3, EXEPATH=4, NUMWINDOWS=5;
 
 			// Clear the listview.
 			this.lvwWindowList.Items.Clear();
@@ -463,7 +463,7 @@ namespace App
 				string title    = WindowsLists.TaskbarWindows[i, TITLE];
 				string winclass = WindowsLists.TaskbarWindows[i, CLASS];
 				string exepath  = WindowsLists.TaskbarWindows[i, EXEPATH];
-				string children = WindowsLists.TaskbarWindows[i, CHILDREN];
+				string numWindows = WindowsLists.TaskbarWindows[i, NUMWINDOWS];
 
 				// Get the file icon for the window.
 				Image myicon = Windows.GetWinExeIcon(winclass, exepath);
@@ -476,7 +476,7 @@ namespace App
 				mylistitem.SubItems.Add(exepath);	// exepath
 				mylistitem.SubItems.Add(hWnd);		// winhwnd
 				mylistitem.SubItems.Add(owner);		// ownerwindow
-				mylistitem.SubItems.Add(children);	// children
+				mylistitem.SubItems.Add(numWindows);	// windows
 
 				// Add the new image to the ImageList.
 				this.imlWinIcons.Images.Add(myicon);
@@ -514,17 +514,13 @@ namespace App
 		/// </summary>
 		private void AdjustColumns()
 		{
-			const int GWL_STYLE = -16;
-
 			if (AppSettings.FilterWindows)
 			{
 				this.lvwWindowList.Columns[COLCLASS].Width  = 0;
 				this.lvwWindowList.Columns[COLWINDOWS].Width = 80;
 
-				// This is the WS_VSCROLL style bit, 0x00200000.
-				uint WS_VSCROLL = 2097152;
 				if ((Win32.Win32Windows.GetWindowLong(this.lvwWindowList.Handle, 
-					GWL_STYLE) & WS_VSCROLL) != 0) 	// List contains vertical scrollbar.
+					Win32.Win32Windows.GWL_STYLE) & Win32.Win32Windows.WS_VSCROLL) != 0) 	// List contains vertical scrollbar.
 				{
 					switch (AppGlobal.Run.Platform)
 					{
@@ -560,9 +556,8 @@ namespace App
 				this.lvwWindowList.Columns[COLCLASS].Width  = 160;
 				this.lvwWindowList.Columns[COLWINDOWS].Width = 0;
 
-				uint WS_VSCROLL = 2097152;
 				if ((Win32.Win32Windows.GetWindowLong(this.lvwWindowList.Handle, 
-					GWL_STYLE) & WS_VSCROLL) != 0) 	// List contains vertical scrollbar.
+					Win32.Win32Windows.GWL_STYLE) & Win32.Win32Windows.WS_VSCROLL) != 0) 	// List contains vertical scrollbar.
 				{
 					switch (AppGlobal.Run.Platform)
 					{
@@ -623,9 +618,9 @@ namespace App
 					{
 						#region Draw rectangle around associated window
 						// Associated handles are stored as decimal text. They are parsed as
-						// unsigned 32-bit and widened through long before the IntPtr conversion.
-						IntPtr assocWnd = (IntPtr)(long)Convert.ToUInt32(
-							WindowsLists.AssociatedWindows[i, 0]);
+						// unsigned 32-bit.
+						IntPtr assocWnd = (IntPtr)Convert.ToUInt32(
+							WindowsLists.AssociatedWindows[i, TaskbarWindows.Hwnd]);
 
 						// Get the current window placement.
 						Win32.Win32Struct.WINDOWPLACEMENT wndpl = new Win32.Win32Struct.WINDOWPLACEMENT();
@@ -773,7 +768,7 @@ namespace App
 					for (int i=1; i < WindowsLists.AssociatedWindowsEnd+1; i++)
 					{
 						#region Redraw root of associated window
-						IntPtr assocWnd = (IntPtr)(long)Convert.ToUInt32(WindowsLists.AssociatedWindows[i, 0]);
+						IntPtr assocWnd = (IntPtr)Convert.ToUInt32(WindowsLists.AssociatedWindows[i, TaskbarWindows.Hwnd]);
 						assocWnd = Win32.Win32Windows.GetAncestor(assocWnd, GA_ROOT);
 
 						// Repainting the root window's frame, children and client area paints over
