@@ -346,15 +346,14 @@ namespace App
 			lvwCustom.SmallImageList = imlCustomImages;
 			lvwCustom.Sorting = SortOrder.Ascending;
 			lvwCustom.View = View.Details;
-			ColumnHeader colHead;
-			colHead = lvwCustom.Columns.Add("Name", 140, HorizontalAlignment.Left);
+			lvwCustom.Columns.Add("Name", 140, HorizontalAlignment.Left);
 			// Columns 1 to 4 have zero width, so they hold data in SubItems[1..4] without showing
 			// it. The order must match the SubItems indexes used in the load, save, add, edit and
 			// duplicate checks.
-			colHead = lvwCustom.Columns.Add("Type", 0, HorizontalAlignment.Left);
-			colHead = lvwCustom.Columns.Add("Path", 0, HorizontalAlignment.Left);
-			colHead = lvwCustom.Columns.Add("Recursive", 0, HorizontalAlignment.Left);
-			colHead = lvwCustom.Columns.Add("DeleteTop", 0, HorizontalAlignment.Left);
+			lvwCustom.Columns.Add("Type", 0, HorizontalAlignment.Left);
+			lvwCustom.Columns.Add("Path", 0, HorizontalAlignment.Left);
+			lvwCustom.Columns.Add("Recursive", 0, HorizontalAlignment.Left);
+			lvwCustom.Columns.Add("DeleteTop", 0, HorizontalAlignment.Left);
 
 			lvwCustom.Items.Clear();
 		}
@@ -443,7 +442,7 @@ namespace App
 		private void AdjustListViewColumns()
 		{
 			// check whether the vertical scrollbar is showing
-			if ((Win32.Win32Windows.GetWindowLong(lvwCustom.Handle, -16) & 0x200000) != 0)
+			if ((Win32.Win32Windows.GetWindowLong(lvwCustom.Handle, Win32.Win32Windows.GWL_STYLE) & Win32.Win32Windows.WS_VSCROLL) != 0)
 			{
 				switch(AppGlobal.Run.Platform)
 				{
@@ -478,14 +477,14 @@ namespace App
 		// **********USE INTERFACE**********
 		private void UpdateControlState()
 		{
-			bool theState;
+			bool cookiesCleaned;
             // The cookies button is enabled only when Firefox or Internet Explorer cookie cleaning
             // is ticked.
             if (AppSettings.FirefoxCookies == true || AppSettings.IeCookies == true)
-                theState = true;
+                cookiesCleaned = true;
             else
-                theState = false;
-            if (theState == true)
+                cookiesCleaned = false;
+            if (cookiesCleaned == true)
 				btnSavedCookies.Enabled = true;
 			else
 				btnSavedCookies.Enabled = false;
@@ -598,27 +597,27 @@ namespace App
 		// **********LOAD CUSTOM LIST**********
 		private void LoadCustomList()
 		{
-			string [,]primaryArray = null;
-			int primaryArrayEnd = 0;
-			primaryArray = AppSettings.CustomCleanItems;
-			primaryArrayEnd = AppSettings.CustomCleanItemsEnd;
+			string [,]customItems = null;
+			int customItemsEnd = 0;
+			customItems = AppSettings.CustomCleanItems;
+			customItemsEnd = AppSettings.CustomCleanItemsEnd;
 			lvwCustom.Items.Clear();
 			ListViewItem lvwItem;
-			if (primaryArrayEnd > 0)
+			if (customItemsEnd > 0)
 			{
 				// Row 0 is unused; rows run from 1 to CustomCleanItemsEnd inclusive. Columns: 0
 				// name, 1 type, 2 path, 3 recursive, 4 deleteTop, 5 checked.
-				for (int counter = 1; counter < primaryArrayEnd + 1; counter++)
+				for (int counter = 1; counter < customItemsEnd + 1; counter++)
 				{
 					// extract data from a row of the array
-					string itemName = primaryArray[counter, 0];
-					string itemType = primaryArray[counter, 1];
-					string itemPath = primaryArray[counter, 2];
+					string itemName = customItems[counter, CustomItems.Name];
+					string itemType = customItems[counter, CustomItems.Type];
+					string itemPath = customItems[counter, CustomItems.Path];
 					// Convert.ToBoolean accepts "True"/"False" in any case and treats null as
 					// false. Any other text throws FormatException.
-					bool recursive = Convert.ToBoolean(primaryArray[counter, 3]);
-					bool deleteTop = Convert.ToBoolean(primaryArray[counter, 4]);
-					bool rowState = Convert.ToBoolean(primaryArray[counter, 5]);
+					bool recursive = Convert.ToBoolean(customItems[counter, CustomItems.Recursive]);
+					bool deleteTop = Convert.ToBoolean(customItems[counter, CustomItems.DeleteTop]);
+					bool rowState = Convert.ToBoolean(customItems[counter, CustomItems.Selected]);
 
 					// update the listview
 					lvwItem = new ListViewItem(itemName);
@@ -629,22 +628,22 @@ namespace App
 					switch(itemType)
 					{
 						case "folder":
-							lvwItem.ImageIndex = 0;
+							lvwItem.ImageIndex = m_imageFolder;
 							break;
 						case "file":
-							lvwItem.ImageIndex = 1;
+							lvwItem.ImageIndex = m_imageFile;
 							break;
 						case "key":
-							lvwItem.ImageIndex = 2;
+							lvwItem.ImageIndex = m_imageKey;
 							break;
 						case "value":
-							lvwItem.ImageIndex = 3;
+							lvwItem.ImageIndex = m_imageValue;
 							break;
 					}
 					// Sorting is ascending, so Add puts the item at its sorted place, not at the
 					// end. Checking after Add raises ItemCheck, which returns because the state is
 					// still "firsttime".
-					lvwCustom.Items.Add(lvwItem);;
+					lvwCustom.Items.Add(lvwItem);
 					if (rowState == true)
 						lvwItem.Checked = true;
 				}
@@ -655,12 +654,12 @@ namespace App
 		// **********SAVE CUSTOM LIST**********
 		private void SaveCustomList()
 		{
-			string [,] primaryArray = null;
-			int primaryArrayEnd = 0;
+			string [,] customItems = null;
+			int customItemsEnd = 0;
 			// Rows are written into the existing settings array, so it must already have room for
 			// one row per list item plus row 0. Rows past the new end are left in place but are
 			// ignored, because every reader stops at CustomCleanItemsEnd.
-			primaryArray = AppSettings.CustomCleanItems;
+			customItems = AppSettings.CustomCleanItems;
 			{
 				if (lvwCustom.Items.Count > 0)
 				{
@@ -675,18 +674,18 @@ namespace App
 						string rowState = lvwItem.Checked.ToString();
 						// Rows are counted from 1, so the first list item goes to row 1 and the
 						// end equals the item count. With 3 items the end is 3.
-						primaryArrayEnd++;
-						primaryArray[primaryArrayEnd, 0] = itemName;
-						primaryArray[primaryArrayEnd, 1] = itemType;
-						primaryArray[primaryArrayEnd, 2] = itemPath;
-						primaryArray[primaryArrayEnd, 3] = recursive;
-						primaryArray[primaryArrayEnd, 4] = deleteTop;
-						primaryArray[primaryArrayEnd, 5] = rowState;
+						customItemsEnd++;
+						customItems[customItemsEnd, CustomItems.Name] = itemName;
+						customItems[customItemsEnd, CustomItems.Type] = itemType;
+						customItems[customItemsEnd, CustomItems.Path] = itemPath;
+						customItems[customItemsEnd, CustomItems.Recursive] = recursive;
+						customItems[customItemsEnd, CustomItems.DeleteTop] = deleteTop;
+						customItems[customItemsEnd, CustomItems.Selected] = rowState;
 					}
 				}		
 			}
-			AppSettings.CustomCleanItems = primaryArray;
-			AppSettings.CustomCleanItemsEnd = primaryArrayEnd;
+			AppSettings.CustomCleanItems = customItems;
+			AppSettings.CustomCleanItemsEnd = customItemsEnd;
 			Debug.WriteLine("DumpCustomArray");
 			if (AppSettings.CustomCleanItemsEnd > 0)
 			{
@@ -694,12 +693,12 @@ namespace App
 				{
 					string outStr = "";
 					outStr += Convert.ToString(counter) + ": ";
-					outStr += AppSettings.CustomCleanItems[counter, 0] + ", ";
-					outStr += AppSettings.CustomCleanItems[counter, 1] + ", ";
-					outStr += AppSettings.CustomCleanItems[counter, 2] + ", ";
-					outStr += AppSettings.CustomCleanItems[counter, 3] + ", ";
-					outStr += AppSettings.CustomCleanItems[counter, 4] + ", ";
-					outStr += AppSettings.CustomCleanItems[counter, 5];
+					outStr += AppSettings.CustomCleanItems[counter, CustomItems.Name] + ", ";
+					outStr += AppSettings.CustomCleanItems[counter, CustomItems.Type] + ", ";
+					outStr += AppSettings.CustomCleanItems[counter, CustomItems.Path] + ", ";
+					outStr += AppSettings.CustomCleanItems[counter, CustomItems.Recursive] + ", ";
+					outStr += AppSettings.CustomCleanItems[counter, CustomItems.DeleteTop] + ", ";
+					outStr += AppSettings.CustomCleanItems[counter, CustomItems.Selected];
 					Debug.WriteLine(outStr);
 				}
 			}
@@ -762,16 +761,16 @@ namespace App
 			switch(m_itemType)
 			{
 				case "folder":
-					lvwItem.ImageIndex = 0;
+					lvwItem.ImageIndex = m_imageFolder;
 					break;
 				case "file":
-					lvwItem.ImageIndex = 1;
+					lvwItem.ImageIndex = m_imageFile;
 					break;
 				case "key":
-					lvwItem.ImageIndex = 2;
+					lvwItem.ImageIndex = m_imageKey;
 					break;
 				case "value":
-					lvwItem.ImageIndex = 3;
+					lvwItem.ImageIndex = m_imageValue;
 					break;
 			}
 			lvwItem.Checked = true;
@@ -865,16 +864,16 @@ namespace App
 			switch(m_itemType)
 			{
 				case "folder":
-					lvwItem.ImageIndex = 0;
+					lvwItem.ImageIndex = m_imageFolder;
 					break;
 				case "file":
-					lvwItem.ImageIndex = 1;
+					lvwItem.ImageIndex = m_imageFile;
 					break;
 				case "key":
-					lvwItem.ImageIndex = 2;
+					lvwItem.ImageIndex = m_imageKey;
 					break;
 				case "value":
-					lvwItem.ImageIndex = 3;
+					lvwItem.ImageIndex = m_imageValue;
 					break;
 			}
 			// Changing the text does not re-sort the list, so it is sorted again and the edited
@@ -1056,14 +1055,14 @@ namespace App
 				case "firsttime":
 					return;
 			}
-			string itemName = AppSettings.CustomCleanItems[e.Index + 1, 0];
+			string itemName = AppSettings.CustomCleanItems[e.Index + 1, CustomItems.Name];
 			Debug.WriteLine(itemName);
 			bool currentValue = Convert.ToBoolean(e.CurrentValue);
 			Debug.WriteLine(!currentValue);
 			// ItemCheck fires before the check mark changes, so the new state is the opposite of
 			// CurrentValue. Array rows start at 1, so list index 0 maps to row 1. This holds only
 			// while the array rows follow the list order, which SaveCustomList writes.
-			AppSettings.CustomCleanItems[e.Index + 1, 5] = Convert.ToString(!currentValue);
+			AppSettings.CustomCleanItems[e.Index + 1, CustomItems.Selected] = Convert.ToString(!currentValue);
 		}
 		#endregion
 
