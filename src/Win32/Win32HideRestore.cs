@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-// P/Invoke declarations that HideRestore.SetUpGetFocus adds: the click on the focus form.
+// P/Invoke declarations that HideRestore.SetUpGetFocus uses: the click on the focus form.
 namespace Win32
 {
 	public partial class Win32Mouse
