@@ -230,7 +230,7 @@ namespace App
         /// </summary>
         private static void ShowForm()
         {
-            // Asks the main form to restore itself by posting CWM_SHOWSETTINGS to its window handle.
+            // Asks the main form to restore itself by posting CWM_SHOWSETTINGS to its handle.
             // PostMessage queues it and returns at once, so the tray handler never waits on the
             // form's own code.
             Tracing.TraceAdd(m_traceArea, "ShowForm");
